@@ -1,0 +1,12 @@
+namespace AndoridSyncGuide
+{
+    /// <summary>
+    /// The platforms the program can tell apart.
+    /// </summary>
+    public enum PlatForm
+    {
+        Android,
+        iPhone,
+        WM
+    }
+}

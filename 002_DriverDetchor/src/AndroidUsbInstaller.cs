@@ -1,0 +1,63 @@
+using System;
+namespace DriverDetchor
+{
+    /// <summary>
+    /// android驱动安装
+    /// </summary>
+    public class AndroidUsbInstaller : UsbInstaller
+    {
+        public static String INF_SECTION = "androidusb.Dev.NT";
+        public static String INF_SECTION_HTC32 = "HTCAND32.Dev.NT";
+        public static String INF_SECTION_HTC64 = "HTCAND64.Dev.NT";
+        public static String INF_SECTION_HTCAMD64 = "androidusb.Dev.NT";
+        public static String ANDROID_DIRVER_CLASS_GUID = "{F72FE0D4-CBCB-407d-8814-9ED673D0DD6B}";
+        /// <summary>
+        /// This default hardware id differs from OmsUsbInstaller's, while the GUID and sections are
+        /// identical.
+        /// </summary>
+        public static String ANDROID_HARDWORD_ID = "USB\\Vid_0bb4&Pid_0c02&MI_01";
+
+        public AndroidUsbInstaller()
+            : base(ANDROID_DIRVER_CLASS_GUID, ANDROID_HARDWORD_ID)
+        {
+        }
+
+        public AndroidUsbInstaller(String driverGuid, String hardwordId)
+            : base(driverGuid, hardwordId)
+        {
+        }
+
+        /// <summary>
+        /// Sets only the current platform's list. On other platforms the lists keep their earlier
+        /// values.
+        /// </summary>
+        public AndroidUsbInstaller(String driverGuid, String hardwordId, String[] serviceList)
+            : base(driverGuid, hardwordId)
+        {
+            if (this._currentPlatform == SystemPlatform.Platform.X86)
+            {
+                this._x86_Service_Lists = serviceList;
+            }
+            else if (this._currentPlatform == SystemPlatform.Platform.X64)
+            {
+                this._x64_Service_Lists = serviceList;
+            }
+        }
+
+        /// <summary>
+        /// On X64 only HTCAND64 is checked. androidusb and HTCAND32 apply to X86 only.
+        /// </summary>
+        protected override void InitInstaller()
+        {
+            if (this._currentPlatform == SystemPlatform.Platform.X86)
+            {
+                this._x86_Service_Lists = new String[] {  "androidusb","HTCAND32"};
+            }
+            else if (this._currentPlatform == SystemPlatform.Platform.X64)
+            {
+                this._x64_Service_Lists = new String[] { "HTCAND64"};
+            }
+        }
+
+    }
+}

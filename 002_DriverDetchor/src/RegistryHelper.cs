@@ -1,0 +1,86 @@
+using System;
+using Microsoft.Win32;
+
+namespace DriverDetchor
+{
+    /// <summary>
+    /// Every lookup is under HKEY_LOCAL_MACHINE and opens keys read-only.
+    /// </summary>
+    public class RegistryHelper
+    {
+        /// <summary>
+        /// 查询注册表验证是否存在某个key
+        /// </summary>
+        /// <param name="nodeName">查询的节点名称</param>
+        /// <param name="name">键名</param>
+        /// <returns></returns>
+        public static bool IsRegeditExit(string nodeName, string name)
+        {
+            bool _exit = false;
+            string[] subkeyNames;//取得该项下所有子项的名称的序列，并传递给预定的数组
+            RegistryKey hkml = Registry.LocalMachine;
+            RegistryKey software = hkml.OpenSubKey(nodeName,false);
+            subkeyNames = software.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
+            foreach (string keyName in subkeyNames)//遍历整个数组
+            {
+                // Names compare case-insensitively, so "WCEUSBSH" matches "wceusbsh".
+                if (keyName.ToUpper() == name.ToUpper())//判断子项的名称
+                {
+                    _exit = true;
+                    break;
+                }
+            }
+
+            return _exit;
+        }
+
+        /// <summary>
+        /// 查询注册表指定节点下的子节点
+        /// </summary>
+        /// <param name="nodeName">指定节点</param>
+        /// <returns></returns>
+        public static string[] GetSubNodes(string nodeName)
+        {
+            // Null both when the key is missing and when reading throws.
+            try
+            {
+                RegistryKey hkml = Registry.LocalMachine;
+                RegistryKey software = hkml.OpenSubKey(nodeName, false);
+                if (software == null)
+                    return null;
+
+                return software.GetSubKeyNames();
+            }
+            catch
+            {
+                return null; 
+            }
+        }
+
+        /// <summary>
+        /// 查询注册表，根据节点名字和键名
+        /// </summary>
+        /// <param name="nodeName">节点名字</param>
+        /// <param name="keyName">指定的节点名称</param>
+        /// <returns></returns>
+        public static object GetKeyValue(string nodeName, string keyName)
+        {
+            // Null when the key or value is missing or reading fails; callers cannot tell these
+            // cases apart.
+            try
+            {
+                RegistryKey hkml = Registry.LocalMachine;
+                RegistryKey software = hkml.OpenSubKey(nodeName, false);
+                if (software == null)
+                    return null;
+
+                object keyValueObj = software.GetValue(keyName);
+                return keyValueObj;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Windows.Forms;
+using MobileSyncGuide;
+
+namespace ExportAgent
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            try
+            {
+                if (args == null || args.Length == 0)
+                {
+                    return;
+                }
+                // Rejoin with spaces so a path the command line split into several arguments is
+                // whole again before splitting on the bar.
+                String str = String.Join(" ", args);
+                string[] strArr = str.Split('|');
+                // Input with no bar, or more than one, does nothing.
+                if (strArr.Length == 2)
+                {
+                    string backupfilepath = strArr[0];
+                    ExportOption option = ExportOption.PIM | ExportOption.ALL;
+                    MobileExportForm exportForm = new MobileExportForm(backupfilepath, strArr[1], MobileExportForm.PlatForm.WM, new ExportList(option), true);
+                    exportForm.ShowDialog();
+                }
+            }
+            catch
+            {
+            }
+
+        }
+    }
+}
