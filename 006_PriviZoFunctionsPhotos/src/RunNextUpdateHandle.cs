@@ -1,0 +1,4 @@
+namespace PriviZo.Functions.Photos
+{
+    public delegate void RunNextUpdateHandle();
+}
