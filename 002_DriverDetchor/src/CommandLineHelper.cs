@@ -10,18 +10,21 @@ namespace DriverDetchor
     public static class CommandLineHelper
     {
         /// <summary>
-        /// 运行程序并等待其结束
+        /// 运行程序并等待其结束; 程序以 0 退出时返回 true
         /// </summary>
-        public static void Run(string exe, string args, out string output)
+        public static bool Run(string exe, string args, out string output)
         {
-            Run(exe, args, null, out output);
+            return Run(exe, args, null, out output);
         }
 
         /// <summary>
-        /// 在指定目录运行程序并等待其结束, output 为其标准输出
+        /// 在指定目录运行程序并等待其结束, output 为其标准输出; 程序以 0 退出时返回 true
         /// </summary>
-        public static void Run(string exe, string args, string workDir, out string output)
+        public static bool Run(string exe, string args, string workDir, out string output)
         {
+            // Mono splits the arguments by shell rules, where a backslash escapes; Windows keeps it as written.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                args = args.Replace("\\", "\\\\");
             ProcessStartInfo info = new ProcessStartInfo(exe, args);
             info.UseShellExecute = false;
             info.CreateNoWindow = true;
@@ -32,6 +35,7 @@ namespace DriverDetchor
             {
                 output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
+                return p.ExitCode == 0;
             }
         }
 

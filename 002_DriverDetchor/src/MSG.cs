@@ -41,10 +41,6 @@ namespace DriverDetchor
         private List<DriverInfo> m_TmpM8DriverLists;
         private List<DriverInfo> m_TmpOmsDriverLists;
 
-        /// <summary>
-        /// Not assigned in the constructor, so the first Nokia check sees a null snapshot and
-        /// reports the first driverless Nokia device it finds.
-        /// </summary>
         private List<DriverInfo> m_TmpNokiaDriverLists;
 
         private System.ComponentModel.IContainer components = null;
@@ -62,6 +58,7 @@ namespace DriverDetchor
 
             this.m_TmpM8DriverLists = DriverHelper.EnumUsbDriver(DriverHelper.GetM8DriverInfo(true));
             this.m_TmpOmsDriverLists = DriverHelper.EnumUsbDriver(DriverHelper.GetOmsDriverInfo(true));
+            this.m_TmpNokiaDriverLists = DriverHelper.EnumUsbDriver(DriverHelper.GetNokiaDriverInfo(true));
         }
 
 
@@ -113,6 +110,7 @@ namespace DriverDetchor
 
         private void CheckMessage(System.Windows.Forms.Message m)
         {
+            if (m.LParam == IntPtr.Zero) return;
             Win32Api.DEV_BROADCAST_HDR bh = (Win32Api.DEV_BROADCAST_HDR)Marshal.PtrToStructure(m.LParam, typeof(Win32Api.DEV_BROADCAST_HDR));
             if (m.LParam == IntPtr.Zero || bh.dbch_devicetype != 5u)
             {

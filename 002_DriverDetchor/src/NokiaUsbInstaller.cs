@@ -211,8 +211,8 @@ namespace DriverDetchor
             if (isFind)
             {
                 //需要执行安装excutablepath\nmwcd.exe install nokiausb.inf  OtherX.NT nmwcdc        
-                Boolean ret = CheckAndInstallService(new String[] { NMWCD_NOKIA_SERVER_NAME }, infPath, NMWCD_NOKIA_INF_SECTION);
-                ret = base.InstallUsbDriver(workNode, infPath, NMWCD_NOKIA_SERVER_NAME, NMWCD_NOKIA_INF_SECTION,x64InstallerPath);
+                CheckAndInstallService(new String[] { NMWCD_NOKIA_SERVER_NAME }, infPath, NMWCD_NOKIA_INF_SECTION);
+                Boolean ret = base.InstallUsbDriver(workNode, infPath, NMWCD_NOKIA_SERVER_NAME, NMWCD_NOKIA_INF_SECTION,x64InstallerPath);
                 return ret;
             }
             else

@@ -20,6 +20,7 @@ namespace DriverDetchor
             string[] subkeyNames;//取得该项下所有子项的名称的序列，并传递给预定的数组
             RegistryKey hkml = Registry.LocalMachine;
             RegistryKey software = hkml.OpenSubKey(nodeName,false);
+            if (software == null) return _exit;
             subkeyNames = software.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
             foreach (string keyName in subkeyNames)//遍历整个数组
             {

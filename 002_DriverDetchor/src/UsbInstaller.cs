@@ -164,10 +164,10 @@ namespace DriverDetchor
                 // attempt reported success.
                 if (string.IsNullOrEmpty(oemInf)) return false;
 
-                // InfPath is joined to the inf subfolder of the system folder, so oem12.inf
-                // becomes ...\System32\inf\oem12.inf.
+                // InfPath is joined to the inf subfolder of the Windows folder, so oem12.inf
+                // becomes ...\Windows\inf\oem12.inf.
                 oemInf = Path.Combine(
-                    Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\inf",
+                    Environment.GetFolderPath(Environment.SpecialFolder.Windows) + @"\inf",
                     oemInf);
 
                 if (_currentPlatform == SystemPlatform.Platform.X86)
@@ -200,8 +200,7 @@ namespace DriverDetchor
         protected bool InstallUsbDriver_x64(string szINFName, string serverName, 
             string hardwordId, string x64InstallerPath)
         {
-            // Returns false only when the helper file is missing; otherwise true, whatever the
-            // helper did.
+            // Returns false when the helper file is missing or the helper fails.
             if (!File.Exists(x64InstallerPath)) return false;
 
             string output;
@@ -209,8 +208,7 @@ namespace DriverDetchor
             // "C:\drv\x.inf|USB\Vid_0547&Pid_2720|1".
             string para = string.Format("{0}|{1}|{2}",
                 szINFName, hardwordId, "1");
-            CommandLineHelper.Run(x64InstallerPath, para, out output);
-            return true;
+            return CommandLineHelper.Run(x64InstallerPath, para, out output);
         }
 
         protected string GetOemInf(string instanceId)
