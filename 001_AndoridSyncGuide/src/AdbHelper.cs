@@ -3,6 +3,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using System.IO;
+using DriverDetchor;
 
 namespace AndoridSyncGuide
 {

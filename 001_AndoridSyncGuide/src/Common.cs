@@ -666,8 +666,8 @@ namespace AndoridSyncGuide
                 string[] paths = path.Replace("/", @"\").Split(new char[] { '\\' });
                 for (int i = 1; i <= paths.Length; i++)
                 {
-                    string p = string.Join(@"\", paths, 0, i);
-                    if (!Directory.Exists(p))
+                    string p = string.Join(Path.DirectorySeparatorChar.ToString(), paths, 0, i);
+                    if (p.Length > 0 && !Directory.Exists(p))
                     {
                         Directory.CreateDirectory(p);
                     }

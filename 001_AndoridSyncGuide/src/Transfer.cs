@@ -126,8 +126,7 @@ namespace AndoridSyncGuide {
             return;
           }
 
-          // Progress is the stream position plus one.
-          e.Transfered = fileStream.Position + 1;
+          e.Transfered = fileStream.Position;
         }
       }
 
@@ -315,7 +314,7 @@ namespace AndoridSyncGuide {
             return;
           }
 
-          e.Transfered = fileStream.Position + 1;
+          e.Transfered = fileStream.Position;
         }
       }
 

@@ -78,7 +78,7 @@ namespace AndoridSyncGuide.Calendar
                 }
                 TransferResult te = adb.DownloadFile(remoteFile, localFile);
 
-                if(te == TransferResult.ErrorNone)
+                if(te == TransferResult.Success)
                 {
                     if(File.Exists(localFile))
                     {

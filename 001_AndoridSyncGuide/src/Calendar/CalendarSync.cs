@@ -61,8 +61,7 @@ namespace AndoridSyncGuide.Calendar
                                 DataRow row = dtCalendar.NewRow();
                                 row["rowid"] = Convert.ToInt32(dr["rowid"]);
                                 row["title"] = Convert.ToString(dr["title"]);
-                                // The source "selected" value is copied into "hidden" unchanged.
-                                row["hidden"] = Convert.ToBoolean(dr["selected"]);
+                                row["hidden"] = Convert.ToBoolean(dr["hidden"]);
                                 row["color"] = ConvertColor.GetRGB(Convert.ToInt32(dr["color"]));
                                 dtCalendar.Rows.Add(row);
                             }
@@ -143,11 +142,10 @@ namespace AndoridSyncGuide.Calendar
                                 if (!string.IsNullOrEmpty(entity.RepeatObj.Until))
                                 {
                                     string value2 = entity.RepeatObj.Until;
-                                    // Until must begin with four year digits, then month and day.
-                                    // Everything from index 6 on is kept, so "YYYYMMDD" becomes
-                                    // "YYYY-MM-DD". Shorter or unparsable text throws, and the
-                                    // outer catch then ends the whole export.
-                                    string strEnd = value2.Substring(0, 4) + "-" + value2.Substring(4, 2) + "-" + value2.Substring(6);
+                                    // Until must begin with four year digits, then month and day,
+                                    // so "YYYYMMDD..." becomes "YYYY-MM-DD". Shorter or unparsable
+                                    // text throws, and the outer catch then ends the whole export.
+                                    string strEnd = value2.Substring(0, 4) + "-" + value2.Substring(4, 2) + "-" + value2.Substring(6, 2);
                                     drNew["repeatend"] = Convert.ToDateTime(strEnd);
                                 }
                             }

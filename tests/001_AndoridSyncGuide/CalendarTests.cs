@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
+using System.IO;
+using AndoridSyncGuide;
+using AndoridSyncGuide.Calendar;
+using Xunit;
+
+namespace AndoridSyncGuideTests
+{
+    [Collection("phone")]
+    public class CalendarTests
+    {
+        public CalendarTests(PhoneFixture phone)
+        {
+        }
+
+        /// <summary>
+        /// The wizard's step 5: a SyncManager running CalendarSync; returns the main progress steps and the completions.
+        /// </summary>
+        private static List<SyncCompletedEventArgs> Export(string folder, EventHandler<SyncProgressEventArgs> main, EventHandler<SyncProgressEventArgs> sub)
+        {
+            SyncManager manager = new SyncManager(folder);
+            List<SyncCompletedEventArgs> completed = new List<SyncCompletedEventArgs>();
+            manager.SyncMainProgress += main;
+            manager.SyncSubProgress += sub;
+            manager.SyncMainCompleted += delegate(object s, SyncCompletedEventArgs e) { completed.Add(e); };
+            manager.SyncList.Add(new CalendarSync(new AndroidImplement(), folder));
+            manager.Export();
+            return completed;
+        }
+
+        [Fact]
+        public void CalendarExportWritesCalendarsEventsRulesAndReminders()
+        {
+            string folder = PhoneFixture.NewFolder();
+            Assert.False(Export(folder, null, null)[0].IsCancel);
+
+            DataSet ds = Common.Deserialize<DataSet>(folder + @"\calendar.dat");
+            DataRow personal = ds.Tables["calendar"].Select("title = 'Personal'")[0];
+            Assert.False((bool)personal["hidden"]);
+            Assert.Equal("41,82,163", personal["color"]);
+            Assert.True((bool)ds.Tables["calendar"].Select("title = 'Work'")[0]["hidden"]);
+
+            DataTable events = ds.Tables["event"];
+            DataRow meeting = events.Select("title = 'Team meeting'")[0];
+            Assert.Equal(new DateTime(2010, 1, 4, 9, 0, 0), meeting["start"]);
+            Assert.Equal((int)RepeatTypes.EveryWeek, meeting["repeat"]);
+            Assert.Equal(2 + 8, meeting["byweek"]);
+            Assert.Equal(new DateTime(2010, 3, 1), meeting["repeatend"]);
+            DataRow dentist = events.Select("title = 'Dentist'")[0];
+            Assert.True((bool)dentist["alert"]);
+            Assert.Equal(-600, dentist["alertbefore"]);
+            Assert.Equal(-3600, dentist["realertbefore"]);
+            Assert.True((bool)events.Select("title = 'Holiday'")[0]["allday"]);
+            DataRow club = events.Select("title = 'Book club'")[0];
+            Assert.Equal((int)RepeatTypes.EveryMonth, club["repeat"]);
+            Assert.Equal(4, club["byweek"]);
+            Assert.Equal(2, club["bymonthweek"]);
+            Assert.Equal(2, club["calendarid"]);
+        }
+
+        [Fact]
+        public void ExportEngineReportsProgressAndCompletesOnce()
+        {
+            List<int> mainSteps = new List<int>();
+            int lastSub = 0, subTotal = 0;
+            List<SyncCompletedEventArgs> completed = Export(PhoneFixture.NewFolder(),
+                delegate(object s, SyncProgressEventArgs e) { mainSteps.Add(e.Step); Assert.Equal(1, e.Total); },
+                delegate(object s, SyncProgressEventArgs e) { lastSub = e.Step; subTotal = e.Total; });
+            Assert.Equal(new[] { 0 }, mainSteps);
+            Assert.True(subTotal >= 4);
+            Assert.Equal(subTotal, lastSub);
+            Assert.Single(completed);
+            Assert.False(completed[0].IsCancel);
+        }
+
+        [Fact]
+        public void InterruptAndCancelStopTheExport()
+        {
+            // the wizard interrupts the running item through the sub progress
+            string folder = PhoneFixture.NewFolder();
+            int subs = 0;
+            List<SyncCompletedEventArgs> completed = Export(folder, null, delegate(object s, SyncProgressEventArgs e) { subs++; e.Interrupt = true; });
+            Assert.Equal(1, subs);
+            Assert.Single(completed);
+            Assert.True(completed[0].IsCancel);
+            Assert.False(File.Exists(folder + @"\calendar.dat"));
+
+            // and cancels the whole export through the main progress
+            subs = 0;
+            completed = Export(folder, delegate(object s, SyncProgressEventArgs e) { e.Cancel = true; }, delegate { subs++; });
+            Assert.Equal(0, subs);
+            Assert.Single(completed);
+            Assert.True(completed[0].IsCancel);
+        }
+
+        [Fact]
+        public void CalendarImportWritesIntoTheCalendarDatabase()
+        {
+            CalendarDB db = CalendarDB.GetInstance(new AndroidImplement());
+            DataSet ds = db.BuildCalendarDataSet();
+            ds.Tables["calendar"].Rows.Add(7, "Imported", false, false, null, "255,0,0");
+            DataRow ev = ds.Tables["event"].NewRow();
+            ev["rowid"] = 1;
+            ev["calendarid"] = 7;
+            ev["title"] = "Yoga";
+            ev["start"] = new DateTime(2010, 5, 3, 18, 0, 0);
+            ev["end"] = new DateTime(2010, 5, 3, 19, 0, 0);
+            ev["weekstart"] = 1;
+            ev["allday"] = false;
+            ev["repeat"] = (int)RepeatTypes.EveryWeek;
+            ev["byweek"] = 2 + 32;
+            ev["repeatend"] = new DateTime(2010, 6, 30);
+            ev["alert"] = true;
+            ev["alertbefore"] = 15;
+            ds.Tables["event"].Rows.Add(ev);
+            List<string> reported = new List<string>();
+            db.ImportCalendarList(ds, delegate(int total, int current, string title) { reported.Add(title); return true; });
+
+            Assert.Equal(new[] { "Yoga" }, reported);
+            using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + Path.Combine(Common.GetPcSuiteTemp(), "calendar.db")))
+            {
+                conn.Open();
+                SQLiteCommand cmd = new SQLiteCommand("select E.rrule, C.name, C.color, R.minutes from Events E join Calendars C on C._id = E.calendar_id join Reminders R on R.event_id = E._id where E.title = 'Yoga'", conn);
+                using (SQLiteDataReader r = cmd.ExecuteReader())
+                {
+                    Assert.True(r.Read());
+                    Assert.Equal("FREQ=WEEKLY;UNTIL=20100630T235959Z;BYDAY=MO,FR", r.GetString(0));
+                    Assert.Equal("Imported", r.GetString(1));
+                    Assert.Equal(unchecked((int)0xFFFF0000), r.GetInt32(2));
+                    Assert.Equal(15, r.GetInt32(3));
+                }
+                Assert.True(Convert.ToInt32(new SQLiteCommand("select count(*) from Instances I join Events E on E._id = I.event_id where E.title = 'Yoga'", conn).ExecuteScalar()) > 0);
+            }
+        }
+    }
+}
