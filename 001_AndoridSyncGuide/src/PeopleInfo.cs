@@ -1066,7 +1066,7 @@ namespace AndoridSyncGuide
                         phoneSql += "type='" + phoneType + "'";
                         break;
                     case "Label":
-                        if (phone.PhoneType != PhoneType.Custom)
+                        if (phone.PhoneType != PhoneType.CustomTel)
                         {
                             continue;
                         }
@@ -1183,7 +1183,7 @@ namespace AndoridSyncGuide
                         { 
                             continue;
                         }
-                        if (phone.PhoneType != PhoneType.Custom)
+                        if (phone.PhoneType != PhoneType.CustomTel)
                         {
                             continue;
                         }

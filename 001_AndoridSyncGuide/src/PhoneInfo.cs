@@ -128,13 +128,7 @@ namespace AndoridSyncGuide
         public PhoneType PhoneType
         {
             get { return _phoneType; }
-            // Only a change to Mobile is recorded as an edit; setting any other type is not
-            // tracked.
-            set { _phoneType = value;
-            if (_phoneType == PhoneType.Mobile) {
-                    SetEditMembers("PhoneType");
-                }
-            }
+            set { _phoneType = value; SetEditMembers("PhoneType"); }
         }
 
         /// <summary>

@@ -12,12 +12,15 @@ namespace AndoridSyncGuideTests
     [Collection("phone")]
     public class CalendarTests
     {
+        private readonly PhoneFixture phone;
+
         public CalendarTests(PhoneFixture phone)
         {
+            this.phone = phone;
         }
 
         /// <summary>
-        /// The wizard's step 5: a SyncManager running CalendarSync; returns the main progress steps and the completions.
+        /// The wizard's step 5 with the calendar alone; returns the completions.
         /// </summary>
         private static List<SyncCompletedEventArgs> Export(string folder, EventHandler<SyncProgressEventArgs> main, EventHandler<SyncProgressEventArgs> sub)
         {
@@ -34,7 +37,7 @@ namespace AndoridSyncGuideTests
         [Fact]
         public void CalendarExportWritesCalendarsEventsRulesAndReminders()
         {
-            string folder = PhoneFixture.NewFolder();
+            string folder = phone.NewFolder();
             Assert.False(Export(folder, null, null)[0].IsCancel);
 
             DataSet ds = Common.Deserialize<DataSet>(folder + @"\calendar.dat");
@@ -62,25 +65,34 @@ namespace AndoridSyncGuideTests
         }
 
         [Fact]
-        public void ExportEngineReportsProgressAndCompletesOnce()
+        public void ExportEngineRunsItemsInOrderWithProgressAndCompletesOnce()
         {
-            List<int> mainSteps = new List<int>();
-            int lastSub = 0, subTotal = 0;
-            List<SyncCompletedEventArgs> completed = Export(PhoneFixture.NewFolder(),
-                delegate(object s, SyncProgressEventArgs e) { mainSteps.Add(e.Step); Assert.Equal(1, e.Total); },
-                delegate(object s, SyncProgressEventArgs e) { lastSub = e.Step; subTotal = e.Total; });
-            Assert.Equal(new[] { 0 }, mainSteps);
-            Assert.True(subTotal >= 4);
-            Assert.Equal(subTotal, lastSub);
+            string folder = phone.NewFolder();
+            SyncManager manager = new SyncManager(folder);
+            List<string> seen = new List<string>();
+            List<SyncCompletedEventArgs> completed = new List<SyncCompletedEventArgs>();
+            manager.SyncMainProgress += delegate(object s, SyncProgressEventArgs e) { seen.Add("main " + e.Step + "/" + e.Total); };
+            manager.SyncSubProgress += delegate(object s, SyncProgressEventArgs e) { if (e.Step == e.Total) seen.Add("sub " + e.Text); };
+            manager.SyncMainCompleted += delegate(object s, SyncCompletedEventArgs e) { completed.Add(e); };
+            manager.SyncList.Add(new CalendarSync(new AndroidImplement(), folder));
+            manager.SyncList.Add(new CallHistorySync(new AndroidImplement(), folder));
+            manager.Export();
+
+            Assert.Equal(4, seen.Count);
+            Assert.Equal("main 0/2", seen[0]);
+            Assert.StartsWith("sub 正在导出行事历", seen[1]);
+            Assert.Equal("main 1/2", seen[2]);
+            Assert.Equal("sub 正在导出通话记录...( 3/3 )", seen[3]);
             Assert.Single(completed);
             Assert.False(completed[0].IsCancel);
+            Assert.True(File.Exists(folder + @"\callhistory.dat"));
         }
 
         [Fact]
         public void InterruptAndCancelStopTheExport()
         {
             // the wizard interrupts the running item through the sub progress
-            string folder = PhoneFixture.NewFolder();
+            string folder = phone.NewFolder();
             int subs = 0;
             List<SyncCompletedEventArgs> completed = Export(folder, null, delegate(object s, SyncProgressEventArgs e) { subs++; e.Interrupt = true; });
             Assert.Equal(1, subs);

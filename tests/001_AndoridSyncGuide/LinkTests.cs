@@ -46,7 +46,7 @@ namespace AndoridSyncGuideTests
         [Fact]
         public void DownloadFileCreatesTheFolderAndFailsCleanlyOnAMissingFile()
         {
-            string local = Path.Combine(PhoneFixture.NewFolder(), "a", "calendar.db");
+            string local = Path.Combine(phone.NewFolder(), "a", "calendar.db");
             AndroidImplement adb = new AndroidImplement();
             Assert.Equal(TransferResult.Success, adb.DownloadFile("/data/data/com.android.providers.calendar/databases/calendar.db", local));
             Assert.Equal(new FileInfo(Path.Combine(phone.Phone, "data/data/com.android.providers.calendar/databases/calendar.db")).Length, new FileInfo(local).Length);
@@ -54,7 +54,7 @@ namespace AndoridSyncGuideTests
             Assert.Equal(TransferResult.Fail, adb.DownloadFile("/sdcard/none.txt", local + ".none"));
             Assert.False(File.Exists(local + ".none"));
 
-            string nested = Path.Combine(PhoneFixture.NewFolder(), "b", "c");
+            string nested = Path.Combine(phone.NewFolder(), "b", "c");
             Assert.True(Common.CheckFolder(nested));
         }
 
@@ -66,7 +66,7 @@ namespace AndoridSyncGuideTests
             // three 64 KB chunks and a bit
             byte[] data = new byte[200000];
             new Random(1).NextBytes(data);
-            string local = Path.Combine(PhoneFixture.NewFolder(), "up.bin");
+            string local = Path.Combine(phone.NewFolder(), "up.bin");
             Directory.CreateDirectory(Path.GetDirectoryName(local));
             File.WriteAllBytes(local, data);
 

@@ -6,28 +6,31 @@ using Xunit;
 namespace AndoridSyncGuideTests
 {
     /// <summary>
-    /// One adb stand-in for the 001 tests, serving a fresh phone folder built from stubs/AdbStub/phone/*.sql.
+    /// One adb stand-in for the 001 tests, serving a fresh phone folder built from stubs/AdbStub/phone/*.sql;
+    /// the tests' other folders go beside it and are deleted with it.
     /// </summary>
     public sealed class PhoneFixture : IDisposable
     {
-        public readonly string Phone = NewFolder();
+        private readonly string root = Path.Combine(Path.GetTempPath(), "t001-" + Guid.NewGuid().ToString("N"));
+        public readonly string Phone;
         private readonly AdbServer server;
 
         public PhoneFixture()
         {
+            Phone = Path.Combine(root, "phone");
             server = new AdbServer(Phone);
             server.Start();
         }
 
-        public static string NewFolder()
+        public string NewFolder()
         {
-            return Path.Combine(Path.GetTempPath(), "t001-" + Guid.NewGuid().ToString("N"));
+            return Path.Combine(root, Guid.NewGuid().ToString("N"));
         }
 
         public void Dispose()
         {
             server.Dispose();
-            Directory.Delete(Phone, true);
+            Directory.Delete(root, true);
         }
     }
 
