@@ -1283,7 +1283,7 @@ namespace AndoridSyncGuide
                     }
                     return;
                 }
-                else if (args.State != DownLoadState.DownLoading && args.State != DownLoadState.Correcting && args.State != DownLoadState.Cancel && args.State != DownLoadState.Error)
+                else if (args.State != DownLoadState.DownLoading && args.State != DownLoadState.Prepare && args.State != DownLoadState.Cancel && args.State != DownLoadState.Error)
                 {
                     DialogResult dr = System.Windows.Forms.MessageBox.Show(LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.NetBreak", "由于网络原因,组件下载失败,您的Android可能无法正常使用\r\n\r\n是否重新下载?"), LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Info", "提示"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                     if (dr == System.Windows.Forms.DialogResult.Yes)
@@ -1558,7 +1558,7 @@ namespace AndoridSyncGuide
         //侦测Driver
         private void FrmMsg_OnDriverDetch(DriverInfo driInfo)
         {
-            if (mintStep == 1 && driInfo.DriverType == DriverType.WindowsShellKey)
+            if (mintStep == 1 && driInfo.DriverType == DriverType.Android)
             {
                 if (EnvironmentCheck.ComponentOK())     //环境检查完成
                 {

@@ -30,6 +30,14 @@ namespace AndoridSyncGuide
         /// <summary>
         /// 导出记事本
         /// </summary>
-        Note = 64
+        Note = 64,
+        /// <summary>
+        /// 个人信息: contacts, messages, call history, calendar and notes
+        /// </summary>
+        PIM = AddressBook | MSG | CallHistory | Calendar | Note,
+        /// <summary>
+        /// 全部
+        /// </summary>
+        ALL = PIM | eBook | Application
     }
 }

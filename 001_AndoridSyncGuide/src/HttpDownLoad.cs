@@ -131,9 +131,8 @@ namespace AndoridSyncGuide
                     long copyBufSize = 5120 * 40;//写入文件的间隔长度=200KB 
                     long sizeFlag = 0;
 
-                    // While fewer than fileSize bytes are copied, the loop keeps going even after
-                    // a 0-byte read.
-                    while (iBytesSize > 0 || copySize < fileSize)
+                    // The loop ends at the first 0-byte read, the end of the body.
+                    while (iBytesSize > 0)
                     {
                         sizeFlag += iBytesSize;
                         copySize += iBytesSize;
@@ -194,6 +193,16 @@ namespace AndoridSyncGuide
                     {
                         stm.Close();
                     }
+                    // A body shorter than fileSize is a broken connection.
+                    if (flag && copySize < fileSize)
+                    {
+                        throw new WebException("The response ended early.", WebExceptionStatus.ConnectionClosed);
+                    }
+                }
+                else
+                {
+                    tempFile = taskCfg.TempFilePath;
+                    file = file.Trim().Length == 0 ? taskCfg.FilePath : file;
                 }
 
                 if (flag)
@@ -240,6 +249,7 @@ namespace AndoridSyncGuide
             }
             catch (WebException)
             {
+                flag = false;
                 //超时异常
                 if (callback != null)
                 {

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using MobileSyncGuide;
+using AndoridSyncGuide;
 
 namespace ExportAgent
 {
@@ -23,8 +23,7 @@ namespace ExportAgent
                 {
                     string backupfilepath = strArr[0];
                     ExportOption option = ExportOption.PIM | ExportOption.ALL;
-                    MobileExportForm exportForm = new MobileExportForm(backupfilepath, strArr[1], MobileExportForm.PlatForm.WM, new ExportList(option), true);
-                    exportForm.ShowDialog();
+                    AndroidExportForm.ShowDialog(ref backupfilepath, strArr[1], PlatForm.WM, option);
                 }
             }
             catch
