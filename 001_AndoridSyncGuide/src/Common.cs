@@ -776,5 +776,44 @@ namespace AndoridSyncGuide
             }
             return result;
         }
+
+        /// <summary>
+        /// 生成一个临时文件名(只有文件名,不含路径)
+        /// </summary>
+        public static string GetTempFileName()
+        {
+            return Guid.NewGuid().ToString("N") + ".tmp";
+        }
+
+        /// <summary>
+        /// 数据库值转换,DBNull 或转换失败时返回默认值
+        /// </summary>
+        public static T DBConvertTo<T>(object dbData, T defaultValue)
+        {
+            return GetValue(dbData, defaultValue);
+        }
+
+        public static int DBConvertToInt32(object dbData, int defaultValue = 0)
+        {
+            return GetValue(dbData, defaultValue);
+        }
+
+        public static long DBConvertToInt64(object dbData, long defaultValue = 0)
+        {
+            return GetValue(dbData, defaultValue);
+        }
+
+        public static string DBConvertToString(object dbData, string defaultValue)
+        {
+            return GetValue(dbData, defaultValue);
+        }
+
+        /// <summary>
+        /// 格式化手机号码(去掉国际区号和拨号前缀)
+        /// </summary>
+        public static string PhoneNumberFormat(string tel)
+        {
+            return PhoneNumberFormat(tel, true);
+        }
     }
 }

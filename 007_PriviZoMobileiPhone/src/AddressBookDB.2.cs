@@ -7,6 +7,7 @@ namespace PriviZo.Mobile.iPhone
 	using System.Text.RegularExpressions;
     using System.Data.SQLite;
     using PriviZo.SDK.Utility;
+    using AndoridSyncGuide;
     using PriviZo.SDK.Platform.Siphon.Windows;
     using PriviZo.Mobile;
 
@@ -254,7 +255,7 @@ namespace PriviZo.Mobile.iPhone
             {
                 int id = -1;
                 ContactPerson current = null;
-                ImOrExportEventArgs evtArgs = new ImOrExportEventArgs(0, 0, string.Empty, false);
+                ImOrExportEventArgs evtArgs = new ImOrExportEventArgs(0, dt.DefaultView.ToTable(true, "ROWID").Rows.Count, string.Empty, false);
                 foreach (DataRow objRow in dt.Rows)
                 {
                     try
@@ -337,13 +338,11 @@ namespace PriviZo.Mobile.iPhone
                                 {
                                     current.LastModificationTime = new DateTime?(Common.GetPcTime(num4));
                                 }
-								// Progress advances once per person, but Total is the count of
-								// joined rows. Current can therefore finish below Total when
-								// persons span several rows.
+								// Progress advances once per person, and Total is the number of
+								// distinct persons in the joined rows.
 								if (fireEvent)
 								{
 									evtArgs.Current++;
-									evtArgs.Total = dt.Rows.Count;
 									evtArgs.StateText = current.ToString();
 									// Handlers can set Cancel. The same args object is reused for
 									// every person, so Current accumulates across the whole call.
@@ -362,6 +361,8 @@ namespace PriviZo.Mobile.iPhone
                             // Every row also contributes one property for its ABMultiValue match,
                             // including the first row of a new person. That is why current must be
                             // set before this point.
+                            // A person in several groups repeats each match once per group, so a
+                            // property whose UID is already in the list is not added again.
                             PropertyDTO propertyDTO = new PropertyDTO();
                             propertyDTO.UID = GetValue<int>(objRow["UID"], -1);
                             propertyDTO.Label = GetValue<int>(objRow["label"], 0);
@@ -541,7 +542,8 @@ namespace PriviZo.Mobile.iPhone
                                 current.Phote_Src = m_image.GetPhoto(current.ID, PhotoFormats.ORIGINAL,imgConn);
                                 current.Photo_Thumbnail = this.m_image.GetPhoto(current.ID, PhotoFormats.THUMBNAIL, imgConn);
                             }
-                            current.PropertyList.Add(propertyDTO);
+                            if (!current.PropertyList.Exists(p => p.UID == propertyDTO.UID))
+                                current.PropertyList.Add(propertyDTO);
                         }
 
                     }

@@ -7,6 +7,8 @@ using System.Data.Common;
 
 using PriviZo.Mobile.iPhone.SMS;
 using PriviZo.SDK.Utility;
+using AndoridSyncGuide;
+using Common2 = AndoridSyncGuide.Common;
 
 namespace PriviZo.Mobile.iPhone
 {
@@ -324,6 +326,13 @@ namespace PriviZo.Mobile.iPhone
                 #endregion
 
                 //增加或修改分组关系
+                // The old memberships go first, so the contact ends up in GroupName's group
+                // only (in none when GroupName is empty).
+                using (SQLiteCommand cmd = new SQLiteCommand("DELETE FROM ABGroupMembers WHERE member_type = 0 AND member_id = @id", conn))
+                {
+                    cmd.Parameters.AddWithValue("@id", abId);
+                    cmd.ExecuteNonQuery();
+                }
                 if (!string.IsNullOrEmpty(person.GroupName))
                 {
                     string groupName = SQLiteClass.ReplaceSQL(person.GroupName);
@@ -350,8 +359,7 @@ namespace PriviZo.Mobile.iPhone
                     }
 
                     // If the group could not be created or found, membership is skipped without
-                    // failing the edit. Existing memberships are not removed first, so a contact
-                    // can end up in more than one group.
+                    // failing the edit.
                     if (recordID != -1)
                     {
                         string strSQL2 = "INSERT INTO ABGroupMembers(group_id,member_type,member_id) Values(" + recordID + ",0," + abId + ")";

@@ -4,6 +4,8 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using PriviZo.SDK.Utility;
+using AndoridSyncGuide;
+using AndoridSyncGuide.Calendar;
 using System.Drawing;
 
 namespace PriviZo.Mobile.iPhone
@@ -1278,7 +1280,7 @@ namespace PriviZo.Mobile.iPhone
             string sql = "Select [OccurrenceCache].occurrence_date,[OccurrenceCache].occurrence_start_date,[Event].* From [Event] left join [OccurrenceCache] on [Event].ROWID = [OccurrenceCache].event_id Where ";
             if (calendarID != -1)
             {
-                sql = string.Format("Select [OccurrenceCache].occurrence_date,[Event].* From [Event] left join [OccurrenceCache] on [Event].ROWID = [OccurrenceCache].event_id Where [Event].calendar_id = {0} AND ", calendarID);
+                sql = string.Format("Select [OccurrenceCache].occurrence_date,[OccurrenceCache].occurrence_start_date,[Event].* From [Event] left join [OccurrenceCache] on [Event].ROWID = [OccurrenceCache].event_id Where [Event].calendar_id = {0} AND ", calendarID);
             }
             // The bounds are swapped so that start holds the later date, to fit the condition day
             // <= start AND day >= end. A range from the 1st to the 10th therefore matches cache
@@ -1530,10 +1532,10 @@ namespace PriviZo.Mobile.iPhone
                         DataRow dr = dt.Rows[0];
                         switch (Common.DBConvertToInt32(dr["frequency"]))
                         {
-                            case 1: eEntity.Repeat = RepeatTypes.EveryDay; break;
-                            case 2: eEntity.Repeat = Common.DBConvertToInt32(dr["interval"]) == 1 ? RepeatTypes.EveryWeek : RepeatTypes.Every2Weeks; break;
-                            case 3: eEntity.Repeat = RepeatTypes.EveryMonth; break;
-                            case 4: eEntity.Repeat = RepeatTypes.EveryYear; break;
+                            case 1: eEntity.RepeatType = RepeatTypes.EveryDay; break;
+                            case 2: eEntity.RepeatType = Common.DBConvertToInt32(dr["interval"]) == 1 ? RepeatTypes.EveryWeek : RepeatTypes.Every2Weeks; break;
+                            case 3: eEntity.RepeatType = RepeatTypes.EveryMonth; break;
+                            case 4: eEntity.RepeatType = RepeatTypes.EveryYear; break;
                         }
                         long endDate = Common.DBConvertToInt64(dr["end_date"]);
 
@@ -1549,18 +1551,16 @@ namespace PriviZo.Mobile.iPhone
                         {
                             eEntity.RepeatForever = false;
                             eEntity.EndRepeatDate = Common.GetPcTime(endDate).AddDays(-1);
-                            // week_start, count, specifier and by_month_months are read only for
-                            // series with an end. Forever series keep whatever values the entity
-                            // already had.
-                            eEntity.WeekStart = Common.DBConvertToInt32(dr["week_start"]);
-                            eEntity.RepeatCount = Common.DBConvertToInt32(dr["count"]);
-                            eEntity.Specifier = dr["specifier"] as string;
-                            eEntity.By_month_months = Common.DBConvertToInt32(dr["by_month_months"]);
-
                         }
+                        // week_start, count, specifier and by_month_months are read for every
+                        // series, forever ones included.
+                        eEntity.WeekStart = Common.DBConvertToInt32(dr["week_start"]);
+                        eEntity.RepeatCount = Common.DBConvertToInt32(dr["count"]);
+                        eEntity.Specifier = dr["specifier"] as string;
+                        eEntity.By_month_months = Common.DBConvertToInt32(dr["by_month_months"]);
                     }
                     else {
-                        eEntity.Repeat = RepeatTypes.None;
+                        eEntity.RepeatType = RepeatTypes.None;
                     }
                 }
             }
@@ -1654,9 +1654,9 @@ namespace PriviZo.Mobile.iPhone
         public bool AddCalendar(CalendarEntity cEntity)
         {
             // Below version 200, Calendar has only title and read_only. From 200 on, store_id,
-            // hidden and the colour columns are written too. Events are inserted with the
-            // CalendarID they already carry, because this method does not pass them the new id.
-            // The result reflects only the calendar insert.
+            // hidden and the colour columns are written too. The new calendar's id is read back
+            // into cEntity.ID and given to its events. The result reflects only the calendar
+            // insert.
             bool isSucceed = false;
             if (cEntity != null)
             {
@@ -1671,10 +1671,17 @@ namespace PriviZo.Mobile.iPhone
                     sql = string.Format("Insert Into [Calendar](store_id,title,read_only,hidden,color_r,color_g,color_b,color_is_display) Values({0},'{1}',{2},{3},{4},{5},{6},{7})", cEntity.StoreID, SQLiteClass.ReplaceSQL(cEntity.Title), cEntity.ReadOnly ? 1 : 0, cEntity.Hidden ? 1 : 0, cEntity.Color.R, cEntity.Color.G, cEntity.Color.B, cEntity.ColorDisplay ? 1 : 0);
                 }
                 SQLiteClass.ExecuteNoneQuery(sql, calendarConn, null, null, ref strError);
+                if (string.IsNullOrEmpty(strError))
+                {
+                    DataTable dt = SQLiteClass.ExecuteSQL("select seq from [sqlite_sequence] where name = 'Calendar'", calendarConn, ref strError);
+                    if (dt != null && dt.Rows.Count > 0)
+                        cEntity.ID = Convert.ToInt32(dt.Rows[0]["seq"]);
+                }
                 if (cEntity.EventList != null && cEntity.EventList.Count > 0)
                 {
                     foreach (CalendarEventEntity eEntity in cEntity.EventList)
                     {
+                        eEntity.CalendarID = cEntity.ID;
                         this.AddCalendarEvent(eEntity);
                     }
                 }
@@ -1734,15 +1741,15 @@ namespace PriviZo.Mobile.iPhone
 
         private void InsertRepeat(CalendarEventEntity eEntity)
         {
-            if (eEntity.Repeat != RepeatTypes.None)
+            if (eEntity.RepeatType != RepeatTypes.None)
             {
                 string strError = "";
                 string sql = "Insert Into [Recurrence](frequency,interval,week_start,count,cached_end_date,cached_end_date_tz,end_date,specifier,by_month_months,event_id) Values({0},{1},{2},{3},0,null,{4},{5},{6},{7})";
                 // The Repeat value carries the frequency in its tens digit and the interval in its
                 // units digit. A value of 21 gives frequency 2, interval 1, which SelectRepeat
                 // reads back as EveryWeek. New RepeatTypes members must keep this layout.
-                int frequency = (int)eEntity.Repeat / 10;
-                int interval = (int)eEntity.Repeat % 10;
+                int frequency = (int)eEntity.RepeatType / 10;
+                int interval = (int)eEntity.RepeatType % 10;
 
                 long end_date = 0;
                 if (!eEntity.RepeatForever)
@@ -1809,7 +1816,7 @@ namespace PriviZo.Mobile.iPhone
             SQLiteTransaction tran = this.calendarConn.BeginTransaction();
             try
             {
-                switch (eEntity.Repeat)
+                switch (eEntity.RepeatType)
                 {
                     case RepeatTypes.None: ExecuteNoneQueryByDate(eEntity, sql, Common.GetPhoneTime(eEntity.Start.Date), Common.GetPhoneTime(eEntity.Start), tran);
                         break;
@@ -1837,10 +1844,10 @@ namespace PriviZo.Mobile.iPhone
                             ExecuteNoneQueryByDate(eEntity, sql, Common.GetPhoneTime(start.AddMonths(k)), Common.GetPhoneTime(start.AddMonths(k).Add(spanTime)), tran);
                         break;
                     case RepeatTypes.EveryYear:
-                        // One row per year from the start year to the end year, both included.
+                        // One row per year from the start year up to the end date, both included.
                         // AddYears moves 29 February to 28 February in other years.
                         int spanYear = end.Year - start.Year;
-                        for (int k = 0; k <= spanYear; k++)
+                        for (int k = 0; k <= spanYear && start.AddYears(k) <= end; k++)
                             ExecuteNoneQueryByDate(eEntity, sql, Common.GetPhoneTime(start.AddYears(k)), Common.GetPhoneTime(start.AddYears(k).Add(spanTime)), tran);
                         break;
                 }
@@ -2086,19 +2093,19 @@ namespace PriviZo.Mobile.iPhone
                 eEntity.OrigEventID = eEntity.ID;
                 eEntity.OrigStartDate = Common.GetPhoneTime(eEntity.Start, DateTime.Parse("2001-01-01 00:00"));
 
-                eEntity.Repeat = RepeatTypes.None;
+                eEntity.RepeatType = RepeatTypes.None;
                 return DeleteCalendarEvent(eEntity.ID, date) && AddCalendarEvent(eEntity);
             }
 
-            eEntity.Repeat = RepeatTypes.None;
+            eEntity.RepeatType = RepeatTypes.None;
             return UpdateEvent(eEntity);
         }
 
         /// <summary>
         /// Looks for a row that matches every stored field, including calendar_id and
         /// orig_event_id. A match means only the alarms differ, so only they are replaced under
-        /// eEntity.ID. No match adds a new event row and leaves the earlier row in place. A query
-        /// error returns false with nothing changed.
+        /// eEntity.ID. No match replaces the earlier row with a new event row. A query error
+        /// returns false with nothing changed.
         /// </summary>
         private bool UpdateEvent(CalendarEventEntity eEntity)
         {
@@ -2117,7 +2124,7 @@ namespace PriviZo.Mobile.iPhone
                 }
                 else
                 {
-                    isSucceed = this.AddCalendarEvent(eEntity);
+                    isSucceed = this.DeleteCalendarEvent(eEntity.ID) && this.AddCalendarEvent(eEntity);
                 }
             }
             return isSucceed;
@@ -2224,11 +2231,11 @@ namespace PriviZo.Mobile.iPhone
                                         {
                                             eEntity.ID = Convert.ToInt32(dtEvent.Rows[0][0]);
 
-                                            if (eEntity.Repeat != RepeatTypes.None)
+                                            if (eEntity.RepeatType != RepeatTypes.None)
                                             {
                                                 sql = "Insert Into [Recurrence](frequency,interval,week_start,count,cached_end_date,cached_end_date_tz,end_date,specifier,by_month_months,event_id) Values({0},{1},{2},{3},0,null,{4},{5},{6},{7})";
-                                                int frequency = (int)eEntity.Repeat / 10;
-                                                int interval = (int)eEntity.Repeat % 10;
+                                                int frequency = (int)eEntity.RepeatType / 10;
+                                                int interval = (int)eEntity.RepeatType % 10;
 
                                                 long end_date = 0;
                                                 if (!eEntity.RepeatForever)

@@ -5,6 +5,8 @@ using System.Data;
 using System.Data.SQLite;
 using System.Runtime.CompilerServices;
 using PriviZo.SDK.Utility;
+using AndoridSyncGuide;
+using Common2 = AndoridSyncGuide.Common;
 using PriviZo.Mobile;
 using PriviZo.Mobile.Comm;
 using PriviZo.Mobile.Comm.Data;
@@ -593,9 +595,9 @@ namespace PriviZo.Mobile.iPhone
 
                     if (callback != null)
                     {
-                        // The counter is reported before it is raised. With 3 rows the callback
-                        // sees 0, 1 and 2 of 3. Cancelling returns the rows collected so far.
-                        callback(total_count, completed_count++, ref cancel);
+                        // With 3 rows the callback sees 1, 2 and 3 of 3. Cancelling returns the
+                        // rows collected so far.
+                        callback(total_count, ++completed_count, ref cancel);
                         if (cancel)
                             break;
                     }
@@ -648,7 +650,7 @@ namespace PriviZo.Mobile.iPhone
                         catch { }
                         if (callback != null)
                         {
-                            callback(total_count, completed_count++, ref cancel);
+                            callback(total_count, ++completed_count, ref cancel);
                             // Cancelling still commits the rows inserted so far.
                             if (cancel)
                                 break;
@@ -1111,6 +1113,13 @@ namespace PriviZo.Mobile.iPhone
         [SQLiteFunctionAttribute(Name = "read", Arguments = 1)]
         class Read : SQLiteFunction
         {
+            /// <summary>
+            /// flags 0 marks an unread message (as CheckSmsCount and RecountSms count them).
+            /// </summary>
+            public override object Invoke(object[] args)
+            {
+                return Common.DBConvertToInt64(args[0]) != 0 ? 1 : 0;
+            }
         }
 
         #region 短信数据组校验和自动修复
@@ -1744,7 +1753,7 @@ namespace PriviZo.Mobile.iPhone
                     foreach (DataRow dr in messageTb.Rows)
                     {
                         // The count is raised before the callback, so the first report is 1 of
-                        // total. ExportToTable's first report is 0.
+                        // total, as in ExportToTable.
                         completed_count++;
                         if (callback != null)
                         {

@@ -278,5 +278,15 @@ namespace AndoridSyncGuide.Calendar
             set { _hasChange = value; }
         }
 
+        /// <summary>
+        /// 第二次提醒的提前时间(分钟),-1 表示没有第二次提醒
+        /// </summary>
+        public int ReAlertBefore { get; set; } = -1;
+
+        /// <summary>
+        /// 重复日程中这一次发生的日期
+        /// </summary>
+        public DateTime OccurrenceDay { get; set; }
+
     }
 }
