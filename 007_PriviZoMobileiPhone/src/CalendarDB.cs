@@ -147,6 +147,20 @@ namespace PriviZo.Mobile.iPhone
         }
 
         /// <summary>
+        /// 直接操作一个本地的日历本文件(如已从iPhone下载的副本)
+        /// </summary>
+        /// <param name="dbPath">日历本文件</param>
+        /// <param name="versionNumber">该日历本所属iPhone的版本</param>
+        public CalendarDB(string dbPath, int versionNumber)
+        {
+            // The phone object only carries the version; it is not connected, so Reload and Sync
+            // leave the file alone.
+            this.iphone = new iPhoneInterface(null, versionNumber);
+            this.mstrCalendarTempDB = dbPath;
+            this.calendarConn = SQLiteClass.GetSQLiteConnection("Data Source=" + dbPath + ";Version=3");
+        }
+
+        /// <summary>
         /// 此对象集成的iPhone
         /// </summary>
         private iPhoneInterface iphone;
@@ -2128,6 +2142,27 @@ namespace PriviZo.Mobile.iPhone
                 }
             }
             return isSucceed;
+        }
+
+        /// <summary>
+        /// 导入日历对象,callback 收到(总数,当前,标题),返回 false 时停止导入
+        /// </summary>
+        public void ImportCalendarList(List<CalendarEntity> calendarList, CalendarSyncCallback callback)
+        {
+            EventHandler<ImOrExportEventArgs> handler = delegate(object sender, ImOrExportEventArgs e)
+            {
+                if (!callback(e.Total, e.Current, e.StateText))
+                    e.Cancel = true;
+            };
+            this.ImportCalendar += handler;
+            try
+            {
+                this.ImportCalendarList(calendarList);
+            }
+            finally
+            {
+                this.ImportCalendar -= handler;
+            }
         }
 
         /// <summary>

@@ -8,6 +8,10 @@ using System.Windows.Forms;
 
 using PriviZo.SDK.Utility;
 using PriviZo.Mobile.iPhone;
+using AndoridSyncGuide;
+using CalendarEventEntity = AndoridSyncGuide.Calendar.CalendarEventEntity;
+using RepeatTypes = AndoridSyncGuide.Calendar.RepeatTypes;
+using Util = AndoridSyncGuide.Common;
 
 namespace iPhoneImportSyncGuide
 {
@@ -61,8 +65,7 @@ namespace iPhoneImportSyncGuide
         /// </summary>
         public bool Import()
         {
-            // Nothing in this method assigns true, so callers cannot tell success from this value
-            // and must rely on SyncCompleted and LastErr.
+            // True once the merged database is uploaded; SyncCompleted and LastErr tell the rest.
             bool bResult = false;
 
             if (this.iphone != null && this.iphone.IsConnected)
@@ -128,9 +131,9 @@ namespace iPhoneImportSyncGuide
                                         this.SyncProgress(this, argp);
                                     }
 
-                                    // SetAttribute is applied only when the copy succeeds; the
-                                    // copy result is otherwise not reported.
+                                    // SetAttribute is applied only when the copy succeeds.
                                     bool uploadDB = this.iphone.CopyToPhone(tmpcalendardb, this.Calendar_DB);
+                                    bResult = uploadDB;
                                     if (uploadDB)
                                     {
                                         string ret = string.Empty;
@@ -341,7 +344,7 @@ namespace iPhoneImportSyncGuide
                             erow["timezone"] = Event.TimeZone;
                             erow["weekstart"] = Event.WeekStart;
                             erow["allday"] = Event.IsAllDay;
-                            erow["repeat"] = (int)Event.Repeat;
+                            erow["repeat"] = (int)Event.RepeatType;
                             // repeatstart is always written as DateTime.MinValue rather than taken
                             // from the event.
                             erow["repeatstart"] = DateTime.MinValue;
@@ -360,7 +363,7 @@ namespace iPhoneImportSyncGuide
             DataSet dataSet = new DataSet("CalendarInfo");
             dataSet.Tables.Add(calendarTable);
             dataSet.Tables.Add(eventTable);
-            PriviZo.SDK.Utility.Common.Serialize<DataSet>(tableFile, dataSet);
+            Common.Serialize<DataSet>(tableFile, dataSet);
         }
 
         /// <summary>
@@ -373,7 +376,7 @@ namespace iPhoneImportSyncGuide
             {
                 DataSet dataSet = new DataSet("CalendarInfo");
                 
-                dataSet = PriviZo.SDK.Utility.Common.Deserialize<DataSet>(calendardat);
+                dataSet = Common.Deserialize<DataSet>(calendardat);
 
                 if (dataSet != null && dataSet.Tables.Count > 0)
                 {
@@ -425,19 +428,19 @@ namespace iPhoneImportSyncGuide
                                         eventEntity.TimeZone = Util.GetValue<string>(Event["timezone"], "_float");
                                         eventEntity.WeekStart = Util.GetValue<int>(Event["weekstart"], 0);
                                         eventEntity.IsAllDay = Util.GetValue<bool>(Event["allday"], false);
-                                        eventEntity.Repeat = (RepeatTypes)Util.GetValue<int>(Event["repeat"], 0);
+                                        eventEntity.RepeatType = (RepeatTypes)Util.GetValue<int>(Event["repeat"], 0);
                                         // A repeatend of MinValue, whether stored or defaulted
                                         // from DBNull, means the repetition never ends.
                                         eventEntity.RepeatForever = Util.GetValue<DateTime>(Event["repeatend"], DateTime.MinValue) == DateTime.MinValue ? true : false;
                                         eventEntity.EndRepeatDate = Util.GetValue<DateTime>(Event["repeatend"], DateTime.MinValue);
                                         // A non-repeating event cannot repeat forever even when
                                         // its end date is MinValue.
-                                        if (eventEntity.Repeat == RepeatTypes.None)
+                                        if (eventEntity.RepeatType == RepeatTypes.None)
                                             eventEntity.RepeatForever = false;
 
                                         eventEntity.Alert = Util.GetValue<bool>(Event["alert"], false);
                                         eventEntity.AlertBefore = Util.GetValue<int>(Event["alertbefore"], 0);
-                                        eventEntity.ReAlertBefore = Util.GetValue<int>(Event["realertbefore"], 0);
+                                        eventEntity.ReAlertBefore = Util.GetValue<int>(Event["realertbefore"], -1);
                                         eventEntity.OrigEventID = Util.GetValue<int>(Event["orgeventid"], 0);
 
                                         calendarEntity.EventList.Add(eventEntity);

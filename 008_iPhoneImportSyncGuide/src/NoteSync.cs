@@ -6,6 +6,7 @@ using System.IO;
 
 using PriviZo.SDK.Utility;
 using PriviZo.Mobile.iPhone;
+using AndoridSyncGuide;
 
 
 namespace iPhoneImportSyncGuide
@@ -79,7 +80,7 @@ namespace iPhoneImportSyncGuide
                                     // Convert.ToInt32 of DBNull throws and note_id stays 1.
                                     string maxsql = "select max(rowid) as id from [note]  order by rowid;";
                                     int note_id = 1;
-                                    DataTable maxtable = SQLiteClass.ExecuteSQL(maxsql, conn, out errmsg);
+                                    DataTable maxtable = SQLiteClass.ExecuteSQL(maxsql, conn, ref errmsg);
                                     if (maxtable != null && maxtable.Rows.Count == 1)
                                     {
                                         try
@@ -101,19 +102,20 @@ namespace iPhoneImportSyncGuide
                                     string infields = string.Empty;
                                     string infields2 = string.Empty;
 
-                                    infields = "title,summary,creation_date";
+                                    infields = "ROWID,title,summary,creation_date";
                                     infields2 = "note_id,data";
 
                                     //note_id
                                     SQLiteOperator.CheckField(notes, "note_id", typeof(long), note_id);
 
-                                    // Devices at version 200 or higher also get an explicit ROWID,
-                                    // seeded from the same starting id as note_id.
+                                    // Every note gets an explicit ROWID, seeded from the same
+                                    // starting id as note_id, so a note and its body keep one id
+                                    // when a note already present is skipped.
+                                    //rowid
+                                    SQLiteOperator.CheckField(notes, "ROWID", typeof(long), note_id);
                                     if (this.iphone.VersionNumber >= 200)
                                     {
-                                        infields += ",ROWID,contains_cjk";
-                                        //rowid
-                                        SQLiteOperator.CheckField(notes, "ROWID", typeof(long), note_id);
+                                        infields += ",contains_cjk";
                                     }
 
 
@@ -141,7 +143,7 @@ namespace iPhoneImportSyncGuide
                                     // Existing bodies are read once before the loop, so duplicates
                                     // inside the backup itself are not detected and are all
                                     // inserted.
-                                    DataTable notebodies = SQLiteClass.ExecuteSQL(sqlnotebodies, conn, out errmsg1);
+                                    DataTable notebodies = SQLiteClass.ExecuteSQL(sqlnotebodies, conn, ref errmsg1);
 
                                     foreach (DataRow note in notes.Rows)
                                     {
@@ -186,12 +188,12 @@ namespace iPhoneImportSyncGuide
                                         this.SyncProgress(this, argp);
                                     }
 
-                                    // The copy result is ignored, so bResult becomes true even
-                                    // when the upload fails.
-                                    this.iphone.CopyToPhone(tmpnotedb, this.Note_DB);
+                                    // bResult is the upload's result; SetAttribute follows only a
+                                    // successful upload.
+                                    bResult = this.iphone.CopyToPhone(tmpnotedb, this.Note_DB);
                                     string ret = string.Empty;
-                                    this.iphone.SetAttribute(this.Note_DB, "755", out ret);
-                                    bResult = true;
+                                    if (bResult)
+                                        this.iphone.SetAttribute(this.Note_DB, "755", out ret);
                                 }
                                 
                                 File.Delete(tmpnotedb);

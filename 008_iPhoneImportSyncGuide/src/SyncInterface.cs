@@ -1,4 +1,5 @@
 using System;
+using AndoridSyncGuide;
 
 namespace iPhoneImportSyncGuide
 {
@@ -51,19 +52,5 @@ namespace iPhoneImportSyncGuide
         Car = 2048,
         ISDN = 4096,
         PCS = 8192,
-    }
-
-    /// <summary>
-    /// Values are grouped by period, day 1x, week 2x, month 3x and year 4x, and are stored as plain
-    /// ints in the backup's repeat column.
-    /// </summary>
-    public enum RepeatTypes
-    {
-        None = 0,
-        EveryDay = 11,
-        EveryWeek = 21,
-        Every2Weeks = 22,
-        EveryMonth = 31,
-        EveryYear = 41,
     }
 }
