@@ -326,16 +326,17 @@ namespace PriviZo.Mobile.iPhone
                 #endregion
 
                 //增加或修改分组关系
-                // The old memberships go first, so the contact ends up in GroupName's group
-                // only (in none when GroupName is empty).
+                // The old memberships go first, so the contact ends up in GroupName's groups
+                // only (in none when GroupName is empty). GroupName lists several groups the way
+                // GetPersonDTOList joins them, separated by commas.
                 using (SQLiteCommand cmd = new SQLiteCommand("DELETE FROM ABGroupMembers WHERE member_type = 0 AND member_id = @id", conn))
                 {
                     cmd.Parameters.AddWithValue("@id", abId);
                     cmd.ExecuteNonQuery();
                 }
-                if (!string.IsNullOrEmpty(person.GroupName))
+                foreach (string name in (person.GroupName ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    string groupName = SQLiteClass.ReplaceSQL(person.GroupName);
+                    string groupName = SQLiteClass.ReplaceSQL(name);
                     int recordID = -1;
                     // The group is created only if no group with this name exists. Either way its
                     // ROWID is looked up again by name.

@@ -94,7 +94,6 @@ namespace PriviZo.Mobile.iPhone.Tests
             AddressBookDB ab = Load(300);
             ContactPerson ann = ab.GetPersonDTO(1, false, false);
             ann.LastName = "O'Lee";
-            ann.GroupName = "Work";
             ann.PropertyList.RemoveAll(p => p.UID == 2);
             ann.Phote_Src = new PhotoDTO { Data = Png() };
             ann.Photo_Thumbnail = new PhotoDTO { Data = Png() };
@@ -102,8 +101,11 @@ namespace PriviZo.Mobile.iPhone.Tests
             using (SQLiteConnection conn = Phone.Open(Phone.Device.CommonPath.AddressBook_DB))
             using (SQLiteConnection img = Phone.Open(Phone.Device.CommonPath.AddressBookImages_DB))
             {
+                // Ann stays in the two groups she was read with ("Friends,Work").
                 Assert.True(ab.EditPerson(ann, conn, img));
-                // Editing again with the same group keeps the single membership.
+                Assert.Equal(3L, new SQLiteCommand("select count(*) from ABGroupMembers", conn).ExecuteScalar());
+                Assert.Equal(2L, new SQLiteCommand("select count(*) from ABGroup", conn).ExecuteScalar());
+                ann.GroupName = "Work";
                 Assert.True(ab.EditPerson(ann, conn, img));
             }
             Assert.True(ab.Reload());
