@@ -7,6 +7,8 @@ using System.Data.Common;
 
 using PriviZo.Mobile.iPhone.SMS;
 using PriviZo.SDK.Utility;
+using AndoridSyncGuide;
+using Common2 = AndoridSyncGuide.Common;
 
 namespace PriviZo.Mobile.iPhone
 {
@@ -324,9 +326,17 @@ namespace PriviZo.Mobile.iPhone
                 #endregion
 
                 //增加或修改分组关系
-                if (!string.IsNullOrEmpty(person.GroupName))
+                // The old memberships go first, so the contact ends up in GroupName's groups
+                // only (in none when GroupName is empty). GroupName lists several groups the way
+                // GetPersonDTOList joins them, separated by commas.
+                using (SQLiteCommand cmd = new SQLiteCommand("DELETE FROM ABGroupMembers WHERE member_type = 0 AND member_id = @id", conn))
                 {
-                    string groupName = SQLiteClass.ReplaceSQL(person.GroupName);
+                    cmd.Parameters.AddWithValue("@id", abId);
+                    cmd.ExecuteNonQuery();
+                }
+                foreach (string name in (person.GroupName ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string groupName = SQLiteClass.ReplaceSQL(name);
                     int recordID = -1;
                     // The group is created only if no group with this name exists. Either way its
                     // ROWID is looked up again by name.
@@ -350,8 +360,7 @@ namespace PriviZo.Mobile.iPhone
                     }
 
                     // If the group could not be created or found, membership is skipped without
-                    // failing the edit. Existing memberships are not removed first, so a contact
-                    // can end up in more than one group.
+                    // failing the edit.
                     if (recordID != -1)
                     {
                         string strSQL2 = "INSERT INTO ABGroupMembers(group_id,member_type,member_id) Values(" + recordID + ",0," + abId + ")";
