@@ -4,6 +4,7 @@ using System.IO;
 using System.Data;
 
 using SymbianDevice.Utils;
+using AndoridSyncGuide;
 using System.Windows.Forms;
 
 namespace SymbianDevice.CallLog
