@@ -150,7 +150,7 @@ namespace SymbianDevice
         /// <param name="aSt"></param>  pointer to an array of CONAPI_DEVICE_INFO_GENERAL structs from CONAGetDeviceInfo,can also use biger struce instances to replace it like CONAPI_DEVICE_INFO_PRODUCT,CONAPI_DEVICE_INFO_PROPERTIES,CONAPI_DEVICE_INFO_ICON. should be add some actions attention here.					
         /// <returns></returns> Connection API error code
         [DllImport("ConnAPI.dll", CallingConvention = CallingConvention.StdCall)]
-        public static extern uint CONAFreeDeviceInfoStructure(uint count, uint aSt);
+        public static extern uint CONAFreeDeviceInfoStructure(uint count, IntPtr aSt);
 
 
         /// <summary>
