@@ -651,12 +651,11 @@ static void next_chunk(void)
 static void agent_command(const unsigned char *d, size_t len)
 {
     const unsigned char *arg = d + 16;
-    size_t n = *(const int32_t *)(d + 12);
+    size_t n = *(const uint32_t *)(d + 12) <= len - 16 ? *(const uint32_t *)(d + 12) : len - 16;
     int32_t a0 = n >= 4 ? *(const int32_t *)arg : 0, code = 0;
     int data = 1;
     char *dir = NULL;
     BUF out = { 0 };
-    if (16 + n > len) n = len > 16 ? len - 16 : 0;
     free(g_pending.p);
     memset(&g_pending, 0, sizeof g_pending);
     g_sent = 0;
