@@ -1368,7 +1368,7 @@ namespace AndoridSyncGuide
                 else
                 {
                     //安装成功
-                    this.lblDownloadComponent.Text = LanguageManager.GetInstance().GetString("iPhoneSyncGuide.Label.InstallSucceed ", "组件安装成功，请单击“下一步”继续");
+                    this.lblDownloadComponent.Text = LanguageManager.GetInstance().GetString("iPhoneSyncGuide.Label.InstallSucceed", "组件安装成功，请单击“下一步”继续");
                     this.pgbDownload.Value = this.pgbDownload.MaxValue;
                     this.btnNext.Enabled = true;
                 }

@@ -29,12 +29,12 @@ namespace AndoridSyncGuide
         public static string downloadFolderString = DownLoadManage.downLoadCfgdbdir + "AndroidDriver";
 
         /// <summary>
-        /// True when an Android device is attached and its driver is installed.
+        /// True when the Android USB driver is installed: its service is registered, as DriverHelper
+        /// reads a device's driver. A phone need not be attached.
         /// </summary>
         public static bool ComponentOK()
         {
-            List<DriverInfo> list = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));
-            return list != null && list.Count > 0 && list.TrueForAll(d => d.CurrentDevice.IsInstallDriver);
+            return RegistryHelper.IsRegeditExit(@"SYSTEM\CurrentControlSet\Services", "androidusb");
         }
 
         /// <summary>
