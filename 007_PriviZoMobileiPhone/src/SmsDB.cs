@@ -1012,7 +1012,7 @@ namespace PriviZo.Mobile.iPhone
         /// <returns>SmsData对象集合</returns>
         public DataTable GetIncomingBox()
         {
-            string sql = "select ROWID,address,date,text,flags from [message] where flags = 3";
+            string sql = "select ROWID,address,date,text,flags from [message] where flags <> 3";
             return GetMessagesBySQL(sql);
         }
         /// <summary>
@@ -1021,8 +1021,8 @@ namespace PriviZo.Mobile.iPhone
         /// <returns>SmsData对象集合</returns>
         public DataTable GetOutcomingBox()
         {
-            // Every message whose flags is not 3 is listed here.
-            string sql = "select ROWID,address,date,text,flags from [message] where flags <> 3";
+            // flags 3 marks a sent message (2 a received one).
+            string sql = "select ROWID,address,date,text,flags from [message] where flags = 3";
             return GetMessagesBySQL(sql);
         }
         /// <summary>

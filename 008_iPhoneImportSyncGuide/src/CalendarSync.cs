@@ -42,7 +42,7 @@ namespace iPhoneImportSyncGuide
         /// The phone must not be null here, since VersionNumber is read before any null check;
         /// Import checks for null only afterwards.
         /// </summary>
-        internal CalendarSync(iPhoneInterface iphone, string tmpFolder)
+        public CalendarSync(iPhoneInterface iphone, string tmpFolder)
         {
             this.iphone = iphone;
             this.tmpFolder = tmpFolder;

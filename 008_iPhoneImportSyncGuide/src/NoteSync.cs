@@ -24,7 +24,7 @@ namespace iPhoneImportSyncGuide
 
         string tmpFolder = string.Empty;
 
-        internal NoteSync(iPhoneInterface iphone, string tmpFolder)
+        public NoteSync(iPhoneInterface iphone, string tmpFolder)
         {
             this.iphone = iphone;
 

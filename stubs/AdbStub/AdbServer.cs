@@ -185,20 +185,30 @@ namespace AdbStub
                     // The argument is "<path>,<mode>"; DATA chunks follow, then DONE with the modification time.
                     string path = LocalPath(argument.Substring(0, argument.LastIndexOf(',')));
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
-                    using (FileStream file = new FileStream(path, FileMode.Create))
+                    try
                     {
-                        while (true)
+                        using (FileStream file = new FileStream(path, FileMode.Create))
                         {
-                            byte[] chunk = ReadExactly(stream, 8);
-                            int value = BitConverter.ToInt32(chunk, 4);
-                            if (Encoding.ASCII.GetString(chunk, 0, 4) == "DONE")
+                            while (true)
                             {
-                                file.Close();
-                                File.SetLastWriteTimeUtc(path, new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds((uint)value));
-                                break;
+                                byte[] chunk = ReadExactly(stream, 8) ?? throw new EndOfStreamException();
+                                int value = BitConverter.ToInt32(chunk, 4);
+                                if (Encoding.ASCII.GetString(chunk, 0, 4) == "DONE")
+                                {
+                                    file.Close();
+                                    File.SetLastWriteTimeUtc(path, new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds((uint)value));
+                                    break;
+                                }
+                                file.Write(ReadExactly(stream, value) ?? throw new EndOfStreamException(), 0, value);
                             }
-                            file.Write(ReadExactly(stream, value), 0, value);
                         }
+                    }
+                    catch (IOException)
+                    {
+                        // The client broke off the push, as a real adb server sees it: end this connection
+                        // only, without the partial file.
+                        File.Delete(path);
+                        return;
                     }
                     Write(stream, "OKAY");
                     Write(stream, 0);

@@ -46,8 +46,8 @@ namespace PriviZo.Mobile.iPhone.Tests
             Assert.Equal("2024/05/02 09:00", newest["Date"]);
             Assert.Equal(2, sms.GetMessages("13800001111").Rows.Count);
             Assert.Single(sms.GetMessages("13800001111", "me").Rows);
-            Assert.Single(sms.GetIncomingBox().Rows);
-            Assert.Equal(2, sms.GetOutcomingBox().Rows.Count);
+            Assert.Equal(2, sms.GetIncomingBox().Rows.Count);
+            Assert.Single(sms.GetOutcomingBox().Rows);
             Assert.Single(sms.GetLikeText("it's").Rows);
             Assert.Equal(2, sms.GetMsgByName("Ann", AddressBookDB.GetInstance(Phone.Device)).Rows.Count);
 
