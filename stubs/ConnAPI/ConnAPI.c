@@ -6,7 +6,10 @@
  * <folder>/c/Data/x. The phone counts as connected while that folder exists; a watcher thread
  * reports arrival and removal through the registered device notify table.
  * The agent runs once its package (a .sis/.sisx named zenraLor*) is installed, which writes
- * c/Data/ZenraLor/ZenraLor.ini. It keeps what Add commands send as records under <folder>/.agent.
+ * c/Data/ZenraLor/ZenraLor.ini. It keeps what Add commands send as records under <folder>/.agent
+ * (calllog/, contacts/, calendar/, sim/, sms/<folder id>/; one file per record, named by its id). It reads
+ * into a record only where a command needs it: a calendar record starts with its subject and start strings,
+ * a contact's other details are pairs of int32 field id and string.
  * Only the functions the library's jobs call are here. Strings are UTF-16 (uint16_t).
  */
 #include <dirent.h>
@@ -216,21 +219,32 @@ static FILETIME filetime(const char *path)
 }
 
 /* ---- DM: the one phone ---- */
+/* reports arrival (arg not NULL) or removal through the notify table */
+static void *report(void *arg)
+{
+    u16 *sn = wide(SN);
+    DEVICE_NOTIFY *notify = g_notify;
+    if (notify && arg) notify->added(sn, 1);
+    else if (notify) notify->removed(sn, 2);
+    free(sn);
+    return NULL;
+}
+
 static void *watch(void *arg)
 {
     int was = 0;
-    u16 *sn = wide(SN);
+    pthread_t t;
     (void)arg;
     while (g_notify) {
         int now = present();
         if (now != was) {
             was = now;
-            if (now) g_notify->added(sn, 1);
-            else g_notify->removed(sn, 2);
+            /* each report runs on a thread of its own that then ends, so no long-lived thread of the
+               stand-in stays attached to the runtime (Mono waits for such threads at exit) */
+            if (pthread_create(&t, NULL, report, now ? &was : NULL) == 0) pthread_join(t, NULL);
         }
         usleep(100000);
     }
-    free(sn);
     return NULL;
 }
 
@@ -554,17 +568,50 @@ static int32_t call_type(const unsigned char *r, size_t len)
     return at + 4 <= len ? *(const int32_t *)(r + at) : -1;
 }
 
-/* records, each as int32 id (when with_id) and what was stored; a non-zero filter keeps call-log
-   records of that type */
-static void store_list(const char *dir, BUF *out, int32_t filter, int with_id)
+/* the i-th string of a record (int32 count, then UTF-16 units), or NULL */
+static const u16 *field(const unsigned char *r, size_t len, int i, uint32_t *count)
+{
+    for (size_t at = 0; at + 4 <= len && (*count = *(const uint32_t *)(r + at)) <= (len - at - 4) / 2; i--) {
+        if (!i) return (const u16 *)(r + at + 4);
+        at += 4 + 2 * (size_t)*count;
+    }
+    return NULL;
+}
+
+/* a call-log record of the request's type, or any when that is 0 */
+static int call_of_type(const unsigned char *r, size_t len, const unsigned char *arg, size_t n)
+{
+    return n < 4 || !*(const int32_t *)arg || call_type(r, len) == *(const int32_t *)arg;
+}
+
+/* compares s with a bound over the bound's length, as strncmp does */
+static int prefix_cmp(const u16 *s, uint32_t n, const u16 *bound, uint32_t m)
+{
+    for (uint32_t i = 0; i < m; i++) {
+        if (i == n || s[i] != bound[i]) return i == n || s[i] < bound[i] ? -1 : 1;
+    }
+    return 0;
+}
+
+/* a calendar record (subject, then start) whose start lies between the request's two dates */
+static int in_days(const unsigned char *r, size_t len, const unsigned char *arg, size_t n)
+{
+    uint32_t sn, fn, tn;
+    const u16 *start = field(r, len, 1, &sn), *from = field(arg, n, 0, &fn), *to = field(arg, n, 1, &tn);
+    return start && from && to && prefix_cmp(start, sn, from, fn) >= 0 && prefix_cmp(start, sn, to, tn) <= 0;
+}
+
+/* records, each as int32 id (when with_id) and what was stored, that keep (when given) keeps for the request */
+static void store_list(const char *dir, BUF *out, int (*keep)(const unsigned char *, size_t, const unsigned char *, size_t),
+                       const unsigned char *arg, size_t n, int with_id)
 {
     int32_t *all;
-    int n = ids(dir, &all);
-    for (int i = 0; i < n; i++) {
+    int count = ids(dir, &all);
+    for (int i = 0; i < count; i++) {
         size_t len;
         char *p = record(dir, all[i]);
         unsigned char *r = read_file(p, &len);
-        if (r && (!filter || call_type(r, len) == filter)) {
+        if (r && (!keep || keep(r, len, arg, n))) {
             if (with_id) put32(out, all[i]);
             put(out, r, len);
         }
@@ -591,6 +638,24 @@ static int32_t store_edit(const char *dir, const unsigned char *data, size_t len
     char *p = record(dir, *(const int32_t *)data);
     int32_t rc = exists(p) && write_file(p, data + 4, len - 4) ? 0 : -1;
     free(p);
+    return rc;
+}
+
+/* a contact's other detail: its record read as pairs of int32 field id (the pimpr) and string; the get
+   (out given) hands out the field's string, the set replaces or adds the field */
+static int32_t contact_detail(const unsigned char *arg, size_t n, BUF *out)
+{
+    size_t len = 0, at = 0, next;
+    char *dir = store("contacts"), *p = record(dir, n >= 8 ? *(const int32_t *)arg : 0);
+    unsigned char *r = n >= 8 ? read_file(p, &len) : NULL;
+    int32_t rc = -1;
+    BUF rec = { 0 };
+    for (; r && at + 8 <= len && (next = at + 8 + 2 * (size_t)*(const uint32_t *)(r + at + 4)) <= len; at = next) {
+        if (*(const int32_t *)(r + at) != ((const int32_t *)arg)[1]) put(&rec, r + at, next - at);
+        else if (out) { put(out, r + at + 4, next - at - 4); rc = 0; }
+    }
+    if (r && !out && n >= 12) rc = (put(&rec, arg + 4, n - 4), write_file(p, rec.p, rec.n)) ? 0 : -1;
+    free(rec.p); free(r); free(p); free(dir);
     return rc;
 }
 
@@ -663,26 +728,29 @@ static void agent_command(const unsigned char *d, size_t len)
     g_seq = 0;
     g_command = *(const uint32_t *)(d + 8) >> 2;
     switch (g_command) {
-    case 1: store_list(dir = store("calllog"), &out, a0, 1); break;
+    case 1: store_list(dir = store("calllog"), &out, call_of_type, arg, n, 1); break;
     case 2: data = 0; code = store_delete(dir = store("calllog"), arg, n); break;
     case 3: data = 0; code = store_add(dir = store("calllog"), arg, n); break;
     case 4: for (int i = 0; i < 5; i++) { put32(&out, i + 1); put_wstr(&out, SMS_FOLDERS[i]); } break;
-    case 5: if ((dir = sms_store(a0))) store_list(dir, &out, 0, 1); else { data = 0; code = -1; } break;
+    case 5: if ((dir = sms_store(a0))) store_list(dir, &out, NULL, NULL, 0, 1); else { data = 0; code = -1; } break;
     case 6: data = 0; code = (dir = sms_store(a0)) && n >= 8 ? store_delete(dir, arg + 4, 4) : -1; break;
     case 8: data = 0; put(&out, arg, n); put32(&out, 4); code = store_add(dir = sms_store(4), out.p, out.n); break;
     case 10: data = 0; code = sms_flags(arg, n); break;
     case 151: data = 0; code = (dir = sms_store(a0)) ? store_add(dir, arg + 4, n - 4) : -1; break;
-    case 11: case 16: store_list(dir = store("contacts"), &out, 0, 1); break;
+    case 11: case 16: store_list(dir = store("contacts"), &out, NULL, NULL, 0, 1); break;
     case 12: if ((code = store_get(dir = store("contacts"), a0, &out))) data = 0; break;
     case 13: data = 0; code = store_delete(dir = store("contacts"), arg, n); break;
     case 14: data = 0; code = store_edit(dir = store("contacts"), arg, n); break;
     case 15: data = 0; code = store_add(dir = store("contacts"), arg, n); break;
-    case 40: case 180: store_list(dir = store("calendar"), &out, 0, 1); break; /* records are opaque: no day filter */
+    case 130: if ((code = contact_detail(arg, n, &out))) data = 0; break;
+    case 131: data = 0; code = contact_detail(arg, n, NULL); break;
+    case 40: store_list(dir = store("calendar"), &out, NULL, NULL, 0, 1); break;
+    case 180: store_list(dir = store("calendar"), &out, in_days, arg, n, 1); break;
     case 41: data = 0; code = store_edit(dir = store("calendar"), arg, n); break;
     case 42: data = 0; code = store_add(dir = store("calendar"), arg, n); break;
     case 43: if ((code = store_get(dir = store("calendar"), a0, &out))) data = 0; break;
     case 44: data = 0; code = store_delete(dir = store("calendar"), arg, n); break;
-    case 170: store_list(dir = store("sim"), &out, 0, 1); break;
+    case 170: store_list(dir = store("sim"), &out, NULL, NULL, 0, 1); break;
     case 171: data = 0; code = store_add(dir = store("sim"), arg, n); break;
     case 172: data = 0; code = store_delete(dir = store("sim"), arg, n); break;
     default: data = 0; code = -1; break;
@@ -719,7 +787,7 @@ static void agent_old_command(const unsigned char *d, size_t len)
     if (command == 0x3d && *id && !strchr(id, '/')) unlink(p);
     BUF b = { 0 };
     put_netstr(&b, "NDPS"); put32(&b, session); put32(&b, command); put32(&b, 0); put32(&b, 0);
-    if (command == 0x3c) store_list(apps, &b, 0, 0);
+    if (command == 0x3c) store_list(apps, &b, NULL, NULL, 0, 0);
     free(p);
     free(apps);
     apps = agent_dir();

@@ -56,8 +56,11 @@ namespace Tests.Symbian60
             Assert.Equal(Id(id, Fields("Dentist", "2010-05-03 09:00")), got);
             Assert.True(s.GetAllCalendar(ref got, null, 0));
             Assert.Equal(Id(id, Fields("Dentist", "2010-05-03 09:00")), got);
+            int june = 0;
+            Assert.True(s.AddCalendar(Fields("Party", "2010-06-01 20:00"), ref june));
             Assert.True(s.GetCalendarByDate("2010-05-03", "2010-05-04", ref got, null, 0));
-            Assert.True(s.DelCalendar(Id(id), ref response, null, 0));
+            Assert.Equal(Id(id, Fields("Dentist", "2010-05-03 09:00")), got);
+            Assert.True(s.DelCalendar(Id(id, Id(june)), ref response, null, 0));
             Assert.Equal(0, response);
             Assert.True(s.GetAllCalendar(ref got, null, 0));
             Assert.Empty(got);
@@ -122,6 +125,22 @@ namespace Tests.Symbian60
             Assert.True(s.SIMDeleteContact(Id(sim), ref response, 0));
             Assert.True(s.SIMReadContact(ref got, ref response, null, 0));
             Assert.Empty(got);
+        }
+
+        [Fact]
+        public void ContactNumberSetAndReadBack()
+        {
+            var s = Phone.Fresh();
+            const int name = (int)ESymbianContactField.EPbkFieldIdFirstName, mobile = (int)ESymbianContactField.EPbkFieldIdPhoneNumberMobile;
+            int id = 0, response = -9;
+            byte[] got = null;
+            Assert.True(s.AddContact(Fields(name, "Ann", mobile, "5550103"), ref id));
+            Assert.True(s.SetContactOtherDetail((uint)id, mobile, "5550199", ref response));
+            Assert.Equal(0, response);
+            Assert.True(s.GetContactOtherDetail((uint)id, mobile, ref got, ref response));
+            Assert.Equal(Fields("5550199"), got);
+            Assert.True(s.GetContact(id, ref got, ref response, null, 0));
+            Assert.Equal(Id(id, Fields(name, "Ann", mobile, "5550199")), got);
         }
 
         [Fact]
