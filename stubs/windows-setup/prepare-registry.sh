@@ -6,7 +6,8 @@
 #                                             key), with the Service value of its installed driver if given
 #   unplug-all                                no device connected (removes every Control key)
 #   service <name> [state]                    a driver service Services\<name>; state 1 stopped, 4 running
-#                                             (without state: created stopped if missing)
+#                                             (without state: created stopped if missing); its name as given
+#                                             is kept in the file "name" there
 #   value <key> <name> <text>                 a string value
 set -e
 : "${MONO_REGISTRY_PATH:?set MONO_REGISTRY_PATH to the registry folder}"
@@ -26,7 +27,8 @@ case $cmd in
     plug) mkdir -p "$(key "$CCS\\Enum\\$1\\$2\\Control")"; [ -z "$3" ] || value "$CCS\\Enum\\$1\\$2" Service "$3" ;;
     unplug-all) rm -rf "$(key "$CCS\\Enum")"/*/*/*/control ;;
     service) dir=$(key "$CCS\\Services\\$1"); mkdir -p "$dir"
-        [ -z "$2" ] && [ -f "$dir/state" ] || echo "${2:-1}" > "$dir/state" ;;
+        [ -z "$2" ] && [ -f "$dir/state" ] || echo "${2:-1}" > "$dir/state"
+        [ -f "$dir/name" ] || printf '%s\n' "$1" > "$dir/name" ;;
     value) value "$@" ;;
     *) echo "usage: see the top of $0" >&2; exit 2 ;;
 esac

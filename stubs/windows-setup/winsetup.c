@@ -6,7 +6,8 @@
  * As on Windows, the service database is the registry key HKLM\SYSTEM\CurrentControlSet\Services, here
  * Mono's file registry under $MONO_REGISTRY_PATH: a service exists while its key folder does, and its
  * state (1 stopped, 4 running) is the number in the file "state" in that folder (prepare-registry.sh
- * and the install scripts beside this file write it too). */
+ * and the install scripts beside this file write it too), and the name it was created with is in the file
+ * "name" there, for the System.ServiceProcess stand-in beside this file. */
 #define _XOPEN_SOURCE 700
 #include <ctype.h>
 #include <ftw.h>
@@ -73,15 +74,22 @@ static int read_state(const char *dir)
     return state;
 }
 
-static int write_state(const char *dir, int state)
+static int write_file(const char *dir, const char *file, const char *text)
 {
     char path[PATH_MAX + 8];
-    snprintf(path, sizeof path, "%s/state", dir);
+    snprintf(path, sizeof path, "%s/%s", dir, file);
     FILE *f = fopen(path, "w");
     if (!f)
         return 0;
-    fprintf(f, "%d\n", state);
+    fprintf(f, "%s\n", text);
     return fclose(f) == 0;
+}
+
+static int write_state(const char *dir, int state)
+{
+    char text[16];
+    snprintf(text, sizeof text, "%d", state);
+    return write_file(dir, "state", text);
 }
 
 static int make_dirs(const char *dir)
@@ -120,7 +128,8 @@ void *CreateService(void *manager, const char *name, const char *display, int ac
                     const char *user, const char *password)
 {
     char dir[PATH_MAX];
-    if (!service_dir(manager, name, dir) || exists(dir) || !make_dirs(dir) || !write_state(dir, 1))
+    if (!service_dir(manager, name, dir) || exists(dir) || !make_dirs(dir) || !write_state(dir, 1) ||
+        !write_file(dir, "name", name))
         return NULL;
     return new_handle(dir);
 }

@@ -118,7 +118,7 @@ public class DriverDetchorTests
     [Fact]
     public void ControlsAWindowsService()
     {
-        string name = "svc" + Guid.NewGuid().ToString("N");
+        string name = "TestSvc" + Guid.NewGuid().ToString("N");
         Assert.Equal(-1, ServiceHelper.GetServiceState(name));
         Assert.False(ServiceHelper.ExistService(name));
 
@@ -133,6 +133,12 @@ public class DriverDetchorTests
         Assert.Equal(0, ServiceHelper.GetServiceState(name));
         Assert.True(ServiceHelper.StartService(name));
         Assert.Equal(1, ServiceHelper.GetServiceState(name));
+
+        ServiceHelper.StopService(name);
+        Assert.Equal(0, ServiceHelper.GetServiceState(name));
+        Assert.True(ServiceHelper.UnInstallService(name));
+        Assert.False(ServiceHelper.ExistService(name));
+        Assert.False(ServiceHelper.UnInstallService(name));
     }
 
     [Fact]
