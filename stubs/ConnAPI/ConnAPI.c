@@ -560,14 +560,6 @@ static int32_t store_add(const char *dir, const void *data, size_t len)
     return id;
 }
 
-/* type of a call-log record: time and name strings come first */
-static int32_t call_type(const unsigned char *r, size_t len)
-{
-    size_t at = 0;
-    for (int i = 0; i < 2 && at + 4 <= len; i++) at += 4 + 2 * (size_t)*(const int32_t *)(r + at);
-    return at + 4 <= len ? *(const int32_t *)(r + at) : -1;
-}
-
 /* the i-th string of a record (int32 count, then UTF-16 units), or NULL */
 static const u16 *field(const unsigned char *r, size_t len, int i, uint32_t *count)
 {
@@ -578,10 +570,13 @@ static const u16 *field(const unsigned char *r, size_t len, int i, uint32_t *cou
     return NULL;
 }
 
-/* a call-log record of the request's type, or any when that is 0 */
+/* a call-log record (time and name strings, then its type) of the request's type, or any when that is 0 */
 static int call_of_type(const unsigned char *r, size_t len, const unsigned char *arg, size_t n)
 {
-    return n < 4 || !*(const int32_t *)arg || call_type(r, len) == *(const int32_t *)arg;
+    uint32_t c;
+    const u16 *name = field(r, len, 1, &c);
+    const unsigned char *type = name ? (const unsigned char *)(name + c) : NULL;
+    return n < 4 || !*(const int32_t *)arg || (type && type + 4 <= r + len && *(const int32_t *)type == *(const int32_t *)arg);
 }
 
 /* compares s with a bound over the bound's length, as strncmp does */
