@@ -141,6 +141,7 @@ namespace AndoridSyncGuide
         protected override void OnEnabledChanged(EventArgs e)
         {
             base.OnEnabledChanged(e);
+            if (!this.Enabled) this.Capture = false;
             this.Invalidate();
         }
 
