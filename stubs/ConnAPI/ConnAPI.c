@@ -69,10 +69,12 @@ typedef struct { char *cur; } FS;
 typedef struct { char *dir; DIR *folders, *files; } FIND;
 typedef struct { unsigned char *p; size_t n, cap; } BUF;
 #define CHECK(handle) if (!(handle)) return ERR_INVALID_HANDLE
+#define CHECK_FS(fs) if (!(fs) || !(fs)->cur) return ERR_INVALID_HANDLE
 
 static char *g_root;
 static DEVICE_NOTIFY *g_notify;
 static FS_CALLBACK g_fscb;
+static FS g_fs[8]; /* file-system handles stay here, so a closed one (cur NULL) is refused, not freed twice */
 static BUF g_pending; /* response data the agent still has to hand out */
 static size_t g_sent;
 static uint16_t g_session, g_seq;
@@ -321,17 +323,22 @@ EXPORT CONAOpenFS(const u16 *sn, uint32_t *media, FS **fs, uint32_t *device)
 {
     char *s = narrow(sn);
     int mine = present() && strcmp(s, SN) == 0;
+    FS *h = g_fs;
     (void)media; (void)device;
     free(s);
     if (!mine) return ERR_NO_DEVICE;
-    *fs = malloc(sizeof(FS));
-    (*fs)->cur = strdup(g_root);
+    while (h->cur)
+        if (++h == g_fs + 8) return ERR_FAILED;
+    h->cur = strdup(g_root);
+    *fs = h;
     return OK;
 }
 
 EXPORT CONACloseFS(FS *fs)
 {
-    if (fs) { free(fs->cur); free(fs); }
+    CHECK_FS(fs);
+    free(fs->cur);
+    fs->cur = NULL;
     return OK;
 }
 
@@ -344,7 +351,7 @@ EXPORT CONARegisterFSNotifyCallback(FS *fs, uint32_t state, FS_CALLBACK cb)
 
 EXPORT CONASetCurrentFolder(FS *fs, const u16 *path)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     char *p = resolve(fs, path);
     if (!is_dir(p)) { free(p); return ERR_NOT_FOUND; }
     free(fs->cur);
@@ -354,7 +361,7 @@ EXPORT CONASetCurrentFolder(FS *fs, const u16 *path)
 
 EXPORT CONAFindBegin(FS *fs, uint32_t options, FIND **find, const u16 *path)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     char *p = resolve(fs, path);
     (void)options;
     if (!is_dir(p)) { free(p); return ERR_NOT_FOUND; }
@@ -441,7 +448,7 @@ static uint32_t in_folder(FS *fs, const u16 *name, const u16 *path, char **full)
 
 EXPORT CONACreateFolder(FS *fs, const u16 *name, const u16 *path)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     char *p;
     in_folder(fs, name, path, &p);
     uint32_t rc = mkdir(p, 0777) == 0 ? OK : errno == EEXIST ? ERR_EXISTS : ERR_NOT_FOUND;
@@ -451,7 +458,7 @@ EXPORT CONACreateFolder(FS *fs, const u16 *name, const u16 *path)
 
 EXPORT CONADeleteFile(FS *fs, const u16 *name, const u16 *path)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     char *p;
     in_folder(fs, name, path, &p);
     uint32_t rc = !is_dir(p) && unlink(p) == 0 ? OK : ERR_NOT_FOUND;
@@ -462,7 +469,7 @@ EXPORT CONADeleteFile(FS *fs, const u16 *name, const u16 *path)
 /* only an empty folder is deleted (the code passes no "with files" option) */
 EXPORT CONADeleteFolder(FS *fs, const u16 *name, uint32_t options, const u16 *path)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     char *p;
     (void)options;
     in_folder(fs, name, path, &p);
@@ -480,7 +487,7 @@ static uint32_t rename_path(char *from, char *to)
 
 EXPORT CONARenameFile(FS *fs, const u16 *name, const u16 *newName, const u16 *path)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     char *from, *to;
     in_folder(fs, name, path, &from);
     in_folder(fs, newName, path, &to);
@@ -489,7 +496,7 @@ EXPORT CONARenameFile(FS *fs, const u16 *name, const u16 *newName, const u16 *pa
 
 EXPORT CONAMoveFolder(FS *fs, uint32_t options, const u16 *source, const u16 *target, void *param)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     (void)options; (void)param;
     if (!source || !target) return ERR_FAILED;
     return rename_path(resolve(fs, source), resolve(fs, target));
@@ -840,7 +847,7 @@ static uint32_t copy_file(const char *from, const char *to, int move)
 
 static uint32_t transfer(FS *fs, uint32_t options, const u16 *name, const u16 *source, const u16 *target, int move)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     char *n = narrow(name), *from, *to, *src, *dst;
     uint32_t direction = options & (DIR_FROM_DEVICE | DIR_TO_DEVICE | DIR_ON_DEVICE);
     if (!present()) { free(n); return ERR_NO_DEVICE; }
@@ -868,7 +875,7 @@ EXPORT CONAMoveFile(FS *fs, uint32_t options, const u16 *name, const u16 *source
 /* ---- applications: a package is registered, and zenraLor* starts the agent ---- */
 EXPORT CONAInstallApplication(FS *fs, uint32_t type, void *app, uint32_t options, const u16 *source, const u16 *target)
 {
-    CHECK(fs);
+    CHECK_FS(fs);
     const u16 *file = type == 2 ? ((u16 **)app)[1] : ((u16 **)app)[0];
     char *dir = narrow(source), *name = narrow(file), *path = join(dir, name), *apps, *dot;
     struct stat st;
