@@ -26,8 +26,9 @@ namespace ExportAgent
                     AndroidExportForm.ShowDialog(ref backupfilepath, strArr[1], PlatForm.WM, option);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }
