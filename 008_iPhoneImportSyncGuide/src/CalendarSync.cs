@@ -72,6 +72,7 @@ namespace iPhoneImportSyncGuide
             {
                 SyncProgressEventArgs argp = new SyncProgressEventArgs(0, 0, "calendar");
                 SyncCompletedEventArgs arge = new SyncCompletedEventArgs("calendar");
+                string tmpcalendardb = null;
                 
                 // Any exception, from deserializing, downloading, merging or uploading, is caught
                 // and passed out through the completion event rather than thrown.
@@ -87,7 +88,7 @@ namespace iPhoneImportSyncGuide
                         {
                             // GetTempFileName creates an empty file, so the download overwrites an
                             // existing path.
-                            string tmpcalendardb = System.IO.Path.GetTempFileName();
+                            tmpcalendardb = System.IO.Path.GetTempFileName();
                             if (this.iphone.DownFromPhone(this.Calendar_DB, tmpcalendardb))
                             {
                                 // The database object is disposed before the upload so its
@@ -141,16 +142,17 @@ namespace iPhoneImportSyncGuide
                                     }
                                 }
                             }
-
-                            // Runs only when the download reports success or fails without
-                            // throwing; an exception skips it and leaves the temp file behind.
-                            File.Delete(tmpcalendardb);
                         }
                     }
                 }
                 catch (Exception err)
                 {
                     arge.LastErr = err;
+                }
+                finally
+                {
+                    if (tmpcalendardb != null)
+                        File.Delete(tmpcalendardb);
                 }
 
                 if (this.SyncCompleted != null)

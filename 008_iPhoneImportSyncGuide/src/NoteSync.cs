@@ -47,6 +47,7 @@ namespace iPhoneImportSyncGuide
             {
                 SyncProgressEventArgs argp = new SyncProgressEventArgs(0, 0, "note");
                 SyncCompletedEventArgs endarg = new SyncCompletedEventArgs("note");
+                string tmpnotedb = null;
                 try
                 {
                     string notedat = tmpFolder + @"\note.dat";
@@ -68,7 +69,7 @@ namespace iPhoneImportSyncGuide
                                 this.SyncProgress(this, argp);
                             }
 
-                            string tmpnotedb = System.IO.Path.GetTempFileName();
+                            tmpnotedb = System.IO.Path.GetTempFileName();
                             if (this.iphone.DownFromPhone(this.Note_DB, tmpnotedb))
                             {
                                 using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + tmpnotedb + ";Version=3"))
@@ -195,8 +196,6 @@ namespace iPhoneImportSyncGuide
                                     if (bResult)
                                         this.iphone.SetAttribute(this.Note_DB, "755", out ret);
                                 }
-                                
-                                File.Delete(tmpnotedb);
                             }
                             
                         }
@@ -205,6 +204,11 @@ namespace iPhoneImportSyncGuide
                 catch (Exception err)
                 {
                     endarg.LastErr = err;
+                }
+                finally
+                {
+                    if (tmpnotedb != null)
+                        File.Delete(tmpnotedb);
                 }
 
                 if (this.SyncCompleted != null)
