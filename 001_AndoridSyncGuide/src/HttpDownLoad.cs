@@ -74,7 +74,7 @@ namespace AndoridSyncGuide
                         copySize = startPos;
 
                         //Range 用于定义响应实体的哪一部分包含在返回的 Web 响应中。如果 Web 请求中包含一个范围，HttpWebResponse 包含请求资源的一个范围。如果您请求资源的范围超出范围，则会引发 WebException
-                        webRequest.AddRange((int)startPos);
+                        webRequest.AddRange(startPos);
                     }
 
                     fileName = Path.GetFileName(file);
@@ -257,6 +257,13 @@ namespace AndoridSyncGuide
                     callback(downArgs);
                     System.Windows.Forms.Application.DoEvents();
                 }
+                if (taskCfg != null)
+                {
+                    taskCfg.DownloadSize = copySize;
+                    taskCfg.DownDate = DateTime.Now;
+                    taskCfg.DownState = DownloadStates.Failed.ToString();
+                    DownLoadManage.GetInstance().InsertMazInfo(taskCfg);
+                }
             }
             catch (Exception)
             {
@@ -288,6 +295,10 @@ namespace AndoridSyncGuide
                 if (srm != null)
                 {
                     srm.Close();
+                }
+                if (stm != null)
+                {
+                    stm.Close();
                 }
             }
 

@@ -610,7 +610,10 @@ namespace AndoridSyncGuide
                             personNameMem += ",Starred";
                             personContMem += "," + Convert.ToInt32(this.IsStarred) + "";
                             /*同时应该修改groupmembership表*/
-                            this.BuildStaredInsertSql(sqlList);
+                            if (this.IsStarred)
+                            {
+                                this.BuildStaredInsertSql(sqlList);
+                            }
                             break;
                         default:
                             break;
@@ -1168,16 +1171,6 @@ namespace AndoridSyncGuide
                         nameStr += ",number_key";
                         contStr += ",'" + phone.NumberKey + "'";
                         break;
-                    case "Isprimary":
-                        nameStr += ",isprimary";
-                        int isprimary = Convert.ToInt32(phone.Isprimary);
-                        contStr += ",'" + isprimary + "'";
-                        break;
-                    case "PhoneType":
-                        nameStr += ",type";
-                        int type = Convert.ToInt32((int)phone.PhoneType);
-                        contStr += ",'" + type + "'";
-                        break;
                     case "Label":
                         if (String.IsNullOrEmpty(phone.Number))
                         { 
@@ -1236,6 +1229,7 @@ namespace AndoridSyncGuide
         public void RestState()
         {
             this.State = State.Unchanged;
+            this.editMemberList.Clear();
             this.Phones.RestState();
             this.OtherContMeths.RestState();
             this.OrgInfos.RestState();

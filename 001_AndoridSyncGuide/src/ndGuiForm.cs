@@ -254,6 +254,7 @@ namespace AndoridSyncGuide
             this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.ndGuiForm_MouseUp);
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ndGuiForm_MouseMove);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ndGuiForm_MouseDown);
+            this.Resize += new System.EventHandler(this.MainForm_Resize);
             this.ResumeLayout(false);
         }
 

@@ -62,6 +62,7 @@ namespace AndoridSyncGuideTests
             Assert.Equal(4, club["byweek"]);
             Assert.Equal(2, club["bymonthweek"]);
             Assert.Equal(2, club["calendarid"]);
+            Assert.Equal(40000, club["rowid"]);
         }
 
         [Fact]
@@ -128,10 +129,20 @@ namespace AndoridSyncGuideTests
             ev["alert"] = true;
             ev["alertbefore"] = 15;
             ds.Tables["event"].Rows.Add(ev);
+            DataRow swim = ds.Tables["event"].NewRow();
+            swim.ItemArray = ev.ItemArray;
+            swim["rowid"] = 2;
+            swim["title"] = "Swim";
+            swim["start"] = new DateTime(2010, 1, 4, 18, 0, 0);
+            swim["end"] = new DateTime(2010, 1, 4, 19, 0, 0);
+            swim["repeatend"] = new DateTime(2010, 1, 15);
+            swim["repeat"] = (int)RepeatTypes.Every2Weeks;
+            swim["interval"] = 1;
+            ds.Tables["event"].Rows.Add(swim);
             List<string> reported = new List<string>();
             db.ImportCalendarList(ds, delegate(int total, int current, string title) { reported.Add(title); return true; });
 
-            Assert.Equal(new[] { "Yoga" }, reported);
+            Assert.Equal(new[] { "Yoga", "Swim" }, reported);
             using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + Path.Combine(Common.GetPcSuiteTemp(), "calendar.db")))
             {
                 conn.Open();
@@ -145,6 +156,21 @@ namespace AndoridSyncGuideTests
                     Assert.Equal(15, r.GetInt32(3));
                 }
                 Assert.True(Convert.ToInt32(new SQLiteCommand("select count(*) from Instances I join Events E on E._id = I.event_id where E.title = 'Yoga'", conn).ExecuteScalar()) > 0);
+                Assert.Equal(0L, new SQLiteCommand("select hidden from Calendars where name = 'Imported'", conn).ExecuteScalar());
+                // Every other week: Monday and Friday 4 and 8 January, not 11 and 15 January.
+                List<long> days = new List<long>();
+                using (SQLiteDataReader r = new SQLiteCommand("select I.startDay from Instances I join Events E on E._id = I.event_id where E.title = 'Swim' order by 1", conn).ExecuteReader())
+                {
+                    while (r.Read()) days.Add(r.GetInt64(0));
+                }
+                Assert.Equal(new long[] { 2455201, 2455205 }, days);
+            }
+            // A second import finds the calendar again instead of adding one more.
+            db.ImportCalendarList(ds, delegate { return true; });
+            using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + Path.Combine(Common.GetPcSuiteTemp(), "calendar.db")))
+            {
+                conn.Open();
+                Assert.Equal(1L, new SQLiteCommand("select count(*) from Calendars where name = 'Imported'", conn).ExecuteScalar());
             }
         }
     }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Xml;
 using AndoridSyncGuide;
 using PriviZo.quaroVel;
 using Xunit;
@@ -88,10 +90,14 @@ namespace AndoridSyncGuideTests
             liNa.Notes = "It's new";
             liNa.IsStarred = true;
             liNa.Phones[0].PhoneType = PhoneType.HomeTel;
+            liNa.Phones.Add(new PhoneInfo(liNa) { State = State.Added, Number = "66778899", PhoneType = PhoneType.WorkTel });
+            PeopleInfo added = new PeopleInfo { PersonId = 9, Owner = contacts, State = State.Added };
+            added.PersonName = "New";
+            added.IsStarred = false;
 
             using (SQLiteDataAccess access = new SQLiteDataAccess(Path.Combine(Common.GetPcSuiteTemp(), "contacts.db")))
             {
-                foreach (string sql in liNa.GetSqlByState())
+                foreach (string sql in liNa.GetSqlByState().Concat(added.GetSqlByState()))
                 {
                     access.ExecuteNonQuery(sql);
                 }
@@ -99,7 +105,29 @@ namespace AndoridSyncGuideTests
                 Assert.Equal("It's new", person["notes"]);
                 Assert.Equal(1L, person["starred"]);
                 Assert.Equal(1L, access.ExecuteScalar("select type from phones where _id = 5"));
+                Assert.Equal((long)PhoneType.WorkTel, access.ExecuteScalar("select type from phones where number = '66778899'"));
+                Assert.Equal(0L, access.ExecuteScalar("select count(*) from groupmembership where person = 9 and group_id = 2"));
+
+                // Written and reset, a later edit sends only itself: no second starred membership.
+                liNa.RestState();
+                liNa.State = State.Modified;
+                liNa.Notes = "Again";
+                foreach (string sql in liNa.GetSqlByState())
+                {
+                    access.ExecuteNonQuery(sql);
+                }
                 Assert.Equal(1L, access.ExecuteScalar("select count(*) from groupmembership where person = 2 and group_id = 2"));
+            }
+        }
+
+        [Fact]
+        public void SQLiteDataAccessReadsXml()
+        {
+            using (SQLiteDataAccess access = new SQLiteDataAccess(Path.GetTempFileName()))
+            using (XmlReader reader = access.ExecuteXmlReader("select 'tea' as drink"))
+            {
+                Assert.True(reader.ReadToFollowing("drink"));
+                Assert.Equal("tea", reader.ReadElementContentAsString());
             }
         }
     }

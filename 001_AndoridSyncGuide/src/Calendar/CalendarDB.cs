@@ -236,7 +236,7 @@ namespace AndoridSyncGuide.Calendar
                                 dateTimeEnd = dateTimeStart.AddHours(1);
                             }
                         }
-                        calendarEventItem.ID = Convert.ToInt16(dr["_id"]);
+                        calendarEventItem.ID = Convert.ToInt32(dr["_id"]);
                         calendarEventItem.Name = dr["title"] as string;
                         calendarEventItem.Location = dr["eventLocation"] as string;
                         calendarEventItem.Description = dr["description"] as string;
@@ -351,7 +351,7 @@ namespace AndoridSyncGuide.Calendar
                             string title = Convert.ToString(drCalendar["title"]);
                             bool hidden = Convert.ToBoolean(drCalendar["hidden"]);
                             int color = ConvertColor.GetAndroidColor(Convert.ToString(drCalendar["color"]));
-                            calendarId = AddCalendar(title, string.Empty,color , hidden, string.Empty);
+                            calendarId = AddCalendar(title, title,color , hidden, string.Empty);
                         }
                         if (calendarId > 0)
                         {
@@ -368,9 +368,9 @@ namespace AndoridSyncGuide.Calendar
                     catch (Exception)
                     {
 
-                        // Any error on one calendar ends the whole import; the calendars that
-                        // follow are not processed.
-                        return;
+                        // Any error on one calendar ends the whole import and reaches the caller;
+                        // the calendars that follow are not processed.
+                        throw;
                     }
 
                 }
@@ -398,12 +398,15 @@ namespace AndoridSyncGuide.Calendar
                 }
                 finally
                 {
-                    reader.Close();
+                    if (reader != null)
+                    {
+                        reader.Close();
+                    }
                 }
             }
             return calendarId;
         }
-        private int AddCalendar(string name, string dispalyName, int color, bool selected, string timezone)
+        private int AddCalendar(string name, string dispalyName, int color, bool hidden, string timezone)
         {
             int calendarId = -1;
             if (dataAccess != null)
@@ -429,13 +432,17 @@ namespace AndoridSyncGuide.Calendar
                     }
                     dbTran = calendarConn.BeginTransaction();
                     string addCalendarSql = @"insert into [Calendars] (_id,_sync_account, name,displayname,hidden,color,access_level,selected,timezone)" +
-                                               "values(" + calendarId + ",'" + EscapeSql(accountName) + "', '" + EscapeSql(name) + "','" + EscapeSql(dispalyName) + "',1" + "," + color + ",700,1,'" + EscapeSql(timezone) + "')";
+                                               "values(" + calendarId + ",'" + EscapeSql(accountName) + "', '" + EscapeSql(name) + "','" + EscapeSql(dispalyName) + "'," + Convert.ToInt32(hidden) + "," + color + ",700,1,'" + EscapeSql(timezone) + "')";
                     dataAccess.ExecuteNonQuery(addCalendarSql);
                     dbTran.Commit();
                 }
                 catch (Exception)
                 {
-                    dbTran.Rollback();
+                    calendarId = -1;
+                    if (dbTran != null)
+                    {
+                        dbTran.Rollback();
+                    }
 
                 }
                 finally
@@ -469,7 +476,10 @@ namespace AndoridSyncGuide.Calendar
                 }
                 finally
                 {
-                    reader.Close();
+                    if (reader != null)
+                    {
+                        reader.Close();
+                    }
                 }
             }
             return calendarId;
@@ -495,7 +505,10 @@ namespace AndoridSyncGuide.Calendar
                 }
                 finally
                 {
-                    reader.Close();
+                    if (reader != null)
+                    {
+                        reader.Close();
+                    }
                 }
             }
             return retName;
@@ -587,7 +600,10 @@ namespace AndoridSyncGuide.Calendar
                         {
                             eEntity.RepeatObj.Interval = 2;
                         }
-                        eEntity.RepeatObj.Interval = Convert.ToInt32(row["interval"]);
+                        else
+                        {
+                            eEntity.RepeatObj.Interval = Convert.ToInt32(row["interval"]);
+                        }
                     }
                     if (dEndRepeat != DateTime.MinValue)
                     {
@@ -1515,7 +1531,7 @@ namespace AndoridSyncGuide.Calendar
             #endregion
             string insertSql = "Insert Into [Instances](event_id,begin,end,startDay,endDay,startMinute,endMinute) Values({0},{1},{2},{3},{4},{5},{6})";
             // All Instances rows for one event are written in one transaction. Any failure rolls
-            // back the whole set, and the exception is not passed on.
+            // back the whole set, and the exception is passed on.
             DbTransaction trans = this.calendarConn.BeginTransaction();
             try
             {
@@ -1554,6 +1570,7 @@ namespace AndoridSyncGuide.Calendar
                             }
                             break;
                         }
+                    case RepeatTypes.Every2Weeks:
                     case RepeatTypes.EveryWeek:
                         {
                             // A day is written only when its two-letter code appears in StrByDay
@@ -1774,6 +1791,7 @@ namespace AndoridSyncGuide.Calendar
             catch
             {
                 trans.Rollback();
+                throw;
             }
         }
         #endregion

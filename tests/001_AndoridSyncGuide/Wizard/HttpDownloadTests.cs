@@ -89,6 +89,7 @@ public class HttpDownloadTests : IDisposable
             Assert.True(download.Wait(TimeSpan.FromSeconds(30)), "the download never ends");
             Assert.False(download.Result);
             Assert.False(File.Exists(file));
+            Assert.Equal(100, DownLoadManage.GetInstance().GetDownInfo(server.Url("AndroidDriver.zip")).DownloadSize);
         }
     }
 }

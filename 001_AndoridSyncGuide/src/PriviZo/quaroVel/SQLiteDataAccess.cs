@@ -107,7 +107,7 @@ namespace PriviZo.quaroVel
         public override XmlReader ExecuteXmlReader(string commandText, CommandType commandType, params DbParameter[] commandParameters)
         {
             this.PrepareCommand(this.Command, commandType, commandText, commandParameters);
-            XmlReader res = (this.Command as System.Data.SqlClient.SqlCommand).ExecuteXmlReader();
+            XmlReader res = XmlReader.Create(new System.IO.StringReader(this.ExecuteDataset(commandText, commandType, commandParameters).GetXml()));
             return res;
         }
 
