@@ -148,6 +148,8 @@ namespace DriverDetchor
                     int errorCode = StartService(schService, 0, null);//开始服务
                     if (errorCode == 0)//如果开始失败
                     {
+                        CloseServiceHandle(schService);//关闭服务
+                        CloseServiceHandle(schSCManager);//关闭服务管理器数据库
                         return false;
                     }
 
@@ -229,6 +231,8 @@ namespace DriverDetchor
                     int errorCode = StartService(schService, 0, null);//则尝试开始服务
                     if (errorCode == 0)//如果开始服务失败
                     {
+                        CloseServiceHandle(schService);//关闭服务
+                        CloseServiceHandle(schSCManager);//关闭服务管理器数据库
                         return false;
                     }
 
@@ -253,8 +257,8 @@ namespace DriverDetchor
         /// <returns>卸载是否成功 true-成功 false-失败</returns>
         public static bool UnInstallService(string svcName)
         {
-            // The service is stopped and this call waits until it reports Stopped before the
-            // delete is attempted.
+            // The service is stopped and this call waits until it reports Stopped (about 30
+            // seconds at most) before the delete is attempted.
             StopService(svcName);
 
             int GENERIC_WRITE = 0x40000000;
@@ -277,21 +281,25 @@ namespace DriverDetchor
                     }
                     else//如果卸载服务失败
                     {
+                        CloseServiceHandle(schService);//则关闭服务句柄
                         CloseServiceHandle(schSCManager);//则关闭服务管理器数据库
                         return false;
                     }
                 }
                 else
+                {
+                    CloseServiceHandle(schSCManager);//则关闭服务管理器数据库
                     return false;
+                }
             }
             else
                 return false;
         }
 
         /// <summary>
-        /// Matches the name case-sensitively and stops the service only if it is running, then
-        /// polls every 100 ms, re-reading the service list each time, until it reports Stopped. An
-        /// unknown name returns at once.
+        /// Matches the name case-sensitively and stops the service only if it is running or paused,
+        /// then polls every 100 ms, re-reading the service list each time, until it reports Stopped,
+        /// leaves the list, or about 30 seconds pass. An unknown name returns at once.
         /// </summary>
         public static void StopService(string serviceName)
         {
@@ -300,14 +308,16 @@ namespace DriverDetchor
             {
                 if (sc.ServiceName.Equals(serviceName))//指定控制的服务名称
                 {
-                    if (sc.Status == ServiceControllerStatus.Running)
+                    if (sc.Status == ServiceControllerStatus.Running || sc.Status == ServiceControllerStatus.Paused)
                     {
                         sc.Stop();
                     }
 
-                    while (true)
+                    for (int wait = 0; wait < 300; ++wait)
                     {
                         ServiceController[] lts = ServiceController.GetServices();
+                        if (!Array.Exists(lts, lt => lt.ServiceName.Equals(serviceName)))
+                            return;
                         foreach (ServiceController lt in lts)
                         {
                             if (!lt.ServiceName.Equals(serviceName))

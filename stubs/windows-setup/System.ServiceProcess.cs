@@ -16,7 +16,8 @@ namespace System.ServiceProcess
     public enum ServiceControllerStatus
     {
         Stopped = 1,
-        Running = 4
+        Running = 4,
+        Paused = 7
     }
 
     public class ServiceController

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using DriverDetchor;
 using Xunit;
 
@@ -139,6 +141,22 @@ public class DriverDetchorTests
         Assert.True(ServiceHelper.UnInstallService(name));
         Assert.False(ServiceHelper.ExistService(name));
         Assert.False(ServiceHelper.UnInstallService(name));
+    }
+
+    [Fact]
+    public void StopServiceEndsWhenTheServiceIsPausedOrGone()
+    {
+        string name = "TestSvc" + Guid.NewGuid().ToString("N");
+        WinHost.Prepare("service", name, "7");
+        Assert.True(Task.Run(() => ServiceHelper.StopService(name)).Wait(5000));
+        Assert.Equal(0, ServiceHelper.GetServiceState(name));
+
+        // Stop pending, then deleted while StopService waits.
+        WinHost.Prepare("service", name, "3");
+        Task stop = Task.Run(() => ServiceHelper.StopService(name));
+        Thread.Sleep(300);
+        WinHost.RemoveService(name);
+        Assert.True(stop.Wait(5000));
     }
 
     [Fact]
