@@ -337,7 +337,10 @@ namespace DriverDetchor
                 //Find the process in the snapshot list
                 if (item.th32ProcessID == processEntry.th32ParentProcessID)
                 {
-                    return CheckParentPrecessID(ltProcess, item, parentProcessID);
+                    // The child leaves the list passed on, so reused IDs that name each other as
+                    // parent cannot send the walk round for ever.
+                    return CheckParentPrecessID(ltProcess.FindAll(p => p.th32ProcessID != processEntry.th32ProcessID),
+                        item, parentProcessID);
                 }
             }
 
@@ -354,8 +357,16 @@ namespace DriverDetchor
             {
                 if (p.Id == processId)
                 {
-                    if (p.HasExited) break;
-                    p.Kill();
+                    try
+                    {
+                        if (p.HasExited) break;
+                        p.Kill();
+                    }
+                    catch
+                    {
+                        // Another user's or session's process, or one that exited after the
+                        // check, is left alone.
+                    }
                     return;
                 }
             }
