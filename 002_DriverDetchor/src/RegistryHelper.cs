@@ -22,6 +22,7 @@ namespace DriverDetchor
             RegistryKey software = hkml.OpenSubKey(nodeName,false);
             if (software == null) return _exit;
             subkeyNames = software.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
+            software.Close();
             foreach (string keyName in subkeyNames)//遍历整个数组
             {
                 // Names compare case-insensitively, so "WCEUSBSH" matches "wceusbsh".
@@ -50,7 +51,9 @@ namespace DriverDetchor
                 if (software == null)
                     return null;
 
-                return software.GetSubKeyNames();
+                string[] subNodes = software.GetSubKeyNames();
+                software.Close();
+                return subNodes;
             }
             catch
             {
@@ -76,6 +79,7 @@ namespace DriverDetchor
                     return null;
 
                 object keyValueObj = software.GetValue(keyName);
+                software.Close();
                 return keyValueObj;
             }
             catch
