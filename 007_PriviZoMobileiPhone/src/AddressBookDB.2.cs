@@ -273,9 +273,9 @@ namespace PriviZo.Mobile.iPhone
                                 string value = GetValue<string>(objRow["GroupName"], string.Empty);
                                 // The group join repeats the same group name once for every
                                 // multi-value row of that person, so names already present are
-                                // skipped. The check is a substring test: "Work" is not appended
+                                // skipped. Whole names are compared: "Work" is still appended
                                 // if "Coworkers" is already there.
-                                if (value.Length > 0 && current.GroupName.IndexOf(value) < 0)
+                                if (value.Length > 0 && Array.IndexOf(current.GroupName.Split(','), value) < 0)
                                     current.GroupName += (current.GroupName.Length > 0 ? "," : "") + value;
                             }
                             else
@@ -368,7 +368,8 @@ namespace PriviZo.Mobile.iPhone
                             propertyDTO.Label = GetValue<int>(objRow["label"], 0);
                             
                             // A person with no multi-value rows gets a DBNull from the left join.
-                            // Property then defaults to PhoneNumber and UID to -1.
+                            // Property then defaults to PhoneNumber and UID to -1, and the
+                            // property is not added.
                             propertyDTO.Property = (PropertyTypes)GetValue<int>(objRow["Property"], (int)PropertyTypes.PhoneNumber);
                             // Label is a reference into the label table, resolved to its text per
                             // row through the same connection.
@@ -542,7 +543,7 @@ namespace PriviZo.Mobile.iPhone
                                 current.Phote_Src = m_image.GetPhoto(current.ID, PhotoFormats.ORIGINAL,imgConn);
                                 current.Photo_Thumbnail = this.m_image.GetPhoto(current.ID, PhotoFormats.THUMBNAIL, imgConn);
                             }
-                            if (!current.PropertyList.Exists(p => p.UID == propertyDTO.UID))
+                            if (propertyDTO.UID != -1 && !current.PropertyList.Exists(p => p.UID == propertyDTO.UID))
                                 current.PropertyList.Add(propertyDTO);
                         }
 

@@ -722,21 +722,26 @@ namespace PriviZo.Mobile.iPhone
                             }
                             pRow["Name"] = strName;
 
-                            // In a phone search, a contact is added only when its first joined
-                            // phone row contains the key. If that row is skipped, a later joined
-                            // row for the same contact is tested again, so any matching number
-                            // lets the contact through. Contacts with no phone are never listed.
+                            // In a phone search, a contact is added when any of its joined phone
+                            // rows contains the key, so all its rows are tested at its first row.
+                            // Contacts with no phone are never listed.
                             if (searchType == 2 && !string.IsNullOrEmpty(searchKey))
                             {
-                                if (dtPersonRow["value"] == System.DBNull.Value)
-                                    continue;
+                                bool found = false;
+                                foreach (DataRow phoneRow in dtPerson.Select("ROWID = " + rowid))
+                                {
+                                    if (phoneRow["value"] == System.DBNull.Value)
+                                        continue;
 
-                                strPhone = Convert.ToString(dtPersonRow["value"]);
-                                strPhone = Common2.PhoneNumberFormat(strPhone, numfilter);
+                                    strPhone = Convert.ToString(phoneRow["value"]);
+                                    strPhone = Common2.PhoneNumberFormat(strPhone, numfilter);
 
-                                // The match is made against the formatted number, so the key must
-                                // match the format PhoneNumberFormat produces for numfilter.
-                                if (!strPhone.Contains(searchKey))
+                                    // The match is made against the formatted number, so the key must
+                                    // match the format PhoneNumberFormat produces for numfilter.
+                                    if (strPhone.Contains(searchKey))
+                                        found = true;
+                                }
+                                if (!found)
                                     continue;
                             }
 

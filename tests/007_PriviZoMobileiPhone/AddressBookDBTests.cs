@@ -140,6 +140,8 @@ namespace PriviZo.Mobile.iPhone.Tests
             Assert.Equal("13800001111", ann["Mobile"]);
             Assert.Equal("0201234", ann["Home"]);
             Assert.Equal(1, ab.GetPersonWithPhoneNum(-1, 1, "Bo", string.Empty, true, true).Rows.Count);
+            // Found by her home number, Ann still shows her mobile number too.
+            Assert.Equal("13800001111", ab.GetPersonWithPhoneNum(-1, 2, "1234", string.Empty, true, true).Rows.Find(1)["Mobile"]);
             Assert.Equal(0, ab.GetPersonWithPhoneNum(-2, string.Empty, string.Empty, false, true).Rows.Count);
 
             Assert.Equal(2, ab.GetContactCountByGroupId(-1));
