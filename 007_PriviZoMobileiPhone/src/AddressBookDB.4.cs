@@ -104,12 +104,20 @@ namespace PriviZo.Mobile.iPhone
             {
                 bool downloaded = iphone.DownFromPhone(iphone.CommonPath.AddressBook_DB, mstrAddressBookTempDB);
                 // Only a phone without an address book gets a new one; after a failed download
-                // of an existing one, the copy left by an earlier download is opened.
+                // of an existing one, the copy left by an earlier download is opened. Without
+                // such a copy (a first load) false is returned, so Sync cannot upload an empty
+                // file over the phone's.
                 bool create = !downloaded && !iphone.Exists(iphone.CommonPath.AddressBook_DB);
                 if (create)
                     SQLiteConnection.CreateFile(mstrAddressBookTempDB);
+                else if (!downloaded && !System.IO.File.Exists(mstrAddressBookTempDB))
+                    return false;
                 if (!iphone.DownFromPhone(iphone.CommonPath.AddressBookImages_DB, mstrImageTempDB) && !System.IO.File.Exists(mstrImageTempDB))
+                {
+                    if (iphone.Exists(iphone.CommonPath.AddressBookImages_DB))
+                        return false;
                     SQLiteConnection.CreateFile(mstrImageTempDB);
+                }
 
                 this.addressBookConn = SQLiteClass.GetSQLiteConnection("Data Source=" + mstrAddressBookTempDB + ";Version=3");
                 this.imageConn = SQLiteClass.GetSQLiteConnection("Data Source=" + mstrImageTempDB + ";Version=3");

@@ -237,13 +237,15 @@ namespace PriviZo.Mobile.iPhone
                     }
                     catch { }
                 }
-                else
+                else if (File.Exists(mstrSmsTempDB))
                 {
                     //使用当前数据
                     try
                     {
                         // Reached when the download failed but the phone has a database. This
-                        // opens whatever the local temp file currently holds.
+                        // opens the copy an earlier load left in the local temp file. Without
+                        // one (a first load), nothing is opened, so Sync cannot upload an empty
+                        // file over the phone's messages.
                         string connStr = "Data Source=" + mstrSmsTempDB + ";Version=3";
                         smsConn = SQLiteClass.GetSQLiteConnection(connStr);
                         RegFunc();
@@ -840,7 +842,8 @@ namespace PriviZo.Mobile.iPhone
         /// <returns></returns>
         public DataTable GetMsgListAddress(List<string> lstAddress)
         {
-            string sql = " where ";
+            // An empty list leaves " where 0", which selects no message.
+            string sql = " where 0 OR ";
             foreach (string str in lstAddress)
                 sql += string.Format(" address like '%{0}' OR ", EscapeSql(str));
             if (sql.Length > 3)
@@ -854,7 +857,8 @@ namespace PriviZo.Mobile.iPhone
         /// <returns></returns>
         public DataTable GetMsgListAddress(List<string> lstAddress, string text)
         {
-            string sql = " where ";
+            // An empty list leaves " where 0", which selects no message.
+            string sql = " where 0 OR ";
             foreach (string str in lstAddress)
                 sql += string.Format(" address like '%{0}' and text like '%{1}%' OR ", EscapeSql(str), EscapeSql(text));
             if (sql.Length > 3)
@@ -937,7 +941,8 @@ namespace PriviZo.Mobile.iPhone
 
             string str = "select ROWID,address from [message]";
 
-            string strText = " where ";
+            // Contacts without numbers leave " where 0", which selects no message.
+            string strText = " where 0 or ";
 
             foreach (DataRow row in dt.Rows)
             {

@@ -49,6 +49,9 @@ namespace PriviZo.Mobile.iPhone.Tests
             Assert.Equal(2, sms.GetIncomingBox().Rows.Count);
             Assert.Single(sms.GetOutcomingBox().Rows);
             Assert.Single(sms.GetLikeText("it's").Rows);
+            // No sender chosen: no message.
+            Assert.Empty(sms.GetMsgListAddress(new List<string>()).Rows);
+            Assert.Empty(sms.GetMsgListAddress(new List<string>(), "hi").Rows);
             Assert.Equal(2, sms.GetMsgByName("Ann", AddressBookDB.GetInstance(Phone.Device)).Rows.Count);
 
             // The unread count follows a deleted unread message and an edit.
@@ -86,6 +89,25 @@ namespace PriviZo.Mobile.iPhone.Tests
             sms.RecountSms();
             Assert.True(sms.Sync());
             Assert.Equal(1L, Phone_("select sum(unread_count) from msg_group"));
+        }
+
+        [Fact]
+        public void AFailedDownloadWithoutALocalCopyLeavesThePhonesMessages()
+        {
+            SmsDB sms = Load(new List<string>());
+            string local = null;
+            EventHandler<DataTransferEventArgs> upload = (s, e) => local = e.File;
+            sms.DataTransfer += upload;
+            Assert.True(sms.Sync());
+            sms.DataTransfer -= upload;
+            // As on a first load: no local copy yet, and the download fails.
+            File.Delete(local);
+            EventHandler<DataTransferEventArgs> cancel = (s, e) => e.Cancel = true;
+            sms.DataTransfer += cancel;
+            Assert.False(sms.Reload());
+            sms.DataTransfer -= cancel;
+            Assert.False(sms.Sync());
+            Assert.Equal(3L, Phone_("select count(*) from message"));
         }
 
         [Fact]
