@@ -190,6 +190,7 @@ namespace PriviZo.Mobile.iPhone
                 {
                     this.calendarConn.Close();
                     this.calendarConn.Dispose();
+                    this.calendarConn = null;
                 }
 
                 if (iphone.DownFromPhone(iphone.CommonPath.Calendar_DB, mstrCalendarTempDB, new DataTransferDelegate(OnDataTransfer), new DataTransferCompletedDelegate(OnDataTransferCompleted)))
@@ -228,11 +229,12 @@ namespace PriviZo.Mobile.iPhone
                             OnCalendarUpdated(new EventArgs());
                         }
                     }
-                    else
+                    else if (File.Exists(mstrCalendarTempDB))
                     {
                         // The download failed although the device has a file. The local file left
-                        // by an earlier download is opened instead. An error here leaves the
-                        // method returning false.
+                        // by an earlier download is opened instead; without one nothing is opened,
+                        // so Sync cannot upload an empty file over the device's. An error here
+                        // leaves the method returning false.
                         try
                         {
                             this.calendarConn = SQLiteClass.GetSQLiteConnection(strConnectString);
@@ -256,7 +258,8 @@ namespace PriviZo.Mobile.iPhone
         {
             // Despite the name, the device is never checked for changes. With an existing
             // connection, the method only reopens it when closed and returns true. Reload runs
-            // only when no connection was ever made. A failed reopen returns false.
+            // only when there is no connection (none made yet, or the last Reload failed). A
+            // failed reopen returns false.
             if (this.calendarConn != null)
             {
                 if (this.calendarConn.State != ConnectionState.Open)
@@ -296,7 +299,7 @@ namespace PriviZo.Mobile.iPhone
                     btter = PriviZo.Mobile.iPhone.Properties.Resources._2xCalendar;
                 else
                     btter = PriviZo.Mobile.iPhone.Properties.Resources._3xCalendar;
-                using (FileStream fs = new FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write))
+                using (FileStream fs = new FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
                     fs.Write(btter, 0, btter.Length);
                     fs.Flush();
@@ -1035,8 +1038,9 @@ namespace PriviZo.Mobile.iPhone
         /// <summary>
         /// time_difference is in hours and is added before conversion, so a 10:00 start with -8 is
         /// stored as 02:00. A missing start or end is stored as 0. All rows share one transaction.
-        /// Cancelling commits the rows already inserted, and only an exception rolls back.
-        /// InsertEvent's result is not checked, so a failed row does not stop the import.
+        /// Cancelling commits the rows already inserted, and only an exception rolls back; the
+        /// exception then reaches the caller. InsertEvent's result is not checked, so a failed
+        /// row does not stop the import.
         /// </summary>
         public void ImportFromDto(List<CalendarDTO> list,int time_difference)
         {
@@ -1069,6 +1073,7 @@ namespace PriviZo.Mobile.iPhone
                 catch
                 {
                     tran.Rollback();
+                    throw;
                 }
             }
         }

@@ -135,6 +135,24 @@ namespace PriviZo.Mobile.iPhone.Tests
         }
 
         [Fact]
+        public void LoadsAgainAfterAFailedReload()
+        {
+            CalendarDB cal = Load(300);
+            string local = null;
+            EventHandler<DataTransferEventArgs> upload = (s, e) => local = e.File;
+            cal.DataTransfer += upload;
+            Assert.True(cal.Sync());
+            cal.DataTransfer -= upload;
+            // The phone has no calendar and the template cannot be written.
+            File.Delete(Phone.File(Phone.Device.CommonPath.Calendar_DB));
+            File.Delete(local);
+            Directory.CreateDirectory(local);
+            Assert.False(cal.Reload());
+            Directory.Delete(local);
+            Assert.True(cal.ReLoadIfNessary());
+        }
+
+        [Fact]
         public void RestoresFromABackup()
         {
             CalendarDB cal = Load(200);
