@@ -196,8 +196,7 @@ namespace SymbianDevice
         [MarshalAs(UnmanagedType.LPWStr)]
         public string pstrUID;				///< Optional UID, used for Symbian only
         public UInt32 dwOptions;						///< Options see Symbian(CONAPI_APPLICATION_OPTIONS) Options defined for using with this structure
-        [MarshalAs(UnmanagedType.LPWStr)]
-        public string  pstrValue;				///< This will point to another struct for Java or Symbian
+        public IntPtr  pstrValue;				///< This will point to another struct for Java or Symbian
     }
 
     /// <summary>
@@ -322,8 +321,7 @@ namespace SymbianDevice
         /// </summary>
         public IntPtr pstrTarget;					///< icon path in the phone,ASCII. we need to HEX it...(second byte)
         public UInt32 dwDataLength;					///< size of the icon size, CanstantULL is not marshed yet
-        [MarshalAs(UnmanagedType.LPStr)]
-        public string pData;						///< The actual icon data.
+        public IntPtr pData;						///< The actual icon data.
     }
 
     
