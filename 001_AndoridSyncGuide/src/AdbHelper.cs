@@ -58,10 +58,12 @@ namespace AndoridSyncGuide
 				catch {
 
 					lastError = ErrorCode.NoConnect;
+					socket.Close();
 					return null;
 				}
 			}
 
+			lastError = ErrorCode.Success;
 			SetDevice(socket, serialNumber);
 			return socket;
 		}
@@ -104,6 +106,9 @@ namespace AndoridSyncGuide
 			// 2. set device using transport command
 			Socket socket = CreateSocket(serialNumber);
 			if (lastError != ErrorCode.Success) {
+				if (socket != null) {
+					socket.Close();
+				}
 				return null;
 			}
 
@@ -112,24 +117,34 @@ namespace AndoridSyncGuide
 			byte[] adb = FormAdbRequest(commandString);
 			if (!Write(socket, adb)) {
 				lastError = ErrorCode.WriteError;
+				socket.Close();
 				return null;
 			}
 
 			if (!IsOK(socket)) {
 				lastError = ErrorCode.ReplyError;
+				socket.Close();
 				return null;
 			}
 
+			// The output runs to the end of the stream. Read fills the buffer unless the stream ends
+			// first, so a buffer that ends in a zero byte is the last one.
+			MemoryStream output = new MemoryStream();
 			byte[] buf = new byte[16384];
-			if (!Read(socket, buf)) {
-				lastError = ErrorCode.ReadError;
-				return null;
-			}
+			do {
+				Array.Clear(buf, 0, buf.Length);
+				if (!Read(socket, buf)) {
+					lastError = ErrorCode.ReadError;
+					socket.Close();
+					return null;
+				}
+				output.Write(buf, 0, buf.Length);
+			} while (buf[buf.Length - 1] != 0);
 
 			lastError = ErrorCode.Success;
 			socket.Shutdown(SocketShutdown.Both);
 			socket.Close();
-			return Encoding.UTF8.GetString(buf).TrimEnd('\0');
+			return Encoding.UTF8.GetString(output.ToArray()).TrimEnd('\0');
 		}
 
 		/// <summary>

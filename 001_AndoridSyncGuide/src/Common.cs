@@ -126,11 +126,14 @@ namespace AndoridSyncGuide
 		{
 
 			//加载转换字符库
-			IntPtr ptr = libiconv_open(Common.StringToHeap("UCS-2-INTERNAL", Encoding.Default)
-												, Common.StringToHeap("UTF-8", Encoding.Default));
+			IntPtr toCode = Common.StringToHeap("UCS-2-INTERNAL", Encoding.Default);
+			IntPtr fromCode = Common.StringToHeap("UTF-8", Encoding.Default);
+			IntPtr ptr = libiconv_open(toCode, fromCode);
+			Marshal.FreeCoTaskMem(toCode);
+			Marshal.FreeCoTaskMem(fromCode);
 			FileStream fs = new System.IO.FileStream(
 					file
-					, System.IO.FileMode.Open);
+					, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			int fs_len = (int)fs.Length;
 			int a_len = fs_len * 2;
 			byte[] old_utf8_value = new byte[fs_len];
@@ -393,9 +396,10 @@ namespace AndoridSyncGuide
             try
             {
                 IFormatter formatter = new BinaryFormatter();
-                Stream stream = new FileStream(file, FileMode.Create, FileAccess.Write, FileShare.None);
-                formatter.Serialize(stream, tObj);
-                stream.Close();
+                using (Stream stream = new FileStream(file, FileMode.Create, FileAccess.Write, FileShare.None))
+                {
+                    formatter.Serialize(stream, tObj);
+                }
 
                 return true;
             }
@@ -494,6 +498,7 @@ namespace AndoridSyncGuide
                 {
                     graphics.DrawImage(originalImage, new Rectangle(0, 0, outWidth, outHeight), new Rectangle(0, 0, x, y), GraphicsUnit.Pixel);
                 }
+                graphics.Dispose();
             }
             catch
             {
@@ -600,17 +605,17 @@ namespace AndoridSyncGuide
 
             int x = MaxSize.Width;
             int y = MaxSize.Height;
-            if ((sourceImage.Size != MaxSize) && ((sourceImage.Height > MaxSize.Width) | (sourceImage.Width > MaxSize.Height)))
+            if ((sourceImage.Size != MaxSize) && ((sourceImage.Height > MaxSize.Height) | (sourceImage.Width > MaxSize.Width)))
             {
                 if (sourceImage.Height < sourceImage.Width)
                 {
-                    x = sourceImage.Width / (sourceImage.Height / MaxSize.Width);
+                    x = sourceImage.Width * MaxSize.Height / sourceImage.Height;
                     y = MaxSize.Height;
                 }
                 else
                 {
                     x = MaxSize.Width;
-                    y = sourceImage.Height / (sourceImage.Width / MaxSize.Height);
+                    y = sourceImage.Height * MaxSize.Width / sourceImage.Width;
                 }
 
                 sourceImage = sourceImage.GetThumbnailImage(x, y, null, new IntPtr());
@@ -622,6 +627,7 @@ namespace AndoridSyncGuide
             {
                 if (doNotZoomOut && sourceImage.Width <= MaxSize.Width && sourceImage.Height <= MaxSize.Height)
                 {
+                    image.Dispose();
                     image = sourceImage;
                 }
                 else

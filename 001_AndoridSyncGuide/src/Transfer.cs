@@ -215,7 +215,7 @@ namespace AndoridSyncGuide {
       } catch {
         syncsock.Shutdown(SocketShutdown.Both);
         syncsock.Close();
-        lastError = ErrorCode.CantReadFile;
+        lastError = ErrorCode.CantWriteFile;
         e.Result = AndoridSyncGuide.AndroidDevice.TransferResult.Fail;
         return;
       }
@@ -240,6 +240,7 @@ namespace AndoridSyncGuide {
 
       // The first reply must be DATA or DONE; anything else is a protocol error.
       if (!checkResult(result, ID_DATA) && !checkResult(result, ID_DONE)) {
+        fileStream.Close();
         syncsock.Shutdown(SocketShutdown.Both);
         syncsock.Close();
         lastError = ErrorCode.ReplyError;
@@ -333,6 +334,9 @@ namespace AndoridSyncGuide {
 
       if (AdbHelper.LastError != ErrorCode.Success) {
         lastError = AdbHelper.LastError;
+        if (socket != null) {
+          socket.Close();
+        }
         return null;
       }
 
@@ -344,6 +348,7 @@ namespace AndoridSyncGuide {
         return socket;
       }
 
+      socket.Close();
       lastError = ErrorCode.ReplyError;
       return null;
     }

@@ -62,6 +62,7 @@ namespace AndoridSyncGuideTests
         public void ShellAndTransfer()
         {
             Assert.Equal("hello phone\n", AdbHelper.ExecuteRemoteCommand("echo hello phone", AdbServer.Serial));
+            Assert.Equal(new string('x', 20000), AdbHelper.ExecuteRemoteCommand("head -c 20000 /dev/zero | tr '\\0' x", AdbServer.Serial));
 
             // three 64 KB chunks and a bit
             byte[] data = new byte[200000];

@@ -70,6 +70,7 @@ namespace AndoridSyncGuide.Calendar
     /// <summary>
     /// 周几
     /// </summary>
+    [Serializable]
     public struct Days
     {
         /// <summary>

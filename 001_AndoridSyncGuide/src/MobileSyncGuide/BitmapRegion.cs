@@ -20,6 +20,7 @@ namespace MobileSyncGuide
             GraphicsPath Path = CalculateControlGraphicsPath(control, (Bitmap)bitmap);
 
             control.Region = new Region(Path);
+            Path.Dispose();
             control.Location = ptOriginalLocation;
         }
 
