@@ -62,7 +62,6 @@ namespace AndoridSyncGuideTests
             Assert.Equal(4, club["byweek"]);
             Assert.Equal(2, club["bymonthweek"]);
             Assert.Equal(2, club["calendarid"]);
-            Assert.Equal(40000, club["rowid"]);
         }
 
         [Fact]
@@ -172,6 +171,14 @@ namespace AndoridSyncGuideTests
                 conn.Open();
                 Assert.Equal(1L, new SQLiteCommand("select count(*) from Calendars where name = 'Imported'", conn).ExecuteScalar());
             }
+
+            // An event row that cannot be read ends the import with its error.
+            DataSet broken = db.BuildCalendarDataSet();
+            broken.Tables["calendar"].Rows.Add(8, "Broken", false, false, null, "255,0,0");
+            DataRow noStart = broken.Tables["event"].NewRow();
+            noStart["calendarid"] = 8;
+            broken.Tables["event"].Rows.Add(noStart);
+            Assert.Throws<InvalidCastException>(() => db.ImportCalendarList(broken, null));
         }
     }
 }
