@@ -65,6 +65,10 @@ namespace AndoridSyncGuide
 
 			lastError = ErrorCode.Success;
 			SetDevice(socket, serialNumber);
+			if (lastError != ErrorCode.Success) {
+				socket.Close();
+				return null;
+			}
 			return socket;
 		}
 
@@ -106,9 +110,6 @@ namespace AndoridSyncGuide
 			// 2. set device using transport command
 			Socket socket = CreateSocket(serialNumber);
 			if (lastError != ErrorCode.Success) {
-				if (socket != null) {
-					socket.Close();
-				}
 				return null;
 			}
 
@@ -127,24 +128,21 @@ namespace AndoridSyncGuide
 				return null;
 			}
 
-			// The output runs to the end of the stream. Read fills the buffer unless the stream ends
-			// first, so a buffer that ends in a zero byte is the last one.
+			// The output runs to the end of the stream.
 			MemoryStream output = new MemoryStream();
-			byte[] buf = new byte[16384];
-			do {
-				Array.Clear(buf, 0, buf.Length);
-				if (!Read(socket, buf)) {
-					lastError = ErrorCode.ReadError;
-					socket.Close();
-					return null;
-				}
-				output.Write(buf, 0, buf.Length);
-			} while (buf[buf.Length - 1] != 0);
+			try {
+				new NetworkStream(socket).CopyTo(output);
+			}
+			catch {
+				lastError = ErrorCode.ReadError;
+				socket.Close();
+				return null;
+			}
 
 			lastError = ErrorCode.Success;
 			socket.Shutdown(SocketShutdown.Both);
 			socket.Close();
-			return Encoding.UTF8.GetString(output.ToArray()).TrimEnd('\0');
+			return Encoding.UTF8.GetString(output.ToArray());
 		}
 
 		/// <summary>

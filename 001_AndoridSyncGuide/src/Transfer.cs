@@ -334,9 +334,6 @@ namespace AndoridSyncGuide {
 
       if (AdbHelper.LastError != ErrorCode.Success) {
         lastError = AdbHelper.LastError;
-        if (socket != null) {
-          socket.Close();
-        }
         return null;
       }
 

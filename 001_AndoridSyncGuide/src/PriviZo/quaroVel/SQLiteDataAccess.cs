@@ -106,7 +106,6 @@ namespace PriviZo.quaroVel
 
         public override XmlReader ExecuteXmlReader(string commandText, CommandType commandType, params DbParameter[] commandParameters)
         {
-            this.PrepareCommand(this.Command, commandType, commandText, commandParameters);
             XmlReader res = XmlReader.Create(new System.IO.StringReader(this.ExecuteDataset(commandText, commandType, commandParameters).GetXml()));
             return res;
         }
