@@ -27,4 +27,4 @@ else
 fi
 mono "$root/stubs/AdbStub/$bin/AdbStub.exe" "$try/phone" >"$try/adb.log" 2>&1 & pids="$pids $!"
 sleep 2
-mono "$root/005_ExportAgent/$bin/ExportAgent.exe" "$1|$2"
+mono "$root/ExportAgent/$bin/ExportAgent.exe" "$1|$2"

@@ -1,5 +1,5 @@
 /*
- * Stand-in for ConnAPI.dll, the PC connectivity library that 009_SymbianDevice P/Invokes to reach a
+ * Stand-in for ConnAPI.dll, the PC connectivity library that SymbianDevice P/Invokes to reach a
  * Nokia (Symbian) phone, and for the phone's on-device agent (ZenraLor) that answers the
  * Request.nd / Response.nd exchange. It serves one phone whose disk is a local folder, named by the
  * environment variable CONNAPI_PHONE when CONAInitialize runs: the phone path \\c:\Data\x is

@@ -1,4 +1,4 @@
-// Stand-in for iPhoneInterface, the iPhone device API that 007 and 008 reach the phone through
+// Stand-in for iPhoneInterface, the iPhone device API that PriviZo.Mobile.iPhone and iPhoneImportSyncGuide reach the phone through
 // (not in this repository; the real one needs a device). It serves the phone's file tree from a
 // local folder: the device path /a/b is the file <Root>/a/b. Root and VersionNumber (firmware as
 // an integer, e.g. 113, 200, 300) are set through the constructor; the parameterless one reads

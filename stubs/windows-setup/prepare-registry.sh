@@ -1,5 +1,5 @@
 #!/bin/sh
-# Stand-in helper for the Windows device and driver host of 002_DriverDetchor: writes the registry keys it
+# Stand-in helper for the Windows device and driver host of DriverDetchor: writes the registry keys it
 # reads into Mono's file registry under $MONO_REGISTRY_PATH (a folder; the program runs with the same variable),
 # for a manual try, for the tests and for the install scripts beside it. Keys are given as under HKLM.
 #   plug <hardware id> <instance> [service]  a connected device Enum\<hardware id>\<instance> (with its Control

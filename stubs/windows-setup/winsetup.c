@@ -1,4 +1,4 @@
-/* Stand-in for the Windows DLLs that 002_DriverDetchor calls and Mono lacks (mapped by dllmap in
+/* Stand-in for the Windows DLLs that DriverDetchor calls and Mono lacks (mapped by dllmap in
  * DriverDetchor.dll.config):
  * - advapi32.dll, the service control manager calls of ServiceHelper: OpenSCManager, OpenService,
  *   CreateService, StartService, QueryServiceStatus, DeleteService, CloseServiceHandle;

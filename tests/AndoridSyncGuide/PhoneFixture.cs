@@ -6,7 +6,7 @@ using Xunit;
 namespace AndoridSyncGuideTests
 {
     /// <summary>
-    /// One adb stand-in for the 001 tests, serving a fresh phone folder built from stubs/AdbStub/phone/*.sql;
+    /// One adb stand-in for the AndoridSyncGuide tests, serving a fresh phone folder built from stubs/AdbStub/phone/*.sql;
     /// the tests' other folders go beside it and are deleted with it.
     /// </summary>
     public sealed class PhoneFixture : IDisposable

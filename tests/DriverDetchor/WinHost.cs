@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using DriverDetchor;
 
 /// <summary>
-/// Test helper for the Windows device and driver host of 002 (stubs/windows-setup). Mono reads
+/// Test helper for the Windows device and driver host of DriverDetchor (stubs/windows-setup). Mono reads
 /// MONO_REGISTRY_PATH once per process, so touch WinHost before anything reads the registry: it points
 /// the registry at one folder for the test process (unless the variable is set already) and puts the
 /// stand-in scripts on PATH. Keys are written by stubs/windows-setup/prepare-registry.sh.

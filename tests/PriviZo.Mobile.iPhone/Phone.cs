@@ -5,7 +5,7 @@ using System.IO;
 namespace PriviZo.Mobile.iPhone.Tests
 {
     /// <summary>
-    /// The iPhone stand-in shared by the 007 tests. The address book, calendar and SMS databases
+    /// The iPhone stand-in shared by the PriviZo.Mobile.iPhone tests. The address book, calendar and SMS databases
     /// are singletons that keep the first phone object, so each test points that object at a new
     /// phone folder and firmware version, then loads.
     /// </summary>

@@ -14,7 +14,7 @@ namespace iPhoneImportSyncGuide.Tests
     {
         /// <summary>
         /// A phone (stand-in folder) whose calendar is the version's empty template, and a temp
-        /// folder holding calendar.dat as 001's calendar export writes it: calendar "Home" with a
+        /// folder holding calendar.dat as AndoridSyncGuide's calendar export writes it: calendar "Home" with a
         /// weekly event that has one reminder (15 minutes) and no second one.
         /// </summary>
         string calendarDB;
