@@ -1,7 +1,7 @@
 namespace PriviZo.Functions.Books
 {
     /// <summary>
-    /// ä¸è½½è¿ç¨ç¶æ
+    /// 下载过程状态
     /// </summary>
     public enum DownloadStates
     {
