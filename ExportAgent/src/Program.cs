@@ -16,14 +16,14 @@ namespace ExportAgent
                 }
                 // Rejoin with spaces so a path the command line split into several arguments is
                 // whole again before splitting on the bar.
-                String str = String.Join(" ", args);
-                string[] strArr = str.Split('|');
+                String commandLine = String.Join(" ", args);
+                string[] parts = commandLine.Split('|');
                 // Input with no bar, or more than one, does nothing.
-                if (strArr.Length == 2)
+                if (parts.Length == 2)
                 {
-                    string backupfilepath = strArr[0];
+                    string backupfilepath = parts[0];
                     ExportOption option = ExportOption.PIM | ExportOption.ALL;
-                    AndroidExportForm.ShowDialog(ref backupfilepath, strArr[1], PlatForm.WM, option);
+                    AndroidExportForm.ShowDialog(ref backupfilepath, parts[1], PlatForm.WM, option);
                 }
             }
             catch (Exception ex)
