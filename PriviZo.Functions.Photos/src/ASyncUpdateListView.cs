@@ -29,7 +29,7 @@ private const int SB_VERT=0x1;
     }
 
     private const int SB_HORZ = 0;
-    private System.ComponentModel.BackgroundWorker _backgroundWorker1;
+    private System.ComponentModel.BackgroundWorker _backgroundWorker;
     private ListView _listView;
     private bool _isPause;
     private bool _isStart;
