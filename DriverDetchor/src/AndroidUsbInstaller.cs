@@ -15,15 +15,15 @@ namespace DriverDetchor
         /// This default hardware id differs from OmsUsbInstaller's, while the GUID and sections are
         /// identical.
         /// </summary>
-        public static String ANDROID_HARDWORD_ID = "USB\\Vid_0bb4&Pid_0c02&MI_01";
+        public static String ANDROID_HARDWARE_ID = "USB\\Vid_0bb4&Pid_0c02&MI_01";
 
         public AndroidUsbInstaller()
-            : base(ANDROID_DIRVER_CLASS_GUID, ANDROID_HARDWORD_ID)
+            : base(ANDROID_DIRVER_CLASS_GUID, ANDROID_HARDWARE_ID)
         {
         }
 
-        public AndroidUsbInstaller(String driverGuid, String hardwordId)
-            : base(driverGuid, hardwordId)
+        public AndroidUsbInstaller(String driverGuid, String hardwareId)
+            : base(driverGuid, hardwareId)
         {
         }
 
@@ -31,8 +31,8 @@ namespace DriverDetchor
         /// Sets only the current platform's list. On other platforms the lists keep their earlier
         /// values.
         /// </summary>
-        public AndroidUsbInstaller(String driverGuid, String hardwordId, String[] serviceList)
-            : base(driverGuid, hardwordId)
+        public AndroidUsbInstaller(String driverGuid, String hardwareId, String[] serviceList)
+            : base(driverGuid, hardwareId)
         {
             if (this._currentPlatform == SystemPlatform.Platform.X86)
             {

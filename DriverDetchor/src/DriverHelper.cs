@@ -15,7 +15,7 @@ namespace DriverDetchor
         private const string KEY_ENUM = @"SYSTEM\CurrentControlSet\Enum\";
         private const string KEY_SERVICES = @"SYSTEM\CurrentControlSet\Services";
         private const string ANDROID_SERVER_NAME = "androidusb";
-        private const string NOKIA_HARDWORD_ID = @"USB\NOKIA_PROFILE1";
+        private const string NOKIA_HARDWARE_ID = @"USB\NOKIA_PROFILE1";
 
         /// <summary>
         /// 所有手机类型
@@ -30,12 +30,12 @@ namespace DriverDetchor
         /// </summary>
         public static DriverInfo GetAndroidDriverInfo(bool withDevices)
         {
-            return CreateDriverInfo(DriverType.Android, AndroidUsbInstaller.ANDROID_DIRVER_CLASS_GUID, AndroidUsbInstaller.ANDROID_HARDWORD_ID, withDevices);
+            return CreateDriverInfo(DriverType.Android, AndroidUsbInstaller.ANDROID_DIRVER_CLASS_GUID, AndroidUsbInstaller.ANDROID_HARDWARE_ID, withDevices);
         }
 
         public static DriverInfo GetOmsDriverInfo(bool withDevices)
         {
-            return CreateDriverInfo(DriverType.Oms, OmsUsbInstaller.ANDROID_DIRVER_CLASS_GUID, OmsUsbInstaller.ANDROID_HARDWORD_ID, withDevices);
+            return CreateDriverInfo(DriverType.Oms, OmsUsbInstaller.ANDROID_DIRVER_CLASS_GUID, OmsUsbInstaller.ANDROID_HARDWARE_ID, withDevices);
         }
 
         public static DriverInfo GetM8DriverInfo(bool withDevices)
@@ -45,7 +45,7 @@ namespace DriverDetchor
 
         public static DriverInfo GetNokiaDriverInfo(bool withDevices)
         {
-            return CreateDriverInfo(DriverType.Nokia, NokiaUsbInstaller.NOKIA_DIRVER_CLASS_GUID, NOKIA_HARDWORD_ID, withDevices);
+            return CreateDriverInfo(DriverType.Nokia, NokiaUsbInstaller.NOKIA_DIRVER_CLASS_GUID, NOKIA_HARDWARE_ID, withDevices);
         }
 
         private static DriverInfo CreateDriverInfo(DriverType driverType, string driverGuid, string hardwareId, bool withDevices)

@@ -15,12 +15,12 @@ namespace DriverDetchor
             : base(M8_DIRVER_CLASS_GUID, M8_DEVICE_ID)
         { }
 
-        public M8UsbInstaller(string driverGuid, string hardwordId)
-            : base(driverGuid, hardwordId)
+        public M8UsbInstaller(string driverGuid, string hardwareId)
+            : base(driverGuid, hardwareId)
         { }
 
-        public M8UsbInstaller(string driverGuid, string hardwordId,
-            string[] serviceList) : base(driverGuid, hardwordId)
+        public M8UsbInstaller(string driverGuid, string hardwareId,
+            string[] serviceList) : base(driverGuid, hardwareId)
         {
             // Runs after the base constructor has called InitInstaller, so serviceList replaces
             // the default list for the current platform.

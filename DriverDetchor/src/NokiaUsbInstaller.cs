@@ -15,13 +15,13 @@ namespace DriverDetchor
         public static String NMWCD_NOKIA_SERVER_NAME = "nmwcdc";  //nokia nmwcdc服务名
         public static String NMWCD_NOKIA_INF_SECTION = "OtherX.NT";
 
-        public NokiaUsbInstaller(String hardwordId)
-            : base(NOKIA_DIRVER_CLASS_GUID, hardwordId)
+        public NokiaUsbInstaller(String hardwareId)
+            : base(NOKIA_DIRVER_CLASS_GUID, hardwareId)
         {
         }
 
-        public NokiaUsbInstaller(String driverGuid, String hardwordId)
-            : base(driverGuid, hardwordId)
+        public NokiaUsbInstaller(String driverGuid, String hardwareId)
+            : base(driverGuid, hardwareId)
         {
         }
 
@@ -29,8 +29,8 @@ namespace DriverDetchor
         /// Sets the list only for the current platform. On any other platform neither list is
         /// touched.
         /// </summary>
-        public NokiaUsbInstaller(String driverGuid, String hardwordId, String[] serviceList)
-            : base(driverGuid, hardwordId)
+        public NokiaUsbInstaller(String driverGuid, String hardwareId, String[] serviceList)
+            : base(driverGuid, hardwareId)
         {
             if (this._currentPlatform == SystemPlatform.Platform.X86)
             {

@@ -15,15 +15,15 @@ namespace DriverDetchor
         public static String INF_SECTION_HTC64 = "HTCAND64.Dev.NT";
         public static String INF_SECTION_HTCAMD64 = "androidusb.Dev.NT";
         public static String ANDROID_DIRVER_CLASS_GUID = "{F72FE0D4-CBCB-407d-8814-9ED673D0DD6B}";
-        public static String ANDROID_HARDWORD_ID = "USB\\VID_0BB4&PID_0C81";
+        public static String ANDROID_HARDWARE_ID = "USB\\VID_0BB4&PID_0C81";
 
         public OmsUsbInstaller()
-            : base(ANDROID_DIRVER_CLASS_GUID, ANDROID_HARDWORD_ID)
+            : base(ANDROID_DIRVER_CLASS_GUID, ANDROID_HARDWARE_ID)
         {
         }
 
-        public OmsUsbInstaller(String driverGuid, String hardwordId)
-            : base(driverGuid, hardwordId)
+        public OmsUsbInstaller(String driverGuid, String hardwareId)
+            : base(driverGuid, hardwareId)
         {
         }
 
@@ -31,8 +31,8 @@ namespace DriverDetchor
         /// Sets only the current platform's list. On other platforms the lists keep their earlier
         /// values.
         /// </summary>
-        public OmsUsbInstaller(String driverGuid, String hardwordId, String[] serviceList)
-            : base(driverGuid, hardwordId)
+        public OmsUsbInstaller(String driverGuid, String hardwareId, String[] serviceList)
+            : base(driverGuid, hardwareId)
         {
             if (this._currentPlatform == SystemPlatform.Platform.X86)
             {

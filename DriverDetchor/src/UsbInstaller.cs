@@ -16,7 +16,7 @@ namespace DriverDetchor
         protected string[] _x64_Service_Lists;
 
         protected string _driverGuid;
-        protected string _hardwordId;
+        protected string _hardwareId;
         protected SystemPlatform.Platform _currentPlatform;
 
         /// <summary>
@@ -38,10 +38,10 @@ namespace DriverDetchor
             }
         }
 
-        public UsbInstaller(string driverGuid, string hardwordId)
+        public UsbInstaller(string driverGuid, string hardwareId)
         {
             _driverGuid = driverGuid;
-            _hardwordId = hardwordId;
+            _hardwareId = hardwareId;
             _currentPlatform = SystemPlatform.GetPlatform();
 
             // InitInstaller is a virtual call made from the base constructor, so an override runs
@@ -142,16 +142,16 @@ namespace DriverDetchor
             string[] ids = instanceId.Split(new Char[] { '\\' });
             if (ids == null || ids.Length < 2) return false;
 
-            string hardwordId = string.Format(@"{0}\{1}", ids[0], ids[1]);
+            string hardwareId = string.Format(@"{0}\{1}", ids[0], ids[1]);
             // Only X86 calls the setup API in-process; every other platform goes through the
             // external helper.
             if (_currentPlatform == SystemPlatform.Platform.X86)
             {
-                isInstalled = InstallUsbDriver_x86(szINFName, serverName, hardwordId);
+                isInstalled = InstallUsbDriver_x86(szINFName, serverName, hardwareId);
             }
             else
             {
-                isInstalled = InstallUsbDriver_x64(szINFName, serverName, hardwordId, x64InstallerPath);
+                isInstalled = InstallUsbDriver_x64(szINFName, serverName, hardwareId, x64InstallerPath);
             }
 
             //if serviceState == 0 , the service is not running,
@@ -172,11 +172,11 @@ namespace DriverDetchor
 
                 if (_currentPlatform == SystemPlatform.Platform.X86)
                 {
-                    isInstalled = InstallUsbDriver_x86(oemInf, serverName, hardwordId);
+                    isInstalled = InstallUsbDriver_x86(oemInf, serverName, hardwareId);
                 }
                 else
                 {
-                    isInstalled = InstallUsbDriver_x64(oemInf, serverName, hardwordId, x64InstallerPath);
+                    isInstalled = InstallUsbDriver_x64(oemInf, serverName, hardwareId, x64InstallerPath);
                 }
             }
 
@@ -185,11 +185,11 @@ namespace DriverDetchor
             return isInstalled;
         }
 
-        protected bool InstallUsbDriver_x86(string szINFName, string serverName, string hardwordId)
+        protected bool InstallUsbDriver_x86(string szINFName, string serverName, string hardwareId)
         {
             int rebootRequried = 0;
             // Only a return of 1 counts as success; any reboot request reported back is ignored.
-            int ret = Win32Api.UpdateDriverForPlugAndPlayDevicesA(IntPtr.Zero, hardwordId,
+            int ret = Win32Api.UpdateDriverForPlugAndPlayDevicesA(IntPtr.Zero, hardwareId,
                     szINFName, 1, ref rebootRequried);
 
             if (ret != 1) return false;
@@ -198,7 +198,7 @@ namespace DriverDetchor
         }
 
         protected bool InstallUsbDriver_x64(string szINFName, string serverName, 
-            string hardwordId, string x64InstallerPath)
+            string hardwareId, string x64InstallerPath)
         {
             // Returns false when the helper file is missing or the helper fails.
             if (!File.Exists(x64InstallerPath)) return false;
@@ -207,7 +207,7 @@ namespace DriverDetchor
             // One argument of the form inf|hardwareId|1, e.g.
             // "C:\drv\x.inf|USB\Vid_0547&Pid_2720|1".
             string para = string.Format("{0}|{1}|{2}",
-                szINFName, hardwordId, "1");
+                szINFName, hardwareId, "1");
             return CommandLineHelper.Run(x64InstallerPath, para, out output);
         }
 
