@@ -10,7 +10,7 @@ namespace DriverDetchor
         public static String INF_SECTION_HTC32 = "HTCAND32.Dev.NT";
         public static String INF_SECTION_HTC64 = "HTCAND64.Dev.NT";
         public static String INF_SECTION_HTCAMD64 = "androidusb.Dev.NT";
-        public static String ANDROID_DIRVER_CLASS_GUID = "{F72FE0D4-CBCB-407d-8814-9ED673D0DD6B}";
+        public static String ANDROID_DRIVER_CLASS_GUID = "{F72FE0D4-CBCB-407d-8814-9ED673D0DD6B}";
         /// <summary>
         /// This default hardware id differs from OmsUsbInstaller's, while the GUID and sections are
         /// identical.
@@ -18,7 +18,7 @@ namespace DriverDetchor
         public static String ANDROID_HARDWARE_ID = "USB\\Vid_0bb4&Pid_0c02&MI_01";
 
         public AndroidUsbInstaller()
-            : base(ANDROID_DIRVER_CLASS_GUID, ANDROID_HARDWARE_ID)
+            : base(ANDROID_DRIVER_CLASS_GUID, ANDROID_HARDWARE_ID)
         {
         }
 

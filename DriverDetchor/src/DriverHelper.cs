@@ -30,22 +30,22 @@ namespace DriverDetchor
         /// </summary>
         public static DriverInfo GetAndroidDriverInfo(bool withDevices)
         {
-            return CreateDriverInfo(DriverType.Android, AndroidUsbInstaller.ANDROID_DIRVER_CLASS_GUID, AndroidUsbInstaller.ANDROID_HARDWARE_ID, withDevices);
+            return CreateDriverInfo(DriverType.Android, AndroidUsbInstaller.ANDROID_DRIVER_CLASS_GUID, AndroidUsbInstaller.ANDROID_HARDWARE_ID, withDevices);
         }
 
         public static DriverInfo GetOmsDriverInfo(bool withDevices)
         {
-            return CreateDriverInfo(DriverType.Oms, OmsUsbInstaller.ANDROID_DIRVER_CLASS_GUID, OmsUsbInstaller.ANDROID_HARDWARE_ID, withDevices);
+            return CreateDriverInfo(DriverType.Oms, OmsUsbInstaller.ANDROID_DRIVER_CLASS_GUID, OmsUsbInstaller.ANDROID_HARDWARE_ID, withDevices);
         }
 
         public static DriverInfo GetM8DriverInfo(bool withDevices)
         {
-            return CreateDriverInfo(DriverType.M8, M8UsbInstaller.M8_DIRVER_CLASS_GUID, M8UsbInstaller.M8_DEVICE_ID, withDevices);
+            return CreateDriverInfo(DriverType.M8, M8UsbInstaller.M8_DRIVER_CLASS_GUID, M8UsbInstaller.M8_DEVICE_ID, withDevices);
         }
 
         public static DriverInfo GetNokiaDriverInfo(bool withDevices)
         {
-            return CreateDriverInfo(DriverType.Nokia, NokiaUsbInstaller.NOKIA_DIRVER_CLASS_GUID, NOKIA_HARDWARE_ID, withDevices);
+            return CreateDriverInfo(DriverType.Nokia, NokiaUsbInstaller.NOKIA_DRIVER_CLASS_GUID, NOKIA_HARDWARE_ID, withDevices);
         }
 
         private static DriverInfo CreateDriverInfo(DriverType driverType, string driverGuid, string hardwareId, bool withDevices)

@@ -7,12 +7,12 @@ namespace DriverDetchor
     public class M8UsbInstaller : UsbInstaller
     {
         public static string M8_INF_SECTION = "Host_Inst.NT";
-        public static string M8_DIRVER_CLASS_GUID = "{25dbce51-6c8f-4a72-8a6d-b54c2b4fc835}";
+        public static string M8_DRIVER_CLASS_GUID = "{25dbce51-6c8f-4a72-8a6d-b54c2b4fc835}";
         public static string M8_DEVICE_ID = "USB\\Vid_0547&Pid_2720";
         public static string M8_SERVER_NAME = "wceusbsh";
 
         public M8UsbInstaller()
-            : base(M8_DIRVER_CLASS_GUID, M8_DEVICE_ID)
+            : base(M8_DRIVER_CLASS_GUID, M8_DEVICE_ID)
         { }
 
         public M8UsbInstaller(string driverGuid, string hardwareId)

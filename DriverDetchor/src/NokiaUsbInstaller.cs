@@ -9,14 +9,14 @@ namespace DriverDetchor
     {
         public static String INF_SECTION = "DriverInstall.NT";
 
-        public static String NOKIA_DIRVER_CLASS_GUID = "{4F919108-4ADF-11d5-882D-00B0D02FE381}";
+        public static String NOKIA_DRIVER_CLASS_GUID = "{4F919108-4ADF-11d5-882D-00B0D02FE381}";
         public static String NOKIA_SERVER_NAME = "nmwcd";
 
         public static String NMWCD_NOKIA_SERVER_NAME = "nmwcdc";  //nokia nmwcdc服务名
         public static String NMWCD_NOKIA_INF_SECTION = "OtherX.NT";
 
         public NokiaUsbInstaller(String hardwareId)
-            : base(NOKIA_DIRVER_CLASS_GUID, hardwareId)
+            : base(NOKIA_DRIVER_CLASS_GUID, hardwareId)
         {
         }
 

@@ -14,11 +14,11 @@ namespace DriverDetchor
         public static String INF_SECTION_HTC32 = "HTCAND32.Dev.NT";
         public static String INF_SECTION_HTC64 = "HTCAND64.Dev.NT";
         public static String INF_SECTION_HTCAMD64 = "androidusb.Dev.NT";
-        public static String ANDROID_DIRVER_CLASS_GUID = "{F72FE0D4-CBCB-407d-8814-9ED673D0DD6B}";
+        public static String ANDROID_DRIVER_CLASS_GUID = "{F72FE0D4-CBCB-407d-8814-9ED673D0DD6B}";
         public static String ANDROID_HARDWARE_ID = "USB\\VID_0BB4&PID_0C81";
 
         public OmsUsbInstaller()
-            : base(ANDROID_DIRVER_CLASS_GUID, ANDROID_HARDWARE_ID)
+            : base(ANDROID_DRIVER_CLASS_GUID, ANDROID_HARDWARE_ID)
         {
         }
 
