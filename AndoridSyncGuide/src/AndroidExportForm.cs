@@ -929,8 +929,8 @@ namespace AndoridSyncGuide
             // Hide off the window and validate
             frmMsg.Location = new Point(-2000, -2000);
             frmMsg.Show();
-            frmMsg.OnDriverDetch -= FrmMsg_OnDriverDetch;
-            frmMsg.OnDriverDetch += FrmMsg_OnDriverDetch;
+            frmMsg.OnDriverDetect -= FrmMsg_OnDriverDetch;
+            frmMsg.OnDriverDetect += FrmMsg_OnDriverDetch;
             this.Select();
         }
 
@@ -970,7 +970,7 @@ namespace AndoridSyncGuide
                 catch
                 { }
             }
-            frmMsg.OnDriverDetch -= FrmMsg_OnDriverDetch;
+            frmMsg.OnDriverDetect -= FrmMsg_OnDriverDetch;
             frmMsg.Dispose();
         }
 

@@ -70,7 +70,7 @@ namespace DriverDetchor
 
         /// <summary>
         /// Null until set. Detection code reads CurrentDevice of each enumerated result, so results
-        /// passed to OnDriverDetch need it filled in.
+        /// passed to OnDriverDetect need it filled in.
         /// </summary>
         public DeviceInfo CurrentDevice
         {

@@ -7,11 +7,11 @@ using System.Runtime.InteropServices;
 
 namespace DriverDetchor
 {
-    public delegate void DoDriverDetchHandler(DriverInfo driInfo);
+    public delegate void DoDriverDetectHandler(DriverInfo driInfo);
 
     /// <summary>
     /// Hidden, zero-size, borderless form whose only job is to own a window handle for
-    /// device-change notifications and raise OnDriverDetch.
+    /// device-change notifications and raise OnDriverDetect.
     /// </summary>
     public class MSG_X : Form
     {
@@ -33,7 +33,7 @@ namespace DriverDetchor
         private const int DBT_QUERYCHANGECONFIG = 0x0017;
         private const int DBT_USERDEFINED = 0xFFFF;
 
-        public event DoDriverDetchHandler OnDriverDetch;
+        public event DoDriverDetectHandler OnDriverDetect;
 
         private List<DriverInfo> m_driverInfos;
         //iphone，nokia，android共用的today上一次的连接镜像
@@ -102,10 +102,10 @@ namespace DriverDetchor
             }
         }
 
-        private void DoDeviceDetch(DriverInfo dinfo)
+        private void DoDeviceDetect(DriverInfo dinfo)
         {
-            if (this.OnDriverDetch != null)
-                this.OnDriverDetch(dinfo);
+            if (this.OnDriverDetect != null)
+                this.OnDriverDetect(dinfo);
         }
 
         private void CheckMessage(System.Windows.Forms.Message m)
@@ -149,7 +149,7 @@ namespace DriverDetchor
                     DriverInfo oDriInfo = DriverHelper.EnumUsbDriver(driverId, hardProductId, dinfo);
                     if (oDriInfo != null)
                     {
-                        DoDeviceDetch(oDriInfo);
+                        DoDeviceDetect(oDriInfo);
                         break;
                     }
                 }
@@ -221,7 +221,7 @@ namespace DriverDetchor
                     if (!isChanged)
                     {
                         preLists = cuLists;
-                        DoDeviceDetch(dinfo);
+                        DoDeviceDetect(dinfo);
                         break;
                     }
                 }

@@ -41,14 +41,14 @@ public class DriverDetchorTests
     }
 
     [Fact]
-    public void AndroidArrivalRaisesOnDriverDetch()
+    public void AndroidArrivalRaisesOnDriverDetect()
     {
         WinHost.Prepare("unplug-all");
         string android = WinHost.Plug(WinHost.Android);
         using (MSG_X form = new MSG_X())
         {
             List<DriverInfo> seen = new List<DriverInfo>();
-            form.OnDriverDetch += seen.Add;
+            form.OnDriverDetect += seen.Add;
 
             WinHost.Arrival(form, @"\\?\USB#VID_1234&PID_5678#X1#{A5DCBF10-6530-11D2-901F-00C04FB951ED}");
             WinHost.DeviceChange(form, 0x8000, IntPtr.Zero);
@@ -63,14 +63,14 @@ public class DriverDetchorTests
     }
 
     [Fact]
-    public void NewDriverlessNokiaRaisesOnDriverDetchOnNodeChange()
+    public void NewDriverlessNokiaRaisesOnDriverDetectOnNodeChange()
     {
         WinHost.Prepare("unplug-all");
         WinHost.Plug(WinHost.Nokia);
         using (MSG_X form = new MSG_X())
         {
             List<DriverInfo> seen = new List<DriverInfo>();
-            form.OnDriverDetch += seen.Add;
+            form.OnDriverDetect += seen.Add;
 
             // Connected before MSG_X started: not new.
             WinHost.DeviceChange(form, 0x7, IntPtr.Zero);
