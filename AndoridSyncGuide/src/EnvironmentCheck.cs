@@ -34,7 +34,7 @@ namespace AndoridSyncGuide
         /// </summary>
         public static bool ComponentOK()
         {
-            return RegistryHelper.IsRegeditExit(@"SYSTEM\CurrentControlSet\Services", "androidusb");
+            return RegistryHelper.IsRegeditExist(@"SYSTEM\CurrentControlSet\Services", "androidusb");
         }
 
         /// <summary>

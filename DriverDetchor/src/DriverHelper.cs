@@ -118,7 +118,7 @@ namespace DriverDetchor
                     return null;
                 }
                 object service = (key == null) ? null : key.GetValue("Service");
-                current.IsInstallDriver = service != null && RegistryHelper.IsRegeditExit(KEY_SERVICES, service.ToString());
+                current.IsInstallDriver = service != null && RegistryHelper.IsRegeditExist(KEY_SERVICES, service.ToString());
             }
             DriverInfo result = new DriverInfo(driverInfo.DriverType, driverInfo.DriverGuid, driverInfo.ExePath);
             result.AddDeviceInfo(current);

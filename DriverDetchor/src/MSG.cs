@@ -49,7 +49,7 @@ namespace DriverDetchor
         public MSG_X()
         {
             InitializeComponent();
-            RegeditNotify();
+            RegisterNotify();
             // Snapshots are taken at startup so that the first node change is compared against
             // phones already connected, instead of reporting them as new.
             this.m_driverInfos = DriverHelper.GetDriverList();
@@ -76,7 +76,7 @@ namespace DriverDetchor
         /// Reading Handle creates the window if needed. A failed registration for one GUID is
         /// ignored so that the others still register.
         /// </summary>
-        private void RegeditNotify()
+        private void RegisterNotify()
         {
             Guid[] guids = {new Guid("{A5DCBF10-6530-11D2-901F-00C04FB951ED}"),           
                                new Guid("{53F56307-B6BF-11D0-94F2-00A0C91EFB8B}"),

@@ -14,13 +14,13 @@ namespace DriverDetchor
         /// <param name="nodeName">查询的节点名称</param>
         /// <param name="name">键名</param>
         /// <returns></returns>
-        public static bool IsRegeditExit(string nodeName, string name)
+        public static bool IsRegeditExist(string nodeName, string name)
         {
-            bool _exit = false;
+            bool _exist = false;
             string[] subkeyNames;//取得该项下所有子项的名称的序列，并传递给预定的数组
             RegistryKey hkml = Registry.LocalMachine;
             RegistryKey software = hkml.OpenSubKey(nodeName,false);
-            if (software == null) return _exit;
+            if (software == null) return _exist;
             subkeyNames = software.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
             software.Close();
             foreach (string keyName in subkeyNames)//遍历整个数组
@@ -28,12 +28,12 @@ namespace DriverDetchor
                 // Names compare case-insensitively, so "WCEUSBSH" matches "wceusbsh".
                 if (keyName.ToUpper() == name.ToUpper())//判断子项的名称
                 {
-                    _exit = true;
+                    _exist = true;
                     break;
                 }
             }
 
-            return _exit;
+            return _exist;
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace DriverDetchor
             // One registered name is enough to return true; the remaining names are not checked.
             foreach (string item in checkList)
             {
-                if (RegistryHelper.IsRegeditExit(KEY_SERVER, item))
+                if (RegistryHelper.IsRegeditExist(KEY_SERVER, item))
                 {
                     return true;
                 }

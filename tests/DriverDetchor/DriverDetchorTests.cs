@@ -126,7 +126,7 @@ public class DriverDetchorTests
 
         Assert.True(ServiceHelper.InstallService("/bin/true", name, "test service"));
         Assert.True(ServiceHelper.ExistService(name));
-        Assert.True(RegistryHelper.IsRegeditExit(Services, name));
+        Assert.True(RegistryHelper.IsRegeditExist(Services, name));
         Assert.Equal(1, ServiceHelper.GetServiceState(name));
         Assert.False(ServiceHelper.InstallService("/bin/true", name, "test service"));
         Assert.False(ServiceHelper.StartService(name));
@@ -162,6 +162,6 @@ public class DriverDetchorTests
     [Fact]
     public void MissingRegistryKeyReadsAsAbsent()
     {
-        Assert.False(RegistryHelper.IsRegeditExit(@"SYSTEM\NoSuchKey", "androidusb"));
+        Assert.False(RegistryHelper.IsRegeditExist(@"SYSTEM\NoSuchKey", "androidusb"));
     }
 }
