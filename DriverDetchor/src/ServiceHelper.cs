@@ -67,14 +67,14 @@ namespace DriverDetchor
         /// </summary>
         public static int GetServiceState(string serviceName)
         {
-            int stSERVICE_QUERY_CONFIG = 4;
+            int SERVICE_QUERY_STATUS = 4;
             int serviceState = -1;
 
-            IntPtr schScManager = OpenSCManager(null, null, stSERVICE_QUERY_CONFIG);
+            IntPtr schScManager = OpenSCManager(null, null, SERVICE_QUERY_STATUS);
             if (schScManager != IntPtr.Zero)
             {
                 IntPtr schService = OpenService(schScManager, serviceName,
-                    (uint)stSERVICE_QUERY_CONFIG);
+                    (uint)SERVICE_QUERY_STATUS);
 
                 if (schService != IntPtr.Zero)
                 {
@@ -181,12 +181,12 @@ namespace DriverDetchor
             int SC_MANAGER_CREATE_SERVICE = 0x0002;
 
             int SERVICE_WIN32_OWN_PROCESS = 0x10;
-            int SERVER_TRAP_ERR_TYPE = 0x1;
+            int SERVICE_ERROR_NORMAL = 0x1;
 
             int SERVICE_QUERY_CONFIG = 0x0001;
             int SERVICE_CHANGE_CONFIG = 0x0002;
             int SERVICE_QUERY_STATUS = 0x0004;
-            int SERVICE_ENUMERATE_DEPENDENotification = 0x0008;
+            int SERVICE_ENUMERATE_DEPENDENTS = 0x0008;
             int SERVICE_START = 0x0010;
             int SERVICE_STOP = 0x0020;
             int SERVICE_PAUSE_CONTINUE = 0x0040;
@@ -194,7 +194,7 @@ namespace DriverDetchor
             int SERVICE_USER_DEFINED_CONTROL = 0x0100;
             // Same 0xF01FF value as in StartService.
             int SERVICE_ALL_ACCESS = 0x000F0000 | SERVICE_QUERY_CONFIG |
-                SERVICE_CHANGE_CONFIG | SERVICE_QUERY_STATUS | SERVICE_ENUMERATE_DEPENDENotification |
+                SERVICE_CHANGE_CONFIG | SERVICE_QUERY_STATUS | SERVICE_ENUMERATE_DEPENDENTS |
                 SERVICE_START | SERVICE_STOP | SERVICE_PAUSE_CONTINUE | SERVICE_INTERROGATE |
                 SERVICE_USER_DEFINED_CONTROL;
 
@@ -214,7 +214,7 @@ namespace DriverDetchor
                         SERVICE_ALL_ACCESS,
                         SERVICE_WIN32_OWN_PROCESS,
                         SERVICE_AUTO_START,
-                        SERVER_TRAP_ERR_TYPE,
+                        SERVICE_ERROR_NORMAL,
                         svcPath,
                         null,
                         0,
