@@ -177,9 +177,9 @@ namespace DriverDetchor
         /// previous entry starts with, ignoring case. preLists is passed by ref so that the
         /// caller's snapshot field is replaced.
         /// </summary>
-        private void CheckDriverMessage(DriverInfo deviceInfo, ref List<DriverInfo> preLists)
+        private void CheckDriverMessage(DriverInfo driverInfo, ref List<DriverInfo> preLists)
         {
-            List<DriverInfo> cuLists = DriverHelper.EnumUsbDriver(deviceInfo);
+            List<DriverInfo> cuLists = DriverHelper.EnumUsbDriver(driverInfo);
 
             if (cuLists == null || cuLists.Count == 0)
             {
@@ -193,7 +193,7 @@ namespace DriverDetchor
                 return;
             }
 
-            Boolean isChanged = false;  //标识是否变化
+            Boolean isKnown = false;  //标识是否变化
 
             //解析新增加的机型
             foreach (DriverInfo dinfo in cuLists)
@@ -201,11 +201,11 @@ namespace DriverDetchor
 
                 if (!dinfo.CurrentDevice.IsInstallDriver)
                 {
-                    isChanged = false;
+                    isKnown = false;
                     // With no previous snapshot, every driverless device counts as new.
                     if (preLists == null || preLists.Count == 0)
                     {
-                        isChanged = false;
+                        isKnown = false;
                     }
                     else
                     {
@@ -213,12 +213,12 @@ namespace DriverDetchor
                         {
                             if (predinfo.CurrentDevice.InstanceId.ToUpper().IndexOf(dinfo.CurrentDevice.InstanceId.ToUpper()) == 0)
                             {
-                                isChanged = true;
+                                isKnown = true;
                                 break;
                             }
                         }
                     }
-                    if (!isChanged)
+                    if (!isKnown)
                     {
                         preLists = cuLists;
                         DoDeviceDetect(dinfo);

@@ -145,8 +145,8 @@ namespace DriverDetchor
                     }
 
                     // StartService returns nonzero on success and zero on failure.
-                    int errorCode = StartService(schService, 0, null);//开始服务
-                    if (errorCode == 0)//如果开始失败
+                    int result = StartService(schService, 0, null);//开始服务
+                    if (result == 0)//如果开始失败
                     {
                         CloseServiceHandle(schService);//关闭服务
                         CloseServiceHandle(schSCManager);//关闭服务管理器数据库
@@ -228,8 +228,8 @@ namespace DriverDetchor
                         return false;
                     }
 
-                    int errorCode = StartService(schService, 0, null);//则尝试开始服务
-                    if (errorCode == 0)//如果开始服务失败
+                    int result = StartService(schService, 0, null);//则尝试开始服务
+                    if (result == 0)//如果开始服务失败
                     {
                         CloseServiceHandle(schService);//关闭服务
                         CloseServiceHandle(schSCManager);//关闭服务管理器数据库
@@ -271,9 +271,9 @@ namespace DriverDetchor
                 IntPtr schService = OpenService(schSCManager, svcName, DELETE);
                 if (schService.ToInt32() != 0)//如果获取服务句柄成功
                 {
-                    int errorCode = DeleteService(schService);//卸载服务
+                    int result = DeleteService(schService);//卸载服务
                     // DeleteService returns nonzero on success.
-                    if (errorCode != 0)//如果卸载服务成功
+                    if (result != 0)//如果卸载服务成功
                     {
                         CloseServiceHandle(schService);//则关闭服务句柄
                         CloseServiceHandle(schSCManager);//则关闭服务管理器数据库
