@@ -52,9 +52,9 @@ namespace DriverDetchor
             this.m_DeviceInfos.Add(dev);
             return dev;
         }
-        public void AddDeviceInfo(DeviceInfo deinfo)
+        public void AddDeviceInfo(DeviceInfo deviceInfo)
         {
-            this.m_DeviceInfos.Add(deinfo);
+            this.m_DeviceInfos.Add(deviceInfo);
         }
         /// <summary>
         /// 该驱动类型

@@ -122,8 +122,8 @@ namespace DriverDetchor
                 Win32Api.DEV_BROADCAST_DEVICEINTERFACE_A devInf = (Win32Api.DEV_BROADCAST_DEVICEINTERFACE_A)Marshal.PtrToStructure(m.LParam, typeof(Win32Api.DEV_BROADCAST_DEVICEINTERFACE_A));
                 // The name follows dbcc_size, dbcc_devicetype and dbcc_reserved (4 bytes each) and
                 // the 16-byte GUID, so it starts at offset 8 + 4 + 16 = 28.
-                IntPtr pInt = new IntPtr(m.LParam.ToInt64() + 8 + 4 + Marshal.SizeOf(Guid.NewGuid()));
-                String sName = Marshal.PtrToStringUni(pInt);
+                IntPtr namePtr = new IntPtr(m.LParam.ToInt64() + 8 + 4 + Marshal.SizeOf(Guid.NewGuid()));
+                String sName = Marshal.PtrToStringUni(namePtr);
                 // Upper-cased because the same device can report different letter case on
                 // different ports.
                 sName = sName.ToUpper();
@@ -136,13 +136,13 @@ namespace DriverDetchor
                 // After stripping, a path like \\?\USB#VID_0BB4&PID_0C02#ABC#{...} becomes
                 // USB\VID_0BB4&PID_0C02\ABC\{...}. That gives driverId USB\VID_0BB4&PID_0C02 and
                 // product id ABC.
-                String[] strarr = sName.Split(new char[] { '\\' });
-                if (strarr == null || strarr.Length < 3)
+                String[] nameParts = sName.Split(new char[] { '\\' });
+                if (nameParts == null || nameParts.Length < 3)
                 {
                     return;
                 }
-                String driverId = String.Format("{0}\\{1}", strarr[0], strarr[1]);
-                String hardProductId = strarr[2];
+                String driverId = String.Format("{0}\\{1}", nameParts[0], nameParts[1]);
+                String hardProductId = nameParts[2];
                 // The first DriverInfo that matches wins, and later ones are not tried.
                 foreach (DriverInfo dinfo in this.m_driverInfos)
                 {

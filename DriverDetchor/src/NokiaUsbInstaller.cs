@@ -76,24 +76,24 @@ namespace DriverDetchor
             }
 
             //再解析出NOKIA_PROFILE1的nlid值，安装NMWCD***的驱动
-            String[] strarr = instanceId.Split(new char[] { '\\' });
+            String[] idParts = instanceId.Split(new char[] { '\\' });
             // instanceId needs at least three backslash parts. For example
             // USB\NOKIA_PROFILE1\5&6EFF5FC&1&4 gives the key
             // SYSTEM\CurrentControlSet\Enum\USB\NOKIA_PROFILE1\5&6EFF5FC&1&4.
-            if (strarr == null || strarr.Length < 3)
+            if (idParts == null || idParts.Length < 3)
             {
                 return false;
             }
-            String deviceKey = String.Format("SYSTEM\\CurrentControlSet\\Enum\\{0}\\{1}\\{2}", strarr[0], strarr[1], strarr[2]);
+            String deviceKey = String.Format("SYSTEM\\CurrentControlSet\\Enum\\{0}\\{1}\\{2}", idParts[0], idParts[1], idParts[2]);
             string nlId = string.Empty;
             // ParentIdPrefix is what matches the child interface instances of this device. Without
             // it they cannot be found, so the install counts as failed.
-            object nlid = RegistryHelper.GetKeyValue(deviceKey, "ParentIdPrefix");
-            if (nlid == null)
+            object parentIdPrefix = RegistryHelper.GetKeyValue(deviceKey, "ParentIdPrefix");
+            if (parentIdPrefix == null)
             {
                 return false;
             }
-            nlId = nlid.ToString();
+            nlId = parentIdPrefix.ToString();
             String[] strItems = RegistryHelper.GetSubNodes("SYSTEM\\CurrentControlSet\\Enum\\NMWCD");
             // No NMWCD enumeration key means there are no child interfaces, so the main driver
             // alone counts as success.
@@ -102,11 +102,11 @@ namespace DriverDetchor
                 return true;
             }
             //否则说明需要装驱动            
-            String nmwcdNode_OTH = String.Format("NMWCD\\{0}&IF_OTH", strarr[1]);  //NMWCD\5&3016AA6A&A_IF_OTH
-            String nmwcdNode_OBX = String.Format("NMWCD\\{0}&IF_OBX", strarr[1]);  //NMWCD\5&3016AA6A&A_IF_OBX
-            String nmwcdNode_DEV = String.Format("NMWCD\\{0}&IF_DEV", strarr[1]);  //NMWCD\5&3016AA6A&A_IF_DEV;用于anka手机同步电话本图片
-            String nmwcdNode_ATC = String.Format("NMWCD\\{0}&IF_ATC", strarr[1]);  //NMWCD\5&3016AA6A&A_IF_ATC;NSB测试手机
-            String nmwcdNode_LC = String.Format("NMWCD\\{0}&IF_LC", strarr[1]);  //NMWCD\5&3016AA6A&A_IF_LC
+            String nmwcdNode_OTH = String.Format("NMWCD\\{0}&IF_OTH", idParts[1]);  //NMWCD\5&3016AA6A&A_IF_OTH
+            String nmwcdNode_OBX = String.Format("NMWCD\\{0}&IF_OBX", idParts[1]);  //NMWCD\5&3016AA6A&A_IF_OBX
+            String nmwcdNode_DEV = String.Format("NMWCD\\{0}&IF_DEV", idParts[1]);  //NMWCD\5&3016AA6A&A_IF_DEV;用于anka手机同步电话本图片
+            String nmwcdNode_ATC = String.Format("NMWCD\\{0}&IF_ATC", idParts[1]);  //NMWCD\5&3016AA6A&A_IF_ATC;NSB测试手机
+            String nmwcdNode_LC = String.Format("NMWCD\\{0}&IF_LC", idParts[1]);  //NMWCD\5&3016AA6A&A_IF_LC
 
             // ccdcmbo.inf must sit in the same directory as the main INF.
             String strNmwcdInfPath = Path.Combine(Path.GetDirectoryName(szINFName), "ccdcmbo.inf");

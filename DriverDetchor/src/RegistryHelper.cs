@@ -18,8 +18,8 @@ namespace DriverDetchor
         {
             bool _exist = false;
             string[] subkeyNames;//取得该项下所有子项的名称的序列，并传递给预定的数组
-            RegistryKey hkml = Registry.LocalMachine;
-            RegistryKey software = hkml.OpenSubKey(nodeName,false);
+            RegistryKey hklm = Registry.LocalMachine;
+            RegistryKey software = hklm.OpenSubKey(nodeName,false);
             if (software == null) return _exist;
             subkeyNames = software.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
             software.Close();
@@ -46,8 +46,8 @@ namespace DriverDetchor
             // Null both when the key is missing and when reading throws.
             try
             {
-                RegistryKey hkml = Registry.LocalMachine;
-                RegistryKey software = hkml.OpenSubKey(nodeName, false);
+                RegistryKey hklm = Registry.LocalMachine;
+                RegistryKey software = hklm.OpenSubKey(nodeName, false);
                 if (software == null)
                     return null;
 
@@ -73,8 +73,8 @@ namespace DriverDetchor
             // cases apart.
             try
             {
-                RegistryKey hkml = Registry.LocalMachine;
-                RegistryKey software = hkml.OpenSubKey(nodeName, false);
+                RegistryKey hklm = Registry.LocalMachine;
+                RegistryKey software = hklm.OpenSubKey(nodeName, false);
                 if (software == null)
                     return null;
 
