@@ -311,7 +311,7 @@ namespace DriverDetchor
             {
                 if (item.szExeFile.ToUpper().Equals(processName.ToUpper()))
                 {
-                    if (!CheckParentPrecessID(ltProcess, item, parentProcessID))
+                    if (!CheckParentProcessID(ltProcess, item, parentProcessID))
                     {
                         KillProcess(item.th32ProcessID);
                         return true;
@@ -322,7 +322,7 @@ namespace DriverDetchor
             return false;
         }
 
-        private static bool CheckParentPrecessID(List<PROCESSENTRY32> ltProcess, 
+        private static bool CheckParentProcessID(List<PROCESSENTRY32> ltProcess, 
             PROCESSENTRY32 processEntry, int parentProcessID)
         {
             //we find the exactly parent process
@@ -339,7 +339,7 @@ namespace DriverDetchor
                 {
                     // The child leaves the list passed on, so reused IDs that name each other as
                     // parent cannot send the walk round for ever.
-                    return CheckParentPrecessID(ltProcess.FindAll(p => p.th32ProcessID != processEntry.th32ProcessID),
+                    return CheckParentProcessID(ltProcess.FindAll(p => p.th32ProcessID != processEntry.th32ProcessID),
                         item, parentProcessID);
                 }
             }
