@@ -68,8 +68,7 @@ namespace DriverDetchor
         /// </summary>
         public static List<DriverInfo> GetAllPhones()
         {
-            List<DriverInfo> lst = DriverHelper.EnumUsbDriver(DriverHelper.GetDriverList());
-            return lst;
+            return DriverHelper.EnumUsbDriver(DriverHelper.GetDriverList());
         }
 
         /// <summary>
@@ -94,7 +93,7 @@ namespace DriverDetchor
                     // same value.
                     devBroadcastDeviceInterface.dbcc_devicetype = 5;
                     devBroadcastDeviceInterface.dbcc_guid = guid;
-                    Win32Api.RegisterDeviceNotification(this.Handle, devBroadcastDeviceInterface, (uint)0);
+                    Win32Api.RegisterDeviceNotification(this.Handle, devBroadcastDeviceInterface, 0);
                 }
                 catch
                 { 
@@ -236,8 +235,7 @@ namespace DriverDetchor
         {
             if (m.Msg == WM_DEVICECHANGE)
             {
-                IntPtr pTmp = m.WParam;
-                int nId = pTmp.ToInt32();
+                int nId = m.WParam.ToInt32();
                 switch (nId)
                 {
                     case DBT_DEVNODES_CHANGED:  //系统中的设备节点发生了变化

@@ -212,8 +212,7 @@ namespace DriverDetchor
             {
                 //需要执行安装excutablepath\nmwcd.exe install nokiausb.inf  OtherX.NT nmwcdc        
                 CheckAndInstallService(new String[] { NMWCD_NOKIA_SERVER_NAME }, infPath, NMWCD_NOKIA_INF_SECTION);
-                Boolean ret = base.InstallUsbDriver(workNode, infPath, NMWCD_NOKIA_SERVER_NAME, NMWCD_NOKIA_INF_SECTION,x64InstallerPath);
-                return ret;
+                return base.InstallUsbDriver(workNode, infPath, NMWCD_NOKIA_SERVER_NAME, NMWCD_NOKIA_INF_SECTION,x64InstallerPath);
             }
             else
             {
