@@ -19,10 +19,10 @@ namespace DriverDetchor
             bool _exist = false;
             string[] subkeyNames;//取得该项下所有子项的名称的序列，并传递给预定的数组
             RegistryKey hklm = Registry.LocalMachine;
-            RegistryKey software = hklm.OpenSubKey(nodeName,false);
-            if (software == null) return _exist;
-            subkeyNames = software.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
-            software.Close();
+            RegistryKey key = hklm.OpenSubKey(nodeName,false);
+            if (key == null) return _exist;
+            subkeyNames = key.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
+            key.Close();
             foreach (string keyName in subkeyNames)//遍历整个数组
             {
                 // Names compare case-insensitively, so "WCEUSBSH" matches "wceusbsh".
@@ -47,12 +47,12 @@ namespace DriverDetchor
             try
             {
                 RegistryKey hklm = Registry.LocalMachine;
-                RegistryKey software = hklm.OpenSubKey(nodeName, false);
-                if (software == null)
+                RegistryKey key = hklm.OpenSubKey(nodeName, false);
+                if (key == null)
                     return null;
 
-                string[] subNodes = software.GetSubKeyNames();
-                software.Close();
+                string[] subNodes = key.GetSubKeyNames();
+                key.Close();
                 return subNodes;
             }
             catch
@@ -74,12 +74,12 @@ namespace DriverDetchor
             try
             {
                 RegistryKey hklm = Registry.LocalMachine;
-                RegistryKey software = hklm.OpenSubKey(nodeName, false);
-                if (software == null)
+                RegistryKey key = hklm.OpenSubKey(nodeName, false);
+                if (key == null)
                     return null;
 
-                object keyValueObj = software.GetValue(keyName);
-                software.Close();
+                object keyValueObj = key.GetValue(keyName);
+                key.Close();
                 return keyValueObj;
             }
             catch
