@@ -52,9 +52,9 @@ namespace DriverDetchor
             this.m_DeviceInfos.Add(dev);
             return dev;
         }
-        public void AddDeviceInfo(DeviceInfo deinfo)
+        public void AddDeviceInfo(DeviceInfo deviceInfo)
         {
-            this.m_DeviceInfos.Add(deinfo);
+            this.m_DeviceInfos.Add(deviceInfo);
         }
         /// <summary>
         /// 该驱动类型
@@ -70,7 +70,7 @@ namespace DriverDetchor
 
         /// <summary>
         /// Null until set. Detection code reads CurrentDevice of each enumerated result, so results
-        /// passed to OnDriverDetch need it filled in.
+        /// passed to OnDriverDetect need it filled in.
         /// </summary>
         public DeviceInfo CurrentDevice
         {

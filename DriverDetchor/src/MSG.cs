@@ -7,11 +7,11 @@ using System.Runtime.InteropServices;
 
 namespace DriverDetchor
 {
-    public delegate void DoDriverDetchHandler(DriverInfo driInfo);
+    public delegate void DoDriverDetectHandler(DriverInfo driInfo);
 
     /// <summary>
     /// Hidden, zero-size, borderless form whose only job is to own a window handle for
-    /// device-change notifications and raise OnDriverDetch.
+    /// device-change notifications and raise OnDriverDetect.
     /// </summary>
     public class MSG_X : Form
     {
@@ -33,7 +33,7 @@ namespace DriverDetchor
         private const int DBT_QUERYCHANGECONFIG = 0x0017;
         private const int DBT_USERDEFINED = 0xFFFF;
 
-        public event DoDriverDetchHandler OnDriverDetch;
+        public event DoDriverDetectHandler OnDriverDetect;
 
         private List<DriverInfo> m_driverInfos;
         //iphone，nokia，android共用的today上一次的连接镜像
@@ -49,7 +49,7 @@ namespace DriverDetchor
         public MSG_X()
         {
             InitializeComponent();
-            RegeditNotify();
+            RegisterNotify();
             // Snapshots are taken at startup so that the first node change is compared against
             // phones already connected, instead of reporting them as new.
             this.m_driverInfos = DriverHelper.GetDriverList();
@@ -68,15 +68,14 @@ namespace DriverDetchor
         /// </summary>
         public static List<DriverInfo> GetAllPhones()
         {
-            List<DriverInfo> lst = DriverHelper.EnumUsbDriver(DriverHelper.GetDriverList());
-            return lst;
+            return DriverHelper.EnumUsbDriver(DriverHelper.GetDriverList());
         }
 
         /// <summary>
         /// Reading Handle creates the window if needed. A failed registration for one GUID is
         /// ignored so that the others still register.
         /// </summary>
-        private void RegeditNotify()
+        private void RegisterNotify()
         {
             Guid[] guids = {new Guid("{A5DCBF10-6530-11D2-901F-00C04FB951ED}"),           
                                new Guid("{53F56307-B6BF-11D0-94F2-00A0C91EFB8B}"),
@@ -94,7 +93,7 @@ namespace DriverDetchor
                     // same value.
                     devBroadcastDeviceInterface.dbcc_devicetype = 5;
                     devBroadcastDeviceInterface.dbcc_guid = guid;
-                    Win32Api.RegisterDeviceNotification(this.Handle, devBroadcastDeviceInterface, (uint)0);
+                    Win32Api.RegisterDeviceNotification(this.Handle, devBroadcastDeviceInterface, 0);
                 }
                 catch
                 { 
@@ -102,10 +101,10 @@ namespace DriverDetchor
             }
         }
 
-        private void DoDeviceDetch(DriverInfo dinfo)
+        private void DoDeviceDetect(DriverInfo dinfo)
         {
-            if (this.OnDriverDetch != null)
-                this.OnDriverDetch(dinfo);
+            if (this.OnDriverDetect != null)
+                this.OnDriverDetect(dinfo);
         }
 
         private void CheckMessage(System.Windows.Forms.Message m)
@@ -122,8 +121,8 @@ namespace DriverDetchor
                 Win32Api.DEV_BROADCAST_DEVICEINTERFACE_A devInf = (Win32Api.DEV_BROADCAST_DEVICEINTERFACE_A)Marshal.PtrToStructure(m.LParam, typeof(Win32Api.DEV_BROADCAST_DEVICEINTERFACE_A));
                 // The name follows dbcc_size, dbcc_devicetype and dbcc_reserved (4 bytes each) and
                 // the 16-byte GUID, so it starts at offset 8 + 4 + 16 = 28.
-                IntPtr pInt = new IntPtr(m.LParam.ToInt64() + 8 + 4 + Marshal.SizeOf(Guid.NewGuid()));
-                String sName = Marshal.PtrToStringUni(pInt);
+                IntPtr namePtr = new IntPtr(m.LParam.ToInt64() + 8 + 4 + Marshal.SizeOf(Guid.NewGuid()));
+                String sName = Marshal.PtrToStringUni(namePtr);
                 // Upper-cased because the same device can report different letter case on
                 // different ports.
                 sName = sName.ToUpper();
@@ -136,20 +135,20 @@ namespace DriverDetchor
                 // After stripping, a path like \\?\USB#VID_0BB4&PID_0C02#ABC#{...} becomes
                 // USB\VID_0BB4&PID_0C02\ABC\{...}. That gives driverId USB\VID_0BB4&PID_0C02 and
                 // product id ABC.
-                String[] strarr = sName.Split(new char[] { '\\' });
-                if (strarr == null || strarr.Length < 3)
+                String[] nameParts = sName.Split(new char[] { '\\' });
+                if (nameParts == null || nameParts.Length < 3)
                 {
                     return;
                 }
-                String driverId = String.Format("{0}\\{1}", strarr[0], strarr[1]);
-                String hardProductId = strarr[2];
+                String driverId = String.Format("{0}\\{1}", nameParts[0], nameParts[1]);
+                String hardProductId = nameParts[2];
                 // The first DriverInfo that matches wins, and later ones are not tried.
                 foreach (DriverInfo dinfo in this.m_driverInfos)
                 {
                     DriverInfo oDriInfo = DriverHelper.EnumUsbDriver(driverId, hardProductId, dinfo);
                     if (oDriInfo != null)
                     {
-                        DoDeviceDetch(oDriInfo);
+                        DoDeviceDetect(oDriInfo);
                         break;
                     }
                 }
@@ -177,9 +176,9 @@ namespace DriverDetchor
         /// previous entry starts with, ignoring case. preLists is passed by ref so that the
         /// caller's snapshot field is replaced.
         /// </summary>
-        private void CheckDriverMessage(DriverInfo deviceInfo, ref List<DriverInfo> preLists)
+        private void CheckDriverMessage(DriverInfo driverInfo, ref List<DriverInfo> preLists)
         {
-            List<DriverInfo> cuLists = DriverHelper.EnumUsbDriver(deviceInfo);
+            List<DriverInfo> cuLists = DriverHelper.EnumUsbDriver(driverInfo);
 
             if (cuLists == null || cuLists.Count == 0)
             {
@@ -193,7 +192,7 @@ namespace DriverDetchor
                 return;
             }
 
-            Boolean isChanged = false;  //标识是否变化
+            Boolean isKnown = false;  //标识是否变化
 
             //解析新增加的机型
             foreach (DriverInfo dinfo in cuLists)
@@ -201,11 +200,11 @@ namespace DriverDetchor
 
                 if (!dinfo.CurrentDevice.IsInstallDriver)
                 {
-                    isChanged = false;
+                    isKnown = false;
                     // With no previous snapshot, every driverless device counts as new.
                     if (preLists == null || preLists.Count == 0)
                     {
-                        isChanged = false;
+                        isKnown = false;
                     }
                     else
                     {
@@ -213,15 +212,15 @@ namespace DriverDetchor
                         {
                             if (predinfo.CurrentDevice.InstanceId.ToUpper().IndexOf(dinfo.CurrentDevice.InstanceId.ToUpper()) == 0)
                             {
-                                isChanged = true;
+                                isKnown = true;
                                 break;
                             }
                         }
                     }
-                    if (!isChanged)
+                    if (!isKnown)
                     {
                         preLists = cuLists;
-                        DoDeviceDetch(dinfo);
+                        DoDeviceDetect(dinfo);
                         break;
                     }
                 }
@@ -236,8 +235,7 @@ namespace DriverDetchor
         {
             if (m.Msg == WM_DEVICECHANGE)
             {
-                IntPtr pTmp = m.WParam;
-                int nId = pTmp.ToInt32();
+                int nId = m.WParam.ToInt32();
                 switch (nId)
                 {
                     case DBT_DEVNODES_CHANGED:  //系统中的设备节点发生了变化

@@ -14,26 +14,26 @@ namespace DriverDetchor
         /// <param name="nodeName">查询的节点名称</param>
         /// <param name="name">键名</param>
         /// <returns></returns>
-        public static bool IsRegeditExit(string nodeName, string name)
+        public static bool IsRegeditExist(string nodeName, string name)
         {
-            bool _exit = false;
+            bool _exist = false;
             string[] subkeyNames;//取得该项下所有子项的名称的序列，并传递给预定的数组
-            RegistryKey hkml = Registry.LocalMachine;
-            RegistryKey software = hkml.OpenSubKey(nodeName,false);
-            if (software == null) return _exit;
-            subkeyNames = software.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
-            software.Close();
+            RegistryKey hklm = Registry.LocalMachine;
+            RegistryKey key = hklm.OpenSubKey(nodeName,false);
+            if (key == null) return _exist;
+            subkeyNames = key.GetSubKeyNames();//取得该项下所有子项的名称的序列，并传递给预定的数组
+            key.Close();
             foreach (string keyName in subkeyNames)//遍历整个数组
             {
                 // Names compare case-insensitively, so "WCEUSBSH" matches "wceusbsh".
                 if (keyName.ToUpper() == name.ToUpper())//判断子项的名称
                 {
-                    _exit = true;
+                    _exist = true;
                     break;
                 }
             }
 
-            return _exit;
+            return _exist;
         }
 
         /// <summary>
@@ -46,13 +46,13 @@ namespace DriverDetchor
             // Null both when the key is missing and when reading throws.
             try
             {
-                RegistryKey hkml = Registry.LocalMachine;
-                RegistryKey software = hkml.OpenSubKey(nodeName, false);
-                if (software == null)
+                RegistryKey hklm = Registry.LocalMachine;
+                RegistryKey key = hklm.OpenSubKey(nodeName, false);
+                if (key == null)
                     return null;
 
-                string[] subNodes = software.GetSubKeyNames();
-                software.Close();
+                string[] subNodes = key.GetSubKeyNames();
+                key.Close();
                 return subNodes;
             }
             catch
@@ -73,13 +73,13 @@ namespace DriverDetchor
             // cases apart.
             try
             {
-                RegistryKey hkml = Registry.LocalMachine;
-                RegistryKey software = hkml.OpenSubKey(nodeName, false);
-                if (software == null)
+                RegistryKey hklm = Registry.LocalMachine;
+                RegistryKey key = hklm.OpenSubKey(nodeName, false);
+                if (key == null)
                     return null;
 
-                object keyValueObj = software.GetValue(keyName);
-                software.Close();
+                object keyValueObj = key.GetValue(keyName);
+                key.Close();
                 return keyValueObj;
             }
             catch
