@@ -6,11 +6,4 @@ namespace SymbianDevice
     /// dwStatus is a bool here, not a numeric status code.
     /// </summary>
     public delegate bool WatcherResultCallBack(byte[] lpResult, bool dwStatus, int appData);
-    public enum HandleState
-    {
-        Reading,
-        Saveing,
-        Ready,
-    }
-
 }

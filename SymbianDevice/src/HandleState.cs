@@ -1,0 +1,10 @@
+namespace SymbianDevice
+{
+    public enum HandleState
+    {
+        Reading,
+        Saveing,
+        Ready,
+    }
+
+}
