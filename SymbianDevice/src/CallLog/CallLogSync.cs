@@ -111,8 +111,6 @@ namespace SymbianDevice.CallLog
             DataTable callogTable = Common.Deserialize<DataTable>(callhistoryfile);
             if (callogTable != null && callogTable.Rows.Count > 0)
             {
-                DataTable callhistorys = callogTable;
-
                 try
                 {
                     SyncProgressEventArgs args = new SyncProgressEventArgs(0, callogTable.Rows.Count, string.Empty);
@@ -155,10 +153,9 @@ namespace SymbianDevice.CallLog
                 }
                 finally
                 {
-                    // callhistorys is the same table as callogTable, so this disposes the
-                    // deserialized table on every exit path.
-                    if (callhistorys != null)
-                        callhistorys.Dispose();
+                    // This disposes the deserialized table on every exit path.
+                    if (callogTable != null)
+                        callogTable.Dispose();
                 }
             }
 
