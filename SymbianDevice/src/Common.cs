@@ -27,7 +27,7 @@ namespace SymbianDevice
     }
 
     /// <summary> 文件夹权限 </summary>
-    enum Foder_File_Attribute
+    enum Folder_File_Attribute
     {
         /// <summary>
         /// Each permission is a single bit, so a file's permissions combine with OR and are tested
@@ -184,7 +184,7 @@ namespace SymbianDevice
     };
 
     /// <summary> 数据同步服务支持信息 </summary>
-    enum Synchronication_support : uint
+    enum Synchronization_support : uint
     {
         /// <summary> 数据同步不支持 </summary>
         CONAPI_SYNC_NOT_SUPPORTED = 0x0,

@@ -169,13 +169,13 @@ namespace SymbianDevice
         /// device cache of space left will be used). API deviece driver channel is used to getting this kind of space left if device is paired and trusted.	
         /// </summary>
         /// <param name="hDMHandle"></param> 	
-        /// <param name="strVaule"></param>	  m,  pstrValue 
+        /// <param name="strValue"></param>	  m,  pstrValue 
         /// <param name="i1"></param> pdlValue, dlong should be changed to be two int pointer
         /// <param name="i2"></param> pdlFree, dlong should be changed to be two int pointer
         /// <param name="i3"></param> pfLastUpdateTo
         /// <returns></returns>Connection API error code
         [DllImport("ConnAPI.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
-        public static extern uint CONAGetMemoryValues(IntPtr hDMHandle, string strVaule, IntPtr i1, IntPtr i2, IntPtr i3);
+        public static extern uint CONAGetMemoryValues(IntPtr hDMHandle, string strValue, IntPtr i1, IntPtr i2, IntPtr i3);
 
         #endregion
 

@@ -52,7 +52,7 @@ namespace Tests.Symbian60
             Assert.True(s.AddCalendar(Fields("Dentist", "2010-05-02 09:00"), ref id));
             Assert.True(s.EditCalendar(Id(id, Fields("Dentist", "2010-05-03 09:00")), ref response));
             Assert.Equal(0, response);
-            Assert.True(s.GetCalendarDetailFormOID(Id(id), ref got, null, 0));
+            Assert.True(s.GetCalendarDetailFromOID(Id(id), ref got, null, 0));
             Assert.Equal(Id(id, Fields("Dentist", "2010-05-03 09:00")), got);
             Assert.True(s.GetAllCalendar(ref got, null, 0));
             Assert.Equal(Id(id, Fields("Dentist", "2010-05-03 09:00")), got);
