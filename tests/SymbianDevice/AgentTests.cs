@@ -5,7 +5,7 @@ using SymbianDevice;
 using SymbianDevice.Utils;
 using Xunit;
 
-namespace Tests.Symbian60
+namespace SymbianDevice.Tests
 {
     public class AgentTests
     {

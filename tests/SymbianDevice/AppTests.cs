@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace Tests.Symbian60
+namespace SymbianDevice.Tests
 {
     public class AppTests
     {

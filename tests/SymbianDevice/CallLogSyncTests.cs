@@ -6,7 +6,7 @@ using SymbianDevice.CallLog;
 using SymbianDevice.Utils;
 using Xunit;
 
-namespace Tests.Symbian60
+namespace SymbianDevice.Tests
 {
     public class CallLogSyncTests
     {

@@ -4,7 +4,7 @@ using System.Threading;
 using SymbianDevice;
 using Xunit;
 
-namespace Tests.Symbian60
+namespace SymbianDevice.Tests
 {
     public class ConnectTests
     {

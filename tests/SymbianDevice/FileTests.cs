@@ -3,7 +3,7 @@ using System.Linq;
 using SymbianDevice;
 using Xunit;
 
-namespace Tests.Symbian60
+namespace SymbianDevice.Tests
 {
     public class FileTests
     {

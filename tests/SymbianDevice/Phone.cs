@@ -3,7 +3,7 @@ using System.IO;
 using SymbianDevice;
 using Xunit;
 
-namespace Tests.Symbian60
+namespace SymbianDevice.Tests
 {
     /// <summary>
     /// The phone of the ConnAPI stand-in (stubs/ConnAPI) is a folder that CONNAPI_PHONE names before
@@ -11,7 +11,7 @@ namespace Tests.Symbian60
     /// </summary>
     static class Phone
     {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "p009-phone-" + Guid.NewGuid().ToString("N"));
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "symbian-phone-" + Guid.NewGuid().ToString("N"));
 
         static Phone()
         {
@@ -45,7 +45,7 @@ namespace Tests.Symbian60
 
         public static string TempDir()
         {
-            var d = Path.Combine(Path.GetTempPath(), "p009-" + Guid.NewGuid().ToString("N"));
+            var d = Path.Combine(Path.GetTempPath(), "symbian-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(d);
             return d;
         }
