@@ -216,11 +216,11 @@ namespace PriviZo.Mobile.iPhone
                                 // The new row's UID is taken as the table-wide MAX(UID), not read
                                 // back per row. This relies on the insert just made on this
                                 // connection and transaction producing the highest UID.
-                                int multyValueID = ExecuteAndGetId("SELECT MAX(UID) FROM ABMultiValue", conn);
+                                int multiValueID = ExecuteAndGetId("SELECT MAX(UID) FROM ABMultiValue", conn);
 
-                                if (multyValueID != -1)
+                                if (multiValueID != -1)
                                 {
-                                    p.UID = multyValueID;
+                                    p.UID = multiValueID;
 
                                     if (p.Property == PropertyTypes.Address)
                                     {
@@ -252,7 +252,7 @@ namespace PriviZo.Mobile.iPhone
                                                 {
                                                     Street = ExecuteAndGetId("Select ROWID From ABMultiValueEntryKey Where value = 'Street'", conn);
                                                 }
-                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multyValueID + "," + Street + ",'" + SQLiteClass.ReplaceSQL(addressvalue.Street) + "')", conn);
+                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multiValueID + "," + Street + ",'" + SQLiteClass.ReplaceSQL(addressvalue.Street) + "')", conn);
                                             }
 
                                             if (!string.IsNullOrEmpty(addressvalue.City))
@@ -262,7 +262,7 @@ namespace PriviZo.Mobile.iPhone
                                                 {
                                                     City = ExecuteAndGetId("Select ROWID From ABMultiValueEntryKey Where value = 'City'", conn);
                                                 }
-                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multyValueID + "," + City + ",'" + SQLiteClass.ReplaceSQL(addressvalue.City) + "')", conn);
+                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multiValueID + "," + City + ",'" + SQLiteClass.ReplaceSQL(addressvalue.City) + "')", conn);
                                             }
 
                                             if (!string.IsNullOrEmpty(addressvalue.Zip))
@@ -272,7 +272,7 @@ namespace PriviZo.Mobile.iPhone
                                                 {
                                                     ZIP = ExecuteAndGetId("Select ROWID From ABMultiValueEntryKey Where value = 'ZIP'", conn);
                                                 }
-                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multyValueID + "," + ZIP + ",'" + SQLiteClass.ReplaceSQL(addressvalue.Zip) + "')", conn);
+                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multiValueID + "," + ZIP + ",'" + SQLiteClass.ReplaceSQL(addressvalue.Zip) + "')", conn);
                                             }
 
                                             if (!string.IsNullOrEmpty(addressvalue.State))
@@ -282,7 +282,7 @@ namespace PriviZo.Mobile.iPhone
                                                 {
                                                     State = ExecuteAndGetId("Select ROWID From ABMultiValueEntryKey Where value = 'State'", conn);
                                                 }
-                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multyValueID + "," + State + ",'" + SQLiteClass.ReplaceSQL(addressvalue.State) + "')", conn);
+                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multiValueID + "," + State + ",'" + SQLiteClass.ReplaceSQL(addressvalue.State) + "')", conn);
                                             }
 
                                             if (!string.IsNullOrEmpty(addressvalue.CountryCode))
@@ -292,7 +292,7 @@ namespace PriviZo.Mobile.iPhone
                                                 {
                                                     CountryCode = ExecuteAndGetId("Select ROWID From ABMultiValueEntryKey Where value = 'CountryCode'", conn);
                                                 }
-                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multyValueID + "," + CountryCode + ",'" + SQLiteClass.ReplaceSQL(addressvalue.CountryCode) + "')", conn);
+                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multiValueID + "," + CountryCode + ",'" + SQLiteClass.ReplaceSQL(addressvalue.CountryCode) + "')", conn);
                                             }
                                             if (!string.IsNullOrEmpty(addressvalue.Country))
                                             {
@@ -301,7 +301,7 @@ namespace PriviZo.Mobile.iPhone
                                                 {
                                                     Country = ExecuteAndGetId("Select ROWID From ABMultiValueEntryKey Where value = 'Country'", conn);
                                                 }
-                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multyValueID + "," + Country + ",'" + SQLiteClass.ReplaceSQL(addressvalue.Country) + "')", conn);
+                                                ExecuteNonQuery("INSERT INTO ABMultiValueEntry VALUES(" + multiValueID + "," + Country + ",'" + SQLiteClass.ReplaceSQL(addressvalue.Country) + "')", conn);
                                             }
                                         }
                                         #endregion
@@ -315,7 +315,7 @@ namespace PriviZo.Mobile.iPhone
                                         // 5 characters on, only the last four are kept, so
                                         // "13800001234" becomes "1234".
                                         String numberLastFour = phonenumber.Length < 5 ? phonenumber : phonenumber.Substring(phonenumber.Length - 4, 4);
-                                        String sql = "INSERT INTO ABPhoneLastFour VALUES(" + multyValueID + ",'" + SQLiteClass.ReplaceSQL(numberLastFour) + "')";
+                                        String sql = "INSERT INTO ABPhoneLastFour VALUES(" + multiValueID + ",'" + SQLiteClass.ReplaceSQL(numberLastFour) + "')";
                                         ExecuteNonQuery(sql, conn);
                                     }
                                 }
@@ -340,7 +340,7 @@ namespace PriviZo.Mobile.iPhone
                     int recordID = -1;
                     // The group is created only if no group with this name exists. Either way its
                     // ROWID is looked up again by name.
-                    if (!ChackHasData("select * from ABGroup where name = '" + groupName + "'", conn))
+                    if (!CheckHasData("select * from ABGroup where name = '" + groupName + "'", conn))
                     {
                         string strSql = "insert into ABGroup(name) values( '" + groupName + "')";
                         //2.0及以上版本需要指定分组的StoreID
@@ -386,10 +386,10 @@ namespace PriviZo.Mobile.iPhone
                     }
 
                     //添加原始图片
-                    if (person.Phote_Src != null)
+                    if (person.Photo_Src != null)
                     {
-                        person.Phote_Src.Format = PhotoFormats.ORIGINAL;
-                        Image.UpdatePhoto(abId, person.Phote_Src, imgConn);
+                        person.Photo_Src.Format = PhotoFormats.ORIGINAL;
+                        Image.UpdatePhoto(abId, person.Photo_Src, imgConn);
                     }
 
                     //添加缩略图图片
@@ -828,23 +828,23 @@ namespace PriviZo.Mobile.iPhone
                 strSql += " WHERE ROWID IN (SELECT member_id FROM ABGroupMembers WHERE group_Id = " + groupId + ")";
             }
 
-            IDataReader illminate = null;
+            IDataReader reader = null;
 
             try
             {
-                illminate = SQLiteClass.ExecuteReader(strSql, this.addressBookConn, ref err);
-                if (illminate.Read())
+                reader = SQLiteClass.ExecuteReader(strSql, this.addressBookConn, ref err);
+                if (reader.Read())
                 {
-                    cnt = GetValue(illminate[0], 0);
+                    cnt = GetValue(reader[0], 0);
                 }
             }
             catch { }
             finally
             {
-                if (illminate != null)
+                if (reader != null)
                 {
-                    illminate.Close();
-                    illminate.Dispose();
+                    reader.Close();
+                    reader.Dispose();
                 }
             }
 

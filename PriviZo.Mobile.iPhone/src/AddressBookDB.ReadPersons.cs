@@ -234,20 +234,20 @@ namespace PriviZo.Mobile.iPhone
 						left join [ABMultiValue] as D on C.ROWID = record_id
 						order by ROWID DESC;";
 
-            string conditects = string.Empty;
+            string condition = string.Empty;
             // A null or empty list adds no filter, so every person in ABPerson is loaded.
             if (idList != null && idList.Count > 0)
             {
                 foreach (int i in idList)
                 {
-                    conditects += i.ToString() + ",";
+                    condition += i.ToString() + ",";
                 }
 
-                conditects = conditects.TrimEnd(',');
+                condition = condition.TrimEnd(',');
                 // Ids are ints joined with commas, e.g. {3,7} gives " where rowid in (3,7) ".
-                conditects = " where rowid in (" + conditects + ") ";
+                condition = " where rowid in (" + condition + ") ";
             }
-            SQL = string.Format(SQL, conditects);
+            SQL = string.Format(SQL, condition);
 
             List<ContactPerson> list = new List<ContactPerson>();
 			DataTable dt = SQLiteClass.ExecuteSQL(SQL, conn, ref path);
@@ -540,7 +540,7 @@ namespace PriviZo.Mobile.iPhone
                             if (withImage)
                             {
                                 current.Photo = m_image.GetPhoto(current.ID, PhotoFormats.MEDIUM,imgConn);
-                                current.Phote_Src = m_image.GetPhoto(current.ID, PhotoFormats.ORIGINAL,imgConn);
+                                current.Photo_Src = m_image.GetPhoto(current.ID, PhotoFormats.ORIGINAL,imgConn);
                                 current.Photo_Thumbnail = this.m_image.GetPhoto(current.ID, PhotoFormats.THUMBNAIL, imgConn);
                             }
                             if (propertyDTO.UID != -1 && !current.PropertyList.Exists(p => p.UID == propertyDTO.UID))

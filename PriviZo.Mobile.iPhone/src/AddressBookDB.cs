@@ -228,7 +228,7 @@ namespace PriviZo.Mobile.iPhone
             }
         }
 
-        private bool ChackHasData(string sql, SQLiteConnection conn)
+        private bool CheckHasData(string sql, SQLiteConnection conn)
         {
             using (SQLiteCommand cmd = new SQLiteCommand(sql, conn))
             using (SQLiteDataReader reader = cmd.ExecuteReader())

@@ -115,7 +115,7 @@ namespace PriviZo.Mobile.iPhone
         /// </summary>
         public void Dispose()
         {
-            // Only the connection is closed. The shared instance stays, and ReLoadIfNessary
+            // Only the connection is closed. The shared instance stays, and ReloadIfNecessary
             // reopens the same connection object on its next use. Close errors are ignored.
             if (this.calendarConn != null)
             {
@@ -254,7 +254,7 @@ namespace PriviZo.Mobile.iPhone
         /// 这个方法将进行判断如果必要则重新下载日历本，如果日历本没有发生变化则不进行任何操作。
         /// </summary>
         /// <returns></returns>
-        public bool ReLoadIfNessary()
+        public bool ReloadIfNecessary()
         {
             // Despite the name, the device is never checked for changes. With an existing
             // connection, the method only reopens it when closed and returns true. Reload runs
@@ -591,56 +591,56 @@ namespace PriviZo.Mobile.iPhone
             // Columns and values are built side by side and must stay in the same order. Null or
             // empty summary, location and description are left out of the insert. start_date,
             // start_tz, end_date and all_day are always written.
-            string strConlums = "Insert Into [event](";
+            string strColumns = "Insert Into [event](";
             string strValues = " values(";
 
             if (!string.IsNullOrEmpty(summary))
             {
-                strConlums += "summary,";
+                strColumns += "summary,";
                 strValues = strValues + "'" + SQLiteClass.ReplaceSQL(summary) + "',";
             }
             if (!string.IsNullOrEmpty(location))
             {
-                strConlums += "location,";
+                strColumns += "location,";
                 strValues = strValues + "'" + SQLiteClass.ReplaceSQL(location) + "',";
             }
             if (!string.IsNullOrEmpty(description))
             {
-                strConlums += "description,";
+                strColumns += "description,";
                 strValues = strValues + "'" + SQLiteClass.ReplaceSQL(description) + "',";
             }
-            strConlums += "start_date,";
+            strColumns += "start_date,";
             strValues += start_date + ",";
 
             // A null or empty zone is stored as the marker '_float'. GetEvents treats '_float' and
             // an empty zone alike and does not shift them.
             if (!string.IsNullOrEmpty(start_tz))
             {
-                strConlums += "start_tz,";
+                strColumns += "start_tz,";
                 strValues = strValues + "'" + SQLiteClass.ReplaceSQL(start_tz) + "',";
             }
             else
             {
-                strConlums += "start_tz,";
+                strColumns += "start_tz,";
                 strValues += "'_float',";
             }
 
-            strConlums += "end_date,";
+            strColumns += "end_date,";
             strValues += end_date + ",";
 
-            strConlums += "all_day,";
+            strColumns += "all_day,";
             strValues += (all_day ? 1 : 0) + ",";
 
             // Every event added through this overload goes into calendar_id 2, with orig_event_id
             // and orig_start_date set to 0.
-            strConlums += "calendar_id,orig_event_id,orig_start_date)";
+            strColumns += "calendar_id,orig_event_id,orig_start_date)";
             strValues += "2,0,0)";
 
             // Example: summary "Lunch", start 100, empty zone, end 200, not all day gives "Insert
             // Into
             // [event](summary,start_date,start_tz,end_date,all_day,calendar_id,orig_event_id,orig_start_date)
             // values('Lunch',100,'_float',200,0,2,0,0)".
-            string strSQL = strConlums + strValues;
+            string strSQL = strColumns + strValues;
             return InsertEvent(strSQL);
 
         }
@@ -899,7 +899,7 @@ namespace PriviZo.Mobile.iPhone
             // The connection is closed before the copy so SQLite releases the file and the
             // uploaded file holds every change. It is reopened whether or not the copy succeeds.
             // If anything throws, false is returned and the connection may stay closed until
-            // ReLoadIfNessary reopens it.
+            // ReloadIfNecessary reopens it.
             if (this.iphone != null && iphone.IsConnected)
             {
                 try

@@ -47,7 +47,7 @@ namespace PriviZo.Mobile.iPhone
         /// <summary>
         /// 原图
         /// </summary>
-        public PhotoDTO Phote_Src { get; set; }
+        public PhotoDTO Photo_Src { get; set; }
         /// <summary>
         /// 缩略图
         /// </summary>

@@ -270,7 +270,7 @@ namespace PriviZo.Mobile.iPhone
         /// 必要时重载数据库(如当前连接已中断)
         /// </summary>
         /// <returns></returns>
-        public bool ReLoadIfNessary()
+        public bool ReloadIfNecessary()
         {
             // An existing connection is only reopened, never downloaded again. A download happens
             // only when there is no connection.

@@ -95,7 +95,7 @@ namespace PriviZo.Mobile.iPhone.Tests
             ContactPerson ann = ab.GetPersonDTO(1, false, false);
             ann.LastName = "O'Lee";
             ann.PropertyList.RemoveAll(p => p.UID == 2);
-            ann.Phote_Src = new PhotoDTO { Data = Png() };
+            ann.Photo_Src = new PhotoDTO { Data = Png() };
             ann.Photo_Thumbnail = new PhotoDTO { Data = Png() };
             // EditPerson works on the connections its caller hands in: here the phone's files.
             using (SQLiteConnection conn = Phone.Open(Phone.Device.CommonPath.AddressBook_DB))
@@ -117,7 +117,7 @@ namespace PriviZo.Mobile.iPhone.Tests
             Assert.Equal(0, ab.GetContactCountByGroupId(1));
             Assert.Equal(2, ab.GetContactCountByGroupId(2));
             Assert.Equal(3, ann.PropertyList.Count);
-            Assert.Equal(Png(), ann.Phote_Src.Data);
+            Assert.Equal(Png(), ann.Photo_Src.Data);
             Assert.NotNull(ann.Photo_Thumbnail);
             Assert.Null(ann.Photo);
 

@@ -149,7 +149,7 @@ namespace PriviZo.Mobile.iPhone.Tests
             Directory.CreateDirectory(local);
             Assert.False(cal.Reload());
             Directory.Delete(local);
-            Assert.True(cal.ReLoadIfNessary());
+            Assert.True(cal.ReloadIfNecessary());
         }
 
         [Fact]
