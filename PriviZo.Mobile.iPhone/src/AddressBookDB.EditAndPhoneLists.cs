@@ -363,8 +363,8 @@ namespace PriviZo.Mobile.iPhone
                     // failing the edit.
                     if (recordID != -1)
                     {
-                        string strSQL2 = "INSERT INTO ABGroupMembers(group_id,member_type,member_id) Values(" + recordID + ",0," + abId + ")";
-                        ExecuteNonQuery(strSQL2, conn);
+                        string memberSQL = "INSERT INTO ABGroupMembers(group_id,member_type,member_id) Values(" + recordID + ",0," + abId + ")";
+                        ExecuteNonQuery(memberSQL, conn);
                     }
                 }
 

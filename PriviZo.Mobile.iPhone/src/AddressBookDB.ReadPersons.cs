@@ -309,34 +309,34 @@ namespace PriviZo.Mobile.iPhone
                                 // parse leaves Birthday null.
                                 if (objRow["Birthday"] != null)
                                 {
-                                    string str = objRow["Birthday"] as string;
-                                    if (!string.IsNullOrEmpty(str))
+                                    string birthday = objRow["Birthday"] as string;
+                                    if (!string.IsNullOrEmpty(birthday))
                                     {
-                                        int num = str.IndexOf('.');
-                                        if (num > -1)
+                                        int dot = birthday.IndexOf('.');
+                                        if (dot > -1)
                                         {
-                                            str = str.Substring(0, num);
+                                            birthday = birthday.Substring(0, dot);
                                         }
-                                        long num2;
-                                        if (long.TryParse(str, out num2))
+                                        long seconds;
+                                        if (long.TryParse(birthday, out seconds))
                                         {
-                                            current.Birthday = new DateTime?(Common.GetPcTime(num2));
+                                            current.Birthday = new DateTime?(Common.GetPcTime(seconds));
                                         }
                                     }
                                 }
-                                long num3;
+                                long creationDate;
                                 // CreationDate and ModificationDate are integer columns, so they
                                 // are parsed from ToString() with no fraction handling. A DBNull
                                 // value gives an empty string, TryParse fails, and the time stays
                                 // null.
-                                if ((objRow["CreationDate"] != null) && long.TryParse(objRow["CreationDate"].ToString(), out num3))
+                                if ((objRow["CreationDate"] != null) && long.TryParse(objRow["CreationDate"].ToString(), out creationDate))
                                 {
-                                    current.CreationTime = new DateTime?(Common.GetPcTime(num3));
+                                    current.CreationTime = new DateTime?(Common.GetPcTime(creationDate));
                                 }
-                                long num4;
-                                if ((objRow["ModificationDate"] != null) && long.TryParse(objRow["ModificationDate"].ToString(), out num4))
+                                long modificationDate;
+                                if ((objRow["ModificationDate"] != null) && long.TryParse(objRow["ModificationDate"].ToString(), out modificationDate))
                                 {
-                                    current.LastModificationTime = new DateTime?(Common.GetPcTime(num4));
+                                    current.LastModificationTime = new DateTime?(Common.GetPcTime(modificationDate));
                                 }
 								// Progress advances once per person, and Total is the number of
 								// distinct persons in the joined rows.
@@ -386,36 +386,36 @@ namespace PriviZo.Mobile.iPhone
                                 {
                                     case PropertyTypes.Date:
                                         {
-                                            string str2 = objRow["value"] as string;
-                                            if (!string.IsNullOrEmpty(str2))
+                                            string date = objRow["value"] as string;
+                                            if (!string.IsNullOrEmpty(date))
                                             {
                                                 // Dates stored in value use the same text form as
                                                 // Birthday: the fraction is cut at the first '.'
                                                 // before parsing. A failed parse leaves Value unset.
-                                                int num6 = str2.IndexOf('.');
-                                                if (num6 > -1)
+                                                int dot = date.IndexOf('.');
+                                                if (dot > -1)
                                                 {
-                                                    str2 = str2.Substring(0, num6);
+                                                    date = date.Substring(0, dot);
                                                 }
-                                                long num5;
-                                                if (long.TryParse(str2, out num5))
+                                                long seconds;
+                                                if (long.TryParse(date, out seconds))
                                                 {
-                                                    propertyDTO.Value = Common.GetPcTime(num5);
+                                                    propertyDTO.Value = Common.GetPcTime(seconds);
                                                 }
                                             }
                                             break;
                                         }
                                     case PropertyTypes.PhoneNumber:
                                         {
-                                            string str3 = GetValue<string>(objRow["value"], string.Empty);
+                                            string number = GetValue<string>(objRow["value"], string.Empty);
                                             if (numfilter)
                                             {
                                                 // With numfilter on, every non-digit character is
                                                 // removed. "+1 (555) 010-2" becomes "15550102", and
                                                 // an all-symbol value becomes "".
-                                                str3 = Regex.Replace(str3, @"[^\d]*", "");
+                                                number = Regex.Replace(number, @"[^\d]*", "");
                                             }
-                                            propertyDTO.Value = str3;
+                                            propertyDTO.Value = number;
                                             break;
                                         }
                                     case PropertyTypes.Address:

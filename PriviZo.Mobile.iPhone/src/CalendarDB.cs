@@ -287,21 +287,21 @@ namespace PriviZo.Mobile.iPhone
         /// <returns>创建成功返回true，失败返回false</returns>
         public bool CreateDB(string path)
         {
-            byte[] btter = null;
+            byte[] template = null;
             try
             {
                 // The template is chosen by VersionNumber bands: below 200 the 1.x template, 200
                 // to 299 the 2.x template, 300 and up the 3.x template. Any exception returns
                 // false.
                 if (iphone.VersionNumber < 200)
-                    btter = PriviZo.Mobile.iPhone.Properties.Resources._1xCalendar;
+                    template = PriviZo.Mobile.iPhone.Properties.Resources._1xCalendar;
                 else if (iphone.VersionNumber < 300)
-                    btter = PriviZo.Mobile.iPhone.Properties.Resources._2xCalendar;
+                    template = PriviZo.Mobile.iPhone.Properties.Resources._2xCalendar;
                 else
-                    btter = PriviZo.Mobile.iPhone.Properties.Resources._3xCalendar;
+                    template = PriviZo.Mobile.iPhone.Properties.Resources._3xCalendar;
                 using (FileStream fs = new FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
-                    fs.Write(btter, 0, btter.Length);
+                    fs.Write(template, 0, template.Length);
                     fs.Flush();
 
                 }
@@ -326,7 +326,7 @@ namespace PriviZo.Mobile.iPhone
             string strError = string.Empty;
 
 
-            string strSQL1 = @"Drop Table If Exists [Alarm];
+            string strTableSQL = @"Drop Table If Exists [Alarm];
 						Create TABLE [Alarm](
 						[ROWID] INTEGER PRIMARY KEY AUTOINCREMENT
 						,[trigger_date] INTEGER
@@ -447,7 +447,7 @@ namespace PriviZo.Mobile.iPhone
             // last two triggers keep OccurrenceCacheDays.count equal to the number of cache rows
             // for each day. Two inserts for one day give count 2, and deleting both removes that
             // day's row.
-            string strSQL2 = @"Drop Trigger if Exists [delete_calendar_members];
+            string strTriggerSQL = @"Drop Trigger if Exists [delete_calendar_members];
 						Create  Trigger [delete_calendar_members] AFTER DELETE On [Calendar] 
 						BEGIN
 						DELETE FROM Task WHERE calendar_id = OLD.ROWID;DELETE FROM Event WHERE calendar_id = OLD.ROWID;
@@ -477,7 +477,7 @@ namespace PriviZo.Mobile.iPhone
 						REPLACE INTO OccurrenceCacheDays VALUES (NEW.day, 1 + IFNULL((SELECT count FROM OccurrenceCacheDays WHERE day = NEW.day), 0));
 						END;";
 
-            string strSQL3 = @"Drop Index If Exists [EventCalendarId];
+            string strIndexSQL = @"Drop Index If Exists [EventCalendarId];
 						CREATE  INDEX [EventCalendarId] On [Event] (
 						[calendar_id] ) ;
 
@@ -511,9 +511,9 @@ namespace PriviZo.Mobile.iPhone
 						CREATE  INDEX [RecurrenceEventIdIndex] On [Recurrence] (
 						[event_id] ) ;";
 
-            SQLiteClass.ExecuteNoneQuery(strSQL1, conn, null, null, ref strError);
-            SQLiteClass.ExecuteNoneQuery(strSQL2, conn, null, null, ref strError);
-            SQLiteClass.ExecuteNoneQuery(strSQL3, conn, null, null, ref strError);
+            SQLiteClass.ExecuteNoneQuery(strTableSQL, conn, null, null, ref strError);
+            SQLiteClass.ExecuteNoneQuery(strTriggerSQL, conn, null, null, ref strError);
+            SQLiteClass.ExecuteNoneQuery(strIndexSQL, conn, null, null, ref strError);
 
         }
         #region 获取日历本时间方法
@@ -2556,29 +2556,29 @@ namespace PriviZo.Mobile.iPhone
                 // only.
                 bool cancel = false;
                 //读取所有要导入的数据
-                DataTable dt1 = SQLiteClass.ExecuteSQL("select * from [Alarm]", fileConn, ref strError);
-                DataTable dt2 = SQLiteClass.ExecuteSQL("select * from [AlarmChanges]", fileConn, ref strError);
-                DataTable dt3 = SQLiteClass.ExecuteSQL("select * from [Calendar]", fileConn, ref strError);
-                DataTable dt4 = SQLiteClass.ExecuteSQL("select * from [CalendarChanges]", fileConn, ref strError);
-                DataTable dt5 = SQLiteClass.ExecuteSQL("select * from [Event]", fileConn, ref strError);
-                DataTable dt6 = SQLiteClass.ExecuteSQL("select * from [EventChanges]", fileConn, ref strError);
-                DataTable dt7 = SQLiteClass.ExecuteSQL("select * from [EventExceptionDate]", fileConn, ref strError);
-                DataTable dt8 = SQLiteClass.ExecuteSQL("select * from [OccurrenceCache]", fileConn, ref strError);
-                DataTable dt9 = SQLiteClass.ExecuteSQL("select * from [OccurrenceCacheDays]", fileConn, ref strError);
-                DataTable dt10 = SQLiteClass.ExecuteSQL("select * from [Recurrence]", fileConn, ref strError);
-                DataTable dt11 = SQLiteClass.ExecuteSQL("select * from [RecurrenceChanges]", fileConn, ref strError);
-                DataTable dt12 = SQLiteClass.ExecuteSQL("select * from [Task]", fileConn, ref strError);
-                DataTable dt13 = SQLiteClass.ExecuteSQL("select * from [TaskChanges]", fileConn, ref strError);
-                DataTable dt14 = SQLiteClass.ExecuteSQL("select * from [_SqliteDatabaseProperties]", fileConn, ref strError);
-                DataTable dt15 = SQLiteClass.ExecuteSQL("select * from [Attendee]", fileConn, ref strError);
-                DataTable dt16 = SQLiteClass.ExecuteSQL("select * from [AttendeeChanges]", fileConn, ref strError);
-                DataTable dt17 = SQLiteClass.ExecuteSQL("select * from [Participant]", fileConn, ref strError);
-                DataTable dt18 = SQLiteClass.ExecuteSQL("select * from [Store]", fileConn, ref strError);
+                DataTable alarms = SQLiteClass.ExecuteSQL("select * from [Alarm]", fileConn, ref strError);
+                DataTable alarmChanges = SQLiteClass.ExecuteSQL("select * from [AlarmChanges]", fileConn, ref strError);
+                DataTable calendars = SQLiteClass.ExecuteSQL("select * from [Calendar]", fileConn, ref strError);
+                DataTable calendarChanges = SQLiteClass.ExecuteSQL("select * from [CalendarChanges]", fileConn, ref strError);
+                DataTable events = SQLiteClass.ExecuteSQL("select * from [Event]", fileConn, ref strError);
+                DataTable eventChanges = SQLiteClass.ExecuteSQL("select * from [EventChanges]", fileConn, ref strError);
+                DataTable eventExceptionDates = SQLiteClass.ExecuteSQL("select * from [EventExceptionDate]", fileConn, ref strError);
+                DataTable occurrenceCache = SQLiteClass.ExecuteSQL("select * from [OccurrenceCache]", fileConn, ref strError);
+                DataTable occurrenceCacheDays = SQLiteClass.ExecuteSQL("select * from [OccurrenceCacheDays]", fileConn, ref strError);
+                DataTable recurrences = SQLiteClass.ExecuteSQL("select * from [Recurrence]", fileConn, ref strError);
+                DataTable recurrenceChanges = SQLiteClass.ExecuteSQL("select * from [RecurrenceChanges]", fileConn, ref strError);
+                DataTable tasks = SQLiteClass.ExecuteSQL("select * from [Task]", fileConn, ref strError);
+                DataTable taskChanges = SQLiteClass.ExecuteSQL("select * from [TaskChanges]", fileConn, ref strError);
+                DataTable properties = SQLiteClass.ExecuteSQL("select * from [_SqliteDatabaseProperties]", fileConn, ref strError);
+                DataTable attendees = SQLiteClass.ExecuteSQL("select * from [Attendee]", fileConn, ref strError);
+                DataTable attendeeChanges = SQLiteClass.ExecuteSQL("select * from [AttendeeChanges]", fileConn, ref strError);
+                DataTable participants = SQLiteClass.ExecuteSQL("select * from [Participant]", fileConn, ref strError);
+                DataTable stores = SQLiteClass.ExecuteSQL("select * from [Store]", fileConn, ref strError);
 
                 fileConn.Close();
                 //插入所有的要导入的数据
                 string sql = string.Empty;
-                if (dt1 != null && dt1.Rows.Count > 0)
+                if (alarms != null && alarms.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     // Each block builds its column list in steps: the 1.x columns first, then the
@@ -2590,27 +2590,27 @@ namespace PriviZo.Mobile.iPhone
                     if (this.iphone.VersionNumber >= 200)
                     {
                         strTemp += ",external_id,external_mod_tag,external_id_tag,external_rep";
-                        SQLiteOperator.ChangeFieldTypeBytesToString(null, dt1, "external_rep");
+                        SQLiteOperator.ChangeFieldTypeBytesToString(null, alarms, "external_rep");
                     }
                     if (this.iphone.VersionNumber >= 300)
                     {
-                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, dt1, "external_rep");
+                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, alarms, "external_rep");
                     }
-                    InsertParameter insert1 = new InsertParameter(strTemp, "[Alarm]", dt1.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Alarm]", alarms.Columns);
 
-                    int count = dt1.Rows.Count;
+                    int count = alarms.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table1Row in dt1.Rows)
+                    foreach (DataRow row in alarms.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert1, dt1.Columns, table1Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, alarms.Columns, row, calendarConn);
                     }
                 }
-                if (dt2 != null && dt2.Rows.Count > 0)
+                if (alarmChanges != null && alarmChanges.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "record,type";
@@ -2618,65 +2618,65 @@ namespace PriviZo.Mobile.iPhone
                     {
                         strTemp += ",entity_id,entity_type,external_id,store_id,calendar_id";
 
-                        // CheckField runs before the InsertParameter is built from dt2.Columns, so
+                        // CheckField runs before the InsertParameter is built from alarmChanges.Columns, so
                         // any column it changes is already part of that parameter. The other
                         // blocks keep the same order.
-                        SQLiteOperator.CheckField(2, dt2, "entity_type", typeof(long));
-                        SQLiteOperator.CheckField(1, dt2, "store_id", typeof(long));
-                        SQLiteOperator.CheckField(1, dt2, "calendar_id", typeof(long));
+                        SQLiteOperator.CheckField(2, alarmChanges, "entity_type", typeof(long));
+                        SQLiteOperator.CheckField(1, alarmChanges, "store_id", typeof(long));
+                        SQLiteOperator.CheckField(1, alarmChanges, "calendar_id", typeof(long));
                     }
-                    InsertParameter insert2 = new InsertParameter(strTemp, "[AlarmChanges]", dt2.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[AlarmChanges]", alarmChanges.Columns);
 
-                    int count = dt2.Rows.Count;
+                    int count = alarmChanges.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table2Row in dt2.Rows)
+                    foreach (DataRow row in alarmChanges.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert2, dt2.Columns, table2Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, alarmChanges.Columns, row, calendarConn);
                     }
                 }
-                if (dt3 != null && dt3.Rows.Count > 0)
+                if (calendars != null && calendars.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "ROWID,title,read_only";
                     if (this.iphone.VersionNumber >= 200)
                     {
                         strTemp += ",store_id,hidden,color_r,color_g,color_b,color_is_display,type,external_id,external_mod_tag,external_id_tag,external_rep";
-                        SQLiteOperator.ChangeFieldTypeBytesToString(null, dt3, "external_rep");
-                        SQLiteOperator.CheckField(1, dt3, "store_id", typeof(long));
-                        SQLiteOperator.CheckField(0, dt3, "hidden", typeof(long));
-                        SQLiteOperator.CheckField(-1, dt3, "color_r", typeof(long));
-                        SQLiteOperator.CheckField(-1, dt3, "color_g", typeof(long));
-                        SQLiteOperator.CheckField(-1, dt3, "color_b", typeof(long));
-                        SQLiteOperator.CheckField(0, dt3, "color_is_display", typeof(long));
+                        SQLiteOperator.ChangeFieldTypeBytesToString(null, calendars, "external_rep");
+                        SQLiteOperator.CheckField(1, calendars, "store_id", typeof(long));
+                        SQLiteOperator.CheckField(0, calendars, "hidden", typeof(long));
+                        SQLiteOperator.CheckField(-1, calendars, "color_r", typeof(long));
+                        SQLiteOperator.CheckField(-1, calendars, "color_g", typeof(long));
+                        SQLiteOperator.CheckField(-1, calendars, "color_b", typeof(long));
+                        SQLiteOperator.CheckField(0, calendars, "color_is_display", typeof(long));
                     }
                     if (this.iphone.VersionNumber >= 300)
                     {
                         strTemp += ",immutable,supported_entity_types";
 
-                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, dt3, "external_rep");
-                        SQLiteOperator.CheckField(0, dt3, "immutable", typeof(long));
-                        SQLiteOperator.CheckField(0, dt3, "supported_entity_types", typeof(long));
+                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, calendars, "external_rep");
+                        SQLiteOperator.CheckField(0, calendars, "immutable", typeof(long));
+                        SQLiteOperator.CheckField(0, calendars, "supported_entity_types", typeof(long));
                     }
-                    InsertParameter insert3 = new InsertParameter(strTemp, "[Calendar]", dt3.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Calendar]", calendars.Columns);
 
-                    int count = dt3.Rows.Count;
+                    int count = calendars.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table3Row in dt3.Rows)
+                    foreach (DataRow row in calendars.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert3, dt3.Columns, table3Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, calendars.Columns, row, calendarConn);
                     }
                 }
-                if (dt4 != null && dt4.Rows.Count > 0)
+                if (calendarChanges != null && calendarChanges.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "record,type";
@@ -2684,59 +2684,59 @@ namespace PriviZo.Mobile.iPhone
                     {
                         strTemp += ",store_id,external_id";
 
-                        SQLiteOperator.CheckField(1, dt4, "store_id", typeof(long));
+                        SQLiteOperator.CheckField(1, calendarChanges, "store_id", typeof(long));
                     }
-                    InsertParameter insert4 = new InsertParameter(strTemp, "[CalendarChanges]", dt4.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[CalendarChanges]", calendarChanges.Columns);
 
-                    int count = dt4.Rows.Count;
+                    int count = calendarChanges.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table4Row in dt4.Rows)
+                    foreach (DataRow row in calendarChanges.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert4, dt4.Columns, table4Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, calendarChanges.Columns, row, calendarConn);
                     }
                 }
-                if (dt5 != null && dt5.Rows.Count > 0)
+                if (events != null && events.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "ROWID,summary,location,description,start_date,start_tz,end_date,all_day,calendar_id,orig_event_id,orig_start_date";
                     if (this.iphone.VersionNumber >= 200)
                     {
                         strTemp += ",organizer_id,organizer_is_self,status,external_status,external_id,external_mod_tag,external_id_tag,external_delivery_source_id,external_delivery_item_id,external_rep,response_comment";
-                        SQLiteOperator.ChangeFieldTypeBytesToString(null, dt5, "external_rep");
-                        SQLiteOperator.CheckField(0, dt5, "organizer_id", typeof(long));
-                        SQLiteOperator.CheckField(0, dt5, "organizer_is_self", typeof(long));
-                        SQLiteOperator.CheckField(0, dt5, "status", typeof(long));
-                        SQLiteOperator.CheckField(0, dt5, "external_status", typeof(long));
+                        SQLiteOperator.ChangeFieldTypeBytesToString(null, events, "external_rep");
+                        SQLiteOperator.CheckField(0, events, "organizer_id", typeof(long));
+                        SQLiteOperator.CheckField(0, events, "organizer_is_self", typeof(long));
+                        SQLiteOperator.CheckField(0, events, "status", typeof(long));
+                        SQLiteOperator.CheckField(0, events, "external_status", typeof(long));
                     }
                     if (this.iphone.VersionNumber >= 300)
                     {
                         strTemp += ",availability,privacy_level,external_tracking_status";
 
-                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, dt5, "external_rep");
-                        SQLiteOperator.CheckField(0, dt5, "availability", typeof(long));
-                        SQLiteOperator.CheckField(0, dt5, "privacy_level", typeof(long));
-                        SQLiteOperator.CheckField(0, dt5, "external_tracking_status", typeof(long));
+                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, events, "external_rep");
+                        SQLiteOperator.CheckField(0, events, "availability", typeof(long));
+                        SQLiteOperator.CheckField(0, events, "privacy_level", typeof(long));
+                        SQLiteOperator.CheckField(0, events, "external_tracking_status", typeof(long));
                     }
-                    InsertParameter insert5 = new InsertParameter(strTemp, "[Event]", dt5.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Event]", events.Columns);
 
-                    int count = dt5.Rows.Count;
+                    int count = events.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table5Row in dt5.Rows)
+                    foreach (DataRow row in events.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert5, dt5.Columns, table5Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, events.Columns, row, calendarConn);
                     }
                 }
-                if (dt6 != null && dt6.Rows.Count > 0)
+                if (eventChanges != null && eventChanges.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "record,type";
@@ -2744,46 +2744,46 @@ namespace PriviZo.Mobile.iPhone
                     {
                         strTemp += ",calendar_id,external_id,store_id";
 
-                        SQLiteOperator.CheckField(1, dt6, "calendar_id", typeof(long));
-                        SQLiteOperator.CheckField(1, dt6, "store_id", typeof(long));
+                        SQLiteOperator.CheckField(1, eventChanges, "calendar_id", typeof(long));
+                        SQLiteOperator.CheckField(1, eventChanges, "store_id", typeof(long));
                     }
                     if (this.iphone.VersionNumber >= 300)
                     {
                         strTemp += ",external_id_tag";
                     }
-                    InsertParameter insert6 = new InsertParameter(strTemp, "[EventChanges]", dt6.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[EventChanges]", eventChanges.Columns);
 
-                    int count = dt6.Rows.Count;
+                    int count = eventChanges.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table6Row in dt6.Rows)
+                    foreach (DataRow row in eventChanges.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert6, dt6.Columns, table6Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, eventChanges.Columns, row, calendarConn);
                     }
                 }
-                if (dt7 != null && dt7.Rows.Count > 0)
+                if (eventExceptionDates != null && eventExceptionDates.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "event_id,date";
-                    InsertParameter insert6 = new InsertParameter(strTemp, "[EventExceptionDate]", dt7.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[EventExceptionDate]", eventExceptionDates.Columns);
 
-                    int count = dt7.Rows.Count;
+                    int count = eventExceptionDates.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table6Row in dt7.Rows)
+                    foreach (DataRow row in eventExceptionDates.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert6, dt7.Columns, table6Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, eventExceptionDates.Columns, row, calendarConn);
                     }
                 }
-                if (dt8 != null && dt8.Rows.Count > 0)
+                if (occurrenceCache != null && occurrenceCache.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "day,event_id,occurrence_date,occurrence_start_date";
@@ -2791,24 +2791,24 @@ namespace PriviZo.Mobile.iPhone
                     {
                         strTemp += ",calendar_id,store_id";
 
-                        SQLiteOperator.CheckField(1, dt8, "calendar_id", typeof(long));
-                        SQLiteOperator.CheckField(1, dt8, "store_id", typeof(long));
+                        SQLiteOperator.CheckField(1, occurrenceCache, "calendar_id", typeof(long));
+                        SQLiteOperator.CheckField(1, occurrenceCache, "store_id", typeof(long));
                     }
-                    InsertParameter insert9 = new InsertParameter(strTemp, "[OccurrenceCache]", dt8.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[OccurrenceCache]", occurrenceCache.Columns);
 
-                    int count = dt8.Rows.Count;
+                    int count = occurrenceCache.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table9Row in dt8.Rows)
+                    foreach (DataRow row in occurrenceCache.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert9, dt8.Columns, table9Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, occurrenceCache.Columns, row, calendarConn);
                     }
                 }
-                if (dt10 != null && dt10.Rows.Count > 0)
+                if (recurrences != null && recurrences.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "ROWID,frequency,interval,week_start,count,cached_end_date,cached_end_date_tz,end_date,specifier,by_month_months,event_id";
@@ -2817,52 +2817,52 @@ namespace PriviZo.Mobile.iPhone
                     {
                         strTemp += ",external_id,external_mod_tag,external_id_tag,external_rep";
 
-                        SQLiteOperator.ChangeFieldTypeBytesToString(null, dt10, "external_rep");
+                        SQLiteOperator.ChangeFieldTypeBytesToString(null, recurrences, "external_rep");
                     }
                     if (this.iphone.VersionNumber >= 300)
                     {
-                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, dt10, "external_rep");
+                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, recurrences, "external_rep");
                     }
 
-                    InsertParameter insert11 = new InsertParameter(strTemp, "[Recurrence]", dt10.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Recurrence]", recurrences.Columns);
 
-                    int count = dt10.Rows.Count;
+                    int count = recurrences.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table11Row in dt10.Rows)
+                    foreach (DataRow row in recurrences.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert11, dt10.Columns, table11Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, recurrences.Columns, row, calendarConn);
                     }
                 }
-                if (dt11 != null && dt11.Rows.Count > 0)
+                if (recurrenceChanges != null && recurrenceChanges.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "record,type";
                     if (this.iphone.VersionNumber >= 200)
                     {
                         strTemp += ",external_id,store_id,event_id_tomb,calendar_id";
-                        SQLiteOperator.CheckField(1, dt11, "store_id", typeof(long));
-                        SQLiteOperator.CheckField(1, dt11, "calendar_id", typeof(long));
+                        SQLiteOperator.CheckField(1, recurrenceChanges, "store_id", typeof(long));
+                        SQLiteOperator.CheckField(1, recurrenceChanges, "calendar_id", typeof(long));
                     }
-                    InsertParameter insert12 = new InsertParameter(strTemp, "[RecurrenceChanges]", dt11.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[RecurrenceChanges]", recurrenceChanges.Columns);
 
-                    int count = dt11.Rows.Count;
+                    int count = recurrenceChanges.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table12Row in dt11.Rows)
+                    foreach (DataRow row in recurrenceChanges.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert12, dt11.Columns, table12Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, recurrenceChanges.Columns, row, calendarConn);
                     }
                 }
-                if (dt12 != null && dt12.Rows.Count > 0)
+                if (tasks != null && tasks.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "ROWID,summary,priority,due_date,completion_date,calendar_id";
@@ -2870,62 +2870,62 @@ namespace PriviZo.Mobile.iPhone
                     {
                         strTemp += ",external_id,external_mod_tag,external_id_tag,external_rep";
 
-                        SQLiteOperator.ChangeFieldTypeBytesToString(null, dt12, "external_rep");
+                        SQLiteOperator.ChangeFieldTypeBytesToString(null, tasks, "external_rep");
                     }
                     if (this.iphone.VersionNumber >= 300)
                     {
                         strTemp += ",description,user_mod_date,creation_date,start_date,reminder_date,privacy_level,is_recurring";
 
-                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, dt12, "external_rep");
+                        SQLiteOperator.ChangeFieldTypeStringToBytes(null, tasks, "external_rep");
                     }
-                    InsertParameter insert13 = new InsertParameter(strTemp, "[Task]", dt12.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Task]", tasks.Columns);
 
-                    int count = dt12.Rows.Count;
+                    int count = tasks.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table13Row in dt12.Rows)
+                    foreach (DataRow row in tasks.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert13, dt12.Columns, table13Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, tasks.Columns, row, calendarConn);
                     }
                 }
-                if (dt13 != null && dt13.Rows.Count > 0)
+                if (taskChanges != null && taskChanges.Rows.Count > 0)
                 {
                     string strTemp = string.Empty;
                     strTemp += "record,type";
                     if (this.iphone.VersionNumber >= 200)
                     {
                         strTemp += ",calendar_id,external_id,store_id";
-                        SQLiteOperator.CheckField(1, dt13, "calendar_id", typeof(long));
-                        SQLiteOperator.CheckField(1, dt13, "store_id", typeof(long));
+                        SQLiteOperator.CheckField(1, taskChanges, "calendar_id", typeof(long));
+                        SQLiteOperator.CheckField(1, taskChanges, "store_id", typeof(long));
                     }
-                    InsertParameter insert15 = new InsertParameter(strTemp, "[TaskChanges]", dt13.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[TaskChanges]", taskChanges.Columns);
 
-                    int count = dt13.Rows.Count;
+                    int count = taskChanges.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table15Row in dt13.Rows)
+                    foreach (DataRow row in taskChanges.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert15, dt13.Columns, table15Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, taskChanges.Columns, row, calendarConn);
                     }
                 }
                 // Insert OR Replace on the unique key means a key already in the working copy
                 // takes the backup's value. Only the first two columns are copied, and a value
                 // that is not a string is written as ''.
-                if (dt14 != null && dt14.Rows.Count > 0)
+                if (properties != null && properties.Rows.Count > 0)
                 {
-                    int count = dt14.Rows.Count;
+                    int count = properties.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table30Row in dt14.Rows)
+                    foreach (DataRow row in properties.Rows)
                     {
-                        sql = string.Format("Insert OR Replace Into [_SqliteDatabaseProperties] Values('{0}','{1}');", SQLiteClass.ReplaceSQL(table30Row[0] as string ?? string.Empty), SQLiteClass.ReplaceSQL(table30Row[1] as string ?? string.Empty));
+                        sql = string.Format("Insert OR Replace Into [_SqliteDatabaseProperties] Values('{0}','{1}');", SQLiteClass.ReplaceSQL(row[0] as string ?? string.Empty), SQLiteClass.ReplaceSQL(row[1] as string ?? string.Empty));
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
@@ -2936,7 +2936,7 @@ namespace PriviZo.Mobile.iPhone
                 }
                 // Attendee, AttendeeChanges, Participant and Store are restored only for version
                 // 200 and up.
-                if (dt15 != null && dt15.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
+                if (attendees != null && attendees.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
                 {
                     string strTemp = string.Empty;
                     strTemp += "ROWID,type,status,role,participant_id,event_id";
@@ -2944,72 +2944,72 @@ namespace PriviZo.Mobile.iPhone
                     {
                         strTemp += ",external_id";
                     }
-                    InsertParameter insert29 = new InsertParameter(strTemp, "[Attendee]", dt15.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Attendee]", attendees.Columns);
 
-                    int count = dt15.Rows.Count;
+                    int count = attendees.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table29Row in dt15.Rows)
+                    foreach (DataRow row in attendees.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert29, dt15.Columns, table29Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, attendees.Columns, row, calendarConn);
                     }
                 }
-                if (dt16 != null && dt16.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
+                if (attendeeChanges != null && attendeeChanges.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
                 {
                     string strTemp = string.Empty;
                     strTemp += "record,type,event_id,store_id,calendar_id";
-                    InsertParameter insert30 = new InsertParameter(strTemp, "[AttendeeChanges]", dt16.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[AttendeeChanges]", attendeeChanges.Columns);
 
-                    int count = dt16.Rows.Count;
+                    int count = attendeeChanges.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table30Row in dt16.Rows)
+                    foreach (DataRow row in attendeeChanges.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert30, dt16.Columns, table30Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, attendeeChanges.Columns, row, calendarConn);
                     }
                 }
-                if (dt17 != null && dt17.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
+                if (participants != null && participants.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
                 {
                     string strTemp = string.Empty;
                     strTemp += "name,email";
-                    InsertParameter insert31 = new InsertParameter(strTemp, "[Participant]", dt17.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Participant]", participants.Columns);
 
-                    int count = dt17.Rows.Count;
+                    int count = participants.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table31Row in dt17.Rows)
+                    foreach (DataRow row in participants.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert31, dt17.Columns, table31Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, participants.Columns, row, calendarConn);
                     }
                 }
-                if (dt18 != null && dt18.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
+                if (stores != null && stores.Rows.Count > 0 && this.iphone.VersionNumber >= 200)
                 {
                     string strTemp = string.Empty;
                     strTemp += "ROWID,name,type,constraint_path,disabled,external_id";
-                    InsertParameter insert33 = new InsertParameter(strTemp, "[Store]", dt18.Columns);
+                    InsertParameter insert = new InsertParameter(strTemp, "[Store]", stores.Columns);
 
-                    int count = dt18.Rows.Count;
+                    int count = stores.Rows.Count;
                     int index = 0;
-                    foreach (DataRow table33Row in dt18.Rows)
+                    foreach (DataRow row in stores.Rows)
                     {
                         index++;
                         if (callback != null)
                             callback(count, index, string.Empty, ref cancel);
                         if (cancel)
                             break;
-                        SQLiteOperator.InsertExecuteNonQuery(insert33, dt18.Columns, table33Row, calendarConn);
+                        SQLiteOperator.InsertExecuteNonQuery(insert, stores.Columns, row, calendarConn);
                     }
                 }
                 // Sync runs only when nothing was cancelled. A cancelled restore changes the local
