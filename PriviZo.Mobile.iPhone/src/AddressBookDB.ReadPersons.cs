@@ -320,7 +320,7 @@ namespace PriviZo.Mobile.iPhone
                                         long seconds;
                                         if (long.TryParse(birthday, out seconds))
                                         {
-                                            current.Birthday = new DateTime?(Common.GetPcTime(seconds));
+                                            current.Birthday = Common.GetPcTime(seconds);
                                         }
                                     }
                                 }
@@ -331,12 +331,12 @@ namespace PriviZo.Mobile.iPhone
                                 // null.
                                 if ((objRow["CreationDate"] != null) && long.TryParse(objRow["CreationDate"].ToString(), out creationDate))
                                 {
-                                    current.CreationTime = new DateTime?(Common.GetPcTime(creationDate));
+                                    current.CreationTime = Common.GetPcTime(creationDate);
                                 }
                                 long modificationDate;
                                 if ((objRow["ModificationDate"] != null) && long.TryParse(objRow["ModificationDate"].ToString(), out modificationDate))
                                 {
-                                    current.LastModificationTime = new DateTime?(Common.GetPcTime(modificationDate));
+                                    current.LastModificationTime = Common.GetPcTime(modificationDate);
                                 }
 								// Progress advances once per person, and Total is the number of
 								// distinct persons in the joined rows.

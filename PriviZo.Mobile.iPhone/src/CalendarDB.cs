@@ -640,8 +640,7 @@ namespace PriviZo.Mobile.iPhone
             // Into
             // [event](summary,start_date,start_tz,end_date,all_day,calendar_id,orig_event_id,orig_start_date)
             // values('Lunch',100,'_float',200,0,2,0,0)".
-            string strSQL = strColumns + strValues;
-            return InsertEvent(strSQL);
+            return InsertEvent(strColumns + strValues);
 
         }
         /// <summary>
@@ -740,8 +739,7 @@ namespace PriviZo.Mobile.iPhone
             try
             {
                 string strError = "";
-                string strSql = sql;
-                SQLiteClass.ExecuteNoneQuery(strSql, calendarConn, null, tran, ref strError);
+                SQLiteClass.ExecuteNoneQuery(sql, calendarConn, null, tran, ref strError);
                 if (!string.IsNullOrEmpty(strError))
                 {
                     return false;
@@ -762,8 +760,7 @@ namespace PriviZo.Mobile.iPhone
             try
             {
                 string strError = "";
-                string strSql = sql;
-                SQLiteClass.ExecuteNoneQuery(strSql, calendarConn, null, null, ref strError);
+                SQLiteClass.ExecuteNoneQuery(sql, calendarConn, null, null, ref strError);
                 if (!string.IsNullOrEmpty(strError))
                 {
                     return false;
@@ -784,8 +781,7 @@ namespace PriviZo.Mobile.iPhone
             try
             {
                 string strError = "";
-                string strSql = sql;
-                SQLiteClass.ExecuteNoneQuery(strSql, calendarConn, null, null, ref strError);
+                SQLiteClass.ExecuteNoneQuery(sql, calendarConn, null, null, ref strError);
                 if (!string.IsNullOrEmpty(strError))
                 {
                     return false;
@@ -827,8 +823,7 @@ namespace PriviZo.Mobile.iPhone
                 try
                 {
                     string strError = "";
-                    string strSQL = sql;
-                    sdr = SQLiteClass.ExecuteReader(strSQL, calendarConn, ref strError);
+                    sdr = SQLiteClass.ExecuteReader(sql, calendarConn, ref strError);
 					
 					 if (sdr != null)
                     {
@@ -1773,16 +1768,14 @@ namespace PriviZo.Mobile.iPhone
                 long end_date = 0;
                 if (!eEntity.RepeatForever)
                 {
-                    DateTime dtEnd = eEntity.EndRepeatDate;
-                    DateTime tmpEnd = dtEnd.Date;
                     // The last repeat day is stored as the midnight after it, so EndRepeatDate on
                     // the 10th at 15:00 becomes midnight starting the 11th. Forever repeats keep
                     // 0.
-                    end_date = Common.GetPhoneTime(tmpEnd.AddDays(1));
+                    end_date = Common.GetPhoneTime(eEntity.EndRepeatDate.Date.AddDays(1));
                 }
 
                 // A null Specifier is written as SQL null, not as an empty string.
-                sql = string.Format(sql, frequency, interval, (int)eEntity.WeekStart, eEntity.RepeatCount, end_date,
+                sql = string.Format(sql, frequency, interval, eEntity.WeekStart, eEntity.RepeatCount, end_date,
                     eEntity.Specifier == null ? "null" : "'" + SQLiteClass.ReplaceSQL(eEntity.Specifier) + "'", eEntity.By_month_months, eEntity.ID);
                 SQLiteClass.ExecuteNoneQuery(sql, calendarConn, null, null, ref strError);
             }
@@ -2280,12 +2273,10 @@ namespace PriviZo.Mobile.iPhone
                                                 long end_date = 0;
                                                 if (!eEntity.RepeatForever)
                                                 {
-                                                    DateTime dtEnd = eEntity.EndRepeatDate;
-                                                    DateTime tmpEnd = dtEnd.Date;
-                                                    end_date = Common.GetPhoneTime(tmpEnd.AddDays(1));
+                                                    end_date = Common.GetPhoneTime(eEntity.EndRepeatDate.Date.AddDays(1));
                                                 }
 
-                                                sql = string.Format(sql, frequency, interval, (int)eEntity.WeekStart, eEntity.RepeatCount, end_date,
+                                                sql = string.Format(sql, frequency, interval, eEntity.WeekStart, eEntity.RepeatCount, end_date,
                                                     eEntity.Specifier == null ? "null" : "'" + SQLiteClass.ReplaceSQL(eEntity.Specifier) + "'", eEntity.By_month_months, eEntity.ID);
                                                 SQLiteClass.ExecuteNoneQuery(sql, calendarConn, null, tran, ref strError);
                                             }

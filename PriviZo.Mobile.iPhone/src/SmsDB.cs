@@ -1058,8 +1058,7 @@ namespace PriviZo.Mobile.iPhone
             try
             {
                 string msg = "";
-                string sqlstr = sql;
-                reader = SQLiteClass.ExecuteReader(sqlstr, smsConn, ref msg);
+                reader = SQLiteClass.ExecuteReader(sql, smsConn, ref msg);
                 while (reader != null && reader.Read())
                 {
                     DateTime dateTime = Common.GetPcTime(Convert.ToInt64(reader["date"]), DateTime.Parse("1970-01-01 08:00"));
@@ -1094,9 +1093,7 @@ namespace PriviZo.Mobile.iPhone
         {
             string msg = "";
 
-            DataTable dtAddress = SQLiteClass.ExecuteSQL(sql, smsConn, ref msg);
-
-            return dtAddress;
+            return SQLiteClass.ExecuteSQL(sql, smsConn, ref msg);
         }
 
         private static string EscapeSql(string value)
