@@ -221,7 +221,7 @@ namespace PriviZo.Mobile.iPhone
             if (conn == null)
                 return null;
 
-            string path = string.Empty;
+            string err = string.Empty;
             // The joins yield one row per person, group and multi-value combination, so one person
             // can span many rows. Ordering by ROWID keeps each person's rows together, and the
             // loop below depends on that to merge them into a single ContactPerson.
@@ -250,7 +250,7 @@ namespace PriviZo.Mobile.iPhone
             SQL = string.Format(SQL, condition);
 
             List<ContactPerson> list = new List<ContactPerson>();
-			DataTable dt = SQLiteClass.ExecuteSQL(SQL, conn, ref path);
+			DataTable dt = SQLiteClass.ExecuteSQL(SQL, conn, ref err);
             if (dt != null && dt.Rows.Count > 0)
             {
                 int id = -1;
@@ -422,12 +422,12 @@ namespace PriviZo.Mobile.iPhone
                                         {
                                             try
                                             {
-                                                string path_address = string.Empty;
+                                                string err_address = string.Empty;
                                                 // Address parts are child rows keyed by this
                                                 // multi-value's UID. Each key's text comes from
                                                 // ABMultiValueEntryKey.
                                                 string SQL_address = "SELECT A.*,B.value as keyvalue FROM ABMultiValueEntry as A LEFT join [ABMultiValueEntryKey] as B On A.[key] = B.rowid where A.parent_id = " + propertyDTO.UID;
-                                                DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref path_address);
+                                                DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref err_address);
                                                 if (dt_address != null && dt_address.Rows.Count > 0)
                                                 {
                                                     AddressDTO data = new AddressDTO();
@@ -490,9 +490,9 @@ namespace PriviZo.Mobile.iPhone
                                 {
                                     try
                                     {
-                                        string path_address = string.Empty;
+                                        string err_address = string.Empty;
                                         string SQL_address = "SELECT A.*,B.value as keyvalue FROM ABMultiValueEntry as A LEFT join [ABMultiValueEntryKey] as B On A.[key] = B.rowid where A.parent_id = " + propertyDTO.UID;
-                                        DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref path_address);
+                                        DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref err_address);
                                         if (dt_address != null && dt_address.Rows.Count > 0)
                                         {
                                             AddressDTO data = new AddressDTO();

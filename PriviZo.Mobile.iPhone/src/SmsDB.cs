@@ -717,16 +717,16 @@ namespace PriviZo.Mobile.iPhone
         {
             if (rowids != null && rowids.Length > 0)
             {
-                String sch = String.Empty;
+                String ids = String.Empty;
                 foreach (int rowid in rowids)
                 {
-                    sch += rowid.ToString() + ",";//21,35,37,
+                    ids += rowid.ToString() + ",";//21,35,37,
                 }
                 // Example: ids {21,35,37} give "(21,35,37)". On a grouped database the delete
                 // triggers adjust unread_count and newest_message for each removed row.
-                sch = "(" + sch.TrimEnd(',') + ")";
+                ids = "(" + ids.TrimEnd(',') + ")";
                 string msg = "";
-                string sql = "Delete From [message] where ROWID in " + sch;
+                string sql = "Delete From [message] where ROWID in " + ids;
                 SQLiteClass.ExecuteNoneQuery(sql, smsConn, null, null, ref msg);
                 if (!String.IsNullOrEmpty(msg))
                 {
@@ -755,18 +755,18 @@ namespace PriviZo.Mobile.iPhone
         {
             if (tels != null && tels.Count > 0)
             {
-                string sch = String.Empty;
+                string condition = String.Empty;
                 foreach (string tel in tels)
                 {
                     // The pattern '%tel' is a suffix match, so a number also matches any address
                     // ending in it, country prefixes included. Example: tels {"123","456"} give
                     // "address like '%123' or address like '%456'".
-                    sch += "address like '%" + EscapeSql(tel) + "' or ";
+                    condition += "address like '%" + EscapeSql(tel) + "' or ";
                 }
-                if (sch.EndsWith(" or "))
-                    sch = sch.Substring(0, sch.Length - 4);
+                if (condition.EndsWith(" or "))
+                    condition = condition.Substring(0, condition.Length - 4);
                 string msg = "";
-                string sql = "Delete From [message] where " + sch;
+                string sql = "Delete From [message] where " + condition;
                 SQLiteClass.ExecuteNoneQuery(sql, smsConn, null, null, ref msg);
                 if (!String.IsNullOrEmpty(msg))
                 {
@@ -844,8 +844,8 @@ namespace PriviZo.Mobile.iPhone
         {
             // An empty list leaves " where 0", which selects no message.
             string sql = " where 0 OR ";
-            foreach (string str in lstAddress)
-                sql += string.Format(" address like '%{0}' OR ", EscapeSql(str));
+            foreach (string address in lstAddress)
+                sql += string.Format(" address like '%{0}' OR ", EscapeSql(address));
             if (sql.Length > 3)
                 sql = sql.Substring(0, sql.Length - 3);
             return GetMessagesBySQL(string.Format("select * from [message] {0} order by ROWID desc", sql));
@@ -859,8 +859,8 @@ namespace PriviZo.Mobile.iPhone
         {
             // An empty list leaves " where 0", which selects no message.
             string sql = " where 0 OR ";
-            foreach (string str in lstAddress)
-                sql += string.Format(" address like '%{0}' and text like '%{1}%' OR ", EscapeSql(str), EscapeSql(text));
+            foreach (string address in lstAddress)
+                sql += string.Format(" address like '%{0}' and text like '%{1}%' OR ", EscapeSql(address), EscapeSql(text));
             if (sql.Length > 3)
                 sql = sql.Substring(0, sql.Length - 3);
             return GetMessagesBySQL(string.Format("select * from [message] {0} order by ROWID desc", sql));
@@ -939,7 +939,7 @@ namespace PriviZo.Mobile.iPhone
             if (dt == null || dt.Rows.Count == 0)
                 return dt;
 
-            string str = "select ROWID,address from [message]";
+            string sql = "select ROWID,address from [message]";
 
             // Contacts without numbers leave " where 0", which selects no message.
             string strText = " where 0 or ";
@@ -997,8 +997,8 @@ namespace PriviZo.Mobile.iPhone
             if (strText.EndsWith(" or "))
                 strText = strText.Substring(0, strText.Length - 4);
 
-            str += strText + " order by ROWID desc";
-            return GetAddressBySQL(str);
+            sql += strText + " order by ROWID desc";
+            return GetAddressBySQL(sql);
         }
         /// <summary>
         /// 查找与指定电话回话的短信息
