@@ -8,7 +8,6 @@ using System.Data.Common;
 using PriviZo.Mobile.iPhone.SMS;
 using PriviZo.SDK.Utility;
 using AndoridSyncGuide;
-using Common2 = AndoridSyncGuide.Common;
 
 namespace PriviZo.Mobile.iPhone
 {
@@ -562,7 +561,7 @@ namespace PriviZo.Mobile.iPhone
                             pRow["Name"] = strName;
 
                             strPhone = Convert.ToString(dtPersonRow["value"]);
-                            strPhone = Common2.PhoneNumberFormat(strPhone, numfilter);
+                            strPhone = Common.PhoneNumberFormat(strPhone, numfilter);
 
                             phonenumbers.Rows.Add(pRow);
                             dicPersons.Add(rowid, pRow);
@@ -574,7 +573,7 @@ namespace PriviZo.Mobile.iPhone
                             //将电话号码按照标签加到相应的列中
                             label = Convert.ToInt32(dtPersonRow["Label"]);
                             strPhone = GetValue(dtPersonRow["value"], string.Empty);
-                            strPhone = Common2.PhoneNumberFormat(strPhone, numfilter);
+                            strPhone = Common.PhoneNumberFormat(strPhone, numfilter);
 
                             if (label == mobileLabel)
                             {
@@ -734,7 +733,7 @@ namespace PriviZo.Mobile.iPhone
                                         continue;
 
                                     strPhone = Convert.ToString(phoneRow["value"]);
-                                    strPhone = Common2.PhoneNumberFormat(strPhone, numfilter);
+                                    strPhone = Common.PhoneNumberFormat(strPhone, numfilter);
 
                                     // The match is made against the formatted number, so the key must
                                     // match the format PhoneNumberFormat produces for numfilter.
@@ -755,7 +754,7 @@ namespace PriviZo.Mobile.iPhone
                             //将电话号码按照标签加到相应的列中
                             label = Convert.ToInt32(dtPersonRow["Label"]);
                             strPhone = GetValue(dtPersonRow["value"], string.Empty);
-                            strPhone = Common2.PhoneNumberFormat(strPhone, numfilter);
+                            strPhone = Common.PhoneNumberFormat(strPhone, numfilter);
 
                             if (label == mobileLabel)
                             {
@@ -898,7 +897,7 @@ namespace PriviZo.Mobile.iPhone
                 for (int i = dtPerson.Rows.Count - 1; i >= 0; i--)
                 {
                     strPhone = GetValue(dtPerson.Rows[i]["value"], string.Empty);
-                    strPhone = Common2.PhoneNumberFormat(strPhone, autoFilter);
+                    strPhone = Common.PhoneNumberFormat(strPhone, autoFilter);
                     strFirst = GetValue(dtPerson.Rows[i]["first"], string.Empty);
                     strMiddle = GetValue(dtPerson.Rows[i]["middle"], string.Empty);
                     strLast = GetValue(dtPerson.Rows[i]["last"], string.Empty);

@@ -6,7 +6,6 @@ using System.Data.SQLite;
 using System.Runtime.CompilerServices;
 using PriviZo.SDK.Utility;
 using AndoridSyncGuide;
-using Common2 = AndoridSyncGuide.Common;
 using PriviZo.Mobile;
 using PriviZo.Mobile.Comm;
 using PriviZo.Mobile.Comm.Data;
@@ -967,10 +966,10 @@ namespace PriviZo.Mobile.iPhone
                     strMain = row["Main"].ToString();
                 }
 
-                strMobile = Common2.PhoneNumberFormat(strMobile, true);
-                strHome = Common2.PhoneNumberFormat(strHome, true);
-                strWork = Common2.PhoneNumberFormat(strWork, true);
-                strMain = Common2.PhoneNumberFormat(strMain, true);
+                strMobile = Common.PhoneNumberFormat(strMobile, true);
+                strHome = Common.PhoneNumberFormat(strHome, true);
+                strWork = Common.PhoneNumberFormat(strWork, true);
+                strMain = Common.PhoneNumberFormat(strMain, true);
 
                 if (strMobile.Length != 0 || strHome.Length != 0 || strWork.Length != 0 ||
                     strMain.Length != 0)
@@ -1237,7 +1236,7 @@ namespace PriviZo.Mobile.iPhone
                     {
                         long hash = Common.DBConvertTo(drTemp["hash"], 0L);
                         string num = Common.DBConvertTo(drTemp["address"], string.Empty);
-                        num = Common2.PhoneNumberFormat(num);
+                        num = Common.PhoneNumberFormat(num);
                         // The first non-zero hash seen for a formatted number is kept. Entries
                         // stay for the life of the instance, and RecountSms reads them.
                         if (hash > 0 && !m_dicHash.ContainsKey(num))
@@ -1292,7 +1291,7 @@ namespace PriviZo.Mobile.iPhone
                             // of one number share a single group. Every raw spelling is still kept
                             // in AddressList, because the group_id update below matches addresses
                             // exactly.
-                            string addrNum = Common2.PhoneNumberFormat(address);
+                            string addrNum = Common.PhoneNumberFormat(address);
                             if (!addrGroup.ContainsKey(addrNum))
                             {
                                 //新组号(当前组号)、最新短信、未读数
@@ -1771,7 +1770,7 @@ namespace PriviZo.Mobile.iPhone
 
                         // The address is normalised in the source row before insert, so restored
                         // messages carry the formatted number.
-                        dr["address"] = Common2.PhoneNumberFormat(dr["address"].ToString(), true);
+                        dr["address"] = Common.PhoneNumberFormat(dr["address"].ToString(), true);
 
                         SQLiteOperator.InsertExecuteNonQuery(
                             insParams,
