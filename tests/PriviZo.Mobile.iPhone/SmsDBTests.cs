@@ -30,7 +30,7 @@ namespace PriviZo.Mobile.iPhone.Tests
             return sms;
         }
 
-        static object Phone_(string sql)
+        static object SmsSql(string sql)
         {
             return Phone.Sql(Phone.Device.CommonPath.SMS_DB, sql);
         }
@@ -59,12 +59,12 @@ namespace PriviZo.Mobile.iPhone.Tests
             Assert.True(sms.UpdateMessages(unread, "hello"));
             Assert.Equal("hello", sms.GetMessages(unread).Rows[0]["Text"]);
             Assert.True(sms.Sync());
-            Assert.Equal(1L, Phone_("select sum(unread_count) from msg_group"));
+            Assert.Equal(1L, SmsSql("select sum(unread_count) from msg_group"));
             Assert.True(sms.DeleteMessage(unread));
             Assert.True(sms.DeleteMessage("13900002222"));
             Assert.True(sms.Sync());
-            Assert.Equal(1L, Phone_("select count(*) from message"));
-            Assert.Equal(0L, Phone_("select sum(unread_count) from msg_group"));
+            Assert.Equal(1L, SmsSql("select count(*) from message"));
+            Assert.Equal(0L, SmsSql("select sum(unread_count) from msg_group"));
         }
 
         [Fact]
@@ -80,15 +80,15 @@ namespace PriviZo.Mobile.iPhone.Tests
             Assert.Equal(new DateTime(2024, 5, 1, 11, 0, 0), exported.Rows[1]["date"]);
             // Both spellings of Ann's number share one conversation.
             Assert.True(sms.Sync());
-            Assert.Equal(2L, Phone_("select count(*) from msg_group"));
+            Assert.Equal(2L, SmsSql("select count(*) from msg_group"));
 
             // Counts broken on the phone are seen at load and repaired.
-            Phone_("update msg_group set unread_count = 5");
+            SmsSql("update msg_group set unread_count = 5");
             Assert.True(sms.Reload());
             Assert.True(sms.NeedRepairCount);
             sms.RecountSms();
             Assert.True(sms.Sync());
-            Assert.Equal(1L, Phone_("select sum(unread_count) from msg_group"));
+            Assert.Equal(1L, SmsSql("select sum(unread_count) from msg_group"));
         }
 
         [Fact]
@@ -107,7 +107,7 @@ namespace PriviZo.Mobile.iPhone.Tests
             Assert.False(sms.Reload());
             sms.DataTransfer -= cancel;
             Assert.False(sms.Sync());
-            Assert.Equal(3L, Phone_("select count(*) from message"));
+            Assert.Equal(3L, SmsSql("select count(*) from message"));
         }
 
         [Fact]
@@ -124,9 +124,9 @@ namespace PriviZo.Mobile.iPhone.Tests
             int reports = 0;
             Assert.True(sms.RestoreDb(backup, (int total, int index, string text, ref bool cancel) => reports++));
             Assert.Equal(3, reports);
-            Assert.Equal(3L, Phone_("select count(*) from message"));
-            Assert.Equal(2L, Phone_("select count(*) from msg_group"));
-            Assert.Equal(1L, Phone_("select sum(unread_count) from msg_group"));
+            Assert.Equal(3L, SmsSql("select count(*) from message"));
+            Assert.Equal(2L, SmsSql("select count(*) from msg_group"));
+            Assert.Equal(1L, SmsSql("select sum(unread_count) from msg_group"));
         }
     }
 }
