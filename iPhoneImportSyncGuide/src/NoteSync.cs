@@ -101,10 +101,10 @@ namespace iPhoneImportSyncGuide
                                     notes.Columns["content"].ColumnName = "data";
 
                                     string infields = string.Empty;
-                                    string infields2 = string.Empty;
+                                    string bodyFields = string.Empty;
 
                                     infields = "ROWID,title,summary,creation_date";
-                                    infields2 = "note_id,data";
+                                    bodyFields = "note_id,data";
 
                                     //note_id
                                     SQLiteOperator.CheckField(notes, "note_id", typeof(long), note_id);
@@ -130,21 +130,21 @@ namespace iPhoneImportSyncGuide
                                         SQLiteOperator.CheckField(notes, "modification_date", "creation_date", typeof(long));
                                     }
 
-                                    InsertParameter param = new InsertParameter(infields, "[note]", notes.Columns);
+                                    InsertParameter noteParam = new InsertParameter(infields, "[note]", notes.Columns);
                                     // Each note is written as two rows: metadata into note and the
                                     // body into note_bodies, linked by note_id.
-                                    InsertParameter param2 = new InsertParameter(infields2, "[note_bodies]", notes.Columns);
+                                    InsertParameter bodyParam = new InsertParameter(bodyFields, "[note_bodies]", notes.Columns);
                                     
                                     List<InsertParameter> insertlist = new List<InsertParameter>();
-                                    insertlist.Add(param);
-                                    insertlist.Add(param2);
+                                    insertlist.Add(noteParam);
+                                    insertlist.Add(bodyParam);
                                     //判断数据库中数据是否相同
                                     string sqlnotebodies = "select data from [note_bodies]";
-                                    string errmsg1 = string.Empty;
+                                    string bodyErrmsg = string.Empty;
                                     // Existing bodies are read once before the loop, so duplicates
                                     // inside the backup itself are not detected and are all
                                     // inserted.
-                                    DataTable notebodies = SQLiteClass.ExecuteSQL(sqlnotebodies, conn, ref errmsg1);
+                                    DataTable notebodies = SQLiteClass.ExecuteSQL(sqlnotebodies, conn, ref bodyErrmsg);
 
                                     foreach (DataRow note in notes.Rows)
                                     {
