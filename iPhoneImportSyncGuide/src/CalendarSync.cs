@@ -376,9 +376,7 @@ namespace iPhoneImportSyncGuide
         {
             if (System.IO.File.Exists(calendardat))
             {
-                DataSet dataSet = new DataSet("CalendarInfo");
-                
-                dataSet = Common.Deserialize<DataSet>(calendardat);
+                DataSet dataSet = Common.Deserialize<DataSet>(calendardat);
 
                 if (dataSet != null && dataSet.Tables.Count > 0)
                 {
