@@ -386,18 +386,18 @@ namespace iPhoneImportSyncGuide
                     List<CalendarEntity> calendarList = new List<CalendarEntity>();
                     if (calendarTable != null && calendarTable.Rows.Count > 0)
                     {
-                        foreach (DataRow Calendar in calendarTable.Rows)
+                        foreach (DataRow calendarRow in calendarTable.Rows)
                         {
                             CalendarEntity calendarEntity = new CalendarEntity();
                             // Missing values fall back to defaults, so an absent rowid becomes 1
                             // and may collide with other calendars defaulting to 1.
-                            calendarEntity.ID = Util.GetValue<Int32>(Calendar["rowid"], 1);
-                            calendarEntity.Title = Util.GetValue<string>(Calendar["title"], string.Empty);
-                            calendarEntity.ReadOnly = Util.GetValue<bool>(Calendar["readonly"], false);
-                            calendarEntity.Hidden = Util.GetValue<bool>(Calendar["hidden"], false);
-                            calendarEntity.ColorDisplay = Util.GetValue<bool>(Calendar["colordisplay"], false);
+                            calendarEntity.ID = Util.GetValue<Int32>(calendarRow["rowid"], 1);
+                            calendarEntity.Title = Util.GetValue<string>(calendarRow["title"], string.Empty);
+                            calendarEntity.ReadOnly = Util.GetValue<bool>(calendarRow["readonly"], false);
+                            calendarEntity.Hidden = Util.GetValue<bool>(calendarRow["hidden"], false);
+                            calendarEntity.ColorDisplay = Util.GetValue<bool>(calendarRow["colordisplay"], false);
 
-                            string color = Util.GetValue<string>(Calendar["color"], string.Empty);
+                            string color = Util.GetValue<string>(calendarRow["color"], string.Empty);
                             string[] splitResult = color.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                             // Colours without exactly three parts keep the entity's default; a
                             // non-numeric or out-of-range part throws and aborts the whole import.
@@ -415,33 +415,33 @@ namespace iPhoneImportSyncGuide
                                 DataRow[] eventrows = eventTable.Select(string.Format("calendarid = {0}", calendarEntity.ID));
                                 if (eventrows != null && eventrows.Length > 0)
                                 {
-                                    foreach (DataRow Event in eventrows)
+                                    foreach (DataRow eventRow in eventrows)
                                     {
                                         CalendarEventEntity eventEntity = new CalendarEventEntity();
-                                        eventEntity.ID = Util.GetValue<Int32>(Event["rowid"], 1);
-                                        eventEntity.CalendarID = Util.GetValue<Int32>(Event["calendarid"], 1);
-                                        eventEntity.Name = Util.GetValue<string>(Event["title"], string.Empty);
-                                        eventEntity.Location = Util.GetValue<string>(Event["location"], string.Empty);
-                                        eventEntity.Description = Util.GetValue<string>(Event["description"], string.Empty);
-                                        eventEntity.Start = Util.GetValue<DateTime>(Event["start"], DateTime.MinValue);
-                                        eventEntity.End = Util.GetValue<DateTime>(Event["end"], DateTime.MinValue);
-                                        eventEntity.TimeZone = Util.GetValue<string>(Event["timezone"], "_float");
-                                        eventEntity.WeekStart = Util.GetValue<int>(Event["weekstart"], 0);
-                                        eventEntity.IsAllDay = Util.GetValue<bool>(Event["allday"], false);
-                                        eventEntity.RepeatType = (RepeatTypes)Util.GetValue<int>(Event["repeat"], 0);
+                                        eventEntity.ID = Util.GetValue<Int32>(eventRow["rowid"], 1);
+                                        eventEntity.CalendarID = Util.GetValue<Int32>(eventRow["calendarid"], 1);
+                                        eventEntity.Name = Util.GetValue<string>(eventRow["title"], string.Empty);
+                                        eventEntity.Location = Util.GetValue<string>(eventRow["location"], string.Empty);
+                                        eventEntity.Description = Util.GetValue<string>(eventRow["description"], string.Empty);
+                                        eventEntity.Start = Util.GetValue<DateTime>(eventRow["start"], DateTime.MinValue);
+                                        eventEntity.End = Util.GetValue<DateTime>(eventRow["end"], DateTime.MinValue);
+                                        eventEntity.TimeZone = Util.GetValue<string>(eventRow["timezone"], "_float");
+                                        eventEntity.WeekStart = Util.GetValue<int>(eventRow["weekstart"], 0);
+                                        eventEntity.IsAllDay = Util.GetValue<bool>(eventRow["allday"], false);
+                                        eventEntity.RepeatType = (RepeatTypes)Util.GetValue<int>(eventRow["repeat"], 0);
                                         // A repeatend of MinValue, whether stored or defaulted
                                         // from DBNull, means the repetition never ends.
-                                        eventEntity.RepeatForever = Util.GetValue<DateTime>(Event["repeatend"], DateTime.MinValue) == DateTime.MinValue ? true : false;
-                                        eventEntity.EndRepeatDate = Util.GetValue<DateTime>(Event["repeatend"], DateTime.MinValue);
+                                        eventEntity.RepeatForever = Util.GetValue<DateTime>(eventRow["repeatend"], DateTime.MinValue) == DateTime.MinValue ? true : false;
+                                        eventEntity.EndRepeatDate = Util.GetValue<DateTime>(eventRow["repeatend"], DateTime.MinValue);
                                         // A non-repeating event cannot repeat forever even when
                                         // its end date is MinValue.
                                         if (eventEntity.RepeatType == RepeatTypes.None)
                                             eventEntity.RepeatForever = false;
 
-                                        eventEntity.Alert = Util.GetValue<bool>(Event["alert"], false);
-                                        eventEntity.AlertBefore = Util.GetValue<int>(Event["alertbefore"], 0);
-                                        eventEntity.ReAlertBefore = Util.GetValue<int>(Event["realertbefore"], -1);
-                                        eventEntity.OrigEventID = Util.GetValue<int>(Event["orgeventid"], 0);
+                                        eventEntity.Alert = Util.GetValue<bool>(eventRow["alert"], false);
+                                        eventEntity.AlertBefore = Util.GetValue<int>(eventRow["alertbefore"], 0);
+                                        eventEntity.ReAlertBefore = Util.GetValue<int>(eventRow["realertbefore"], -1);
+                                        eventEntity.OrigEventID = Util.GetValue<int>(eventRow["orgeventid"], 0);
 
                                         calendarEntity.EventList.Add(eventEntity);
                                     }
