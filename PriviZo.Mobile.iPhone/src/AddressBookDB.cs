@@ -1,422 +1,336 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.SQLite;
-using PriviZo.Utility;
+using AndoridSyncGuide;
+using PriviZo.SDK.Utility;
 
 namespace PriviZo.Mobile.iPhone
 {
+    /// <summary>
+    /// The core of the address book: the local working copies of the phone's address book and
+    /// image databases, their load and upload, and the helpers the other parts call.
+    /// </summary>
     public sealed partial class AddressBookDB : IDisposable
     {
+        private static AddressBookDB instance = null;
+        private static readonly object locker = new object();
+
         /// <summary>
-        /// Builds the first-generation address book schema on conn: tables first, then the triggers
-        /// that keep per-letter sort counts, then the indexes. Returns false for a null connection
-        /// or if any batch throws.
+        /// 通过当前iPhone连接对象来获取<see cref="AddressBookDB"/>类的对象(只有第一次传入的 iphone 被使用)
         /// </summary>
-        private bool CreateDB_For_1X(SQLiteConnection conn)
+        public static AddressBookDB GetInstance(iPhoneInterface iphone)
         {
-            // A null connection is reported as failure rather than thrown, so callers only need to
-            // check the bool.
-            if (conn == null)
-                return false;
-
-            string strBaseCreatQuery = string.Empty;
-            // Each table is dropped before it is created, so running this on a database that
-            // already has these objects replaces them with empty ones. In SQLite, dropping a table
-            // also drops its triggers and indexes, so nothing old survives on the re-created
-            // tables.
-            strBaseCreatQuery = @"
-					Drop Table IF EXISTS [ABGroup];
-					Create  TABLE [ABGroup](
-					[ROWID] INTEGER PRIMARY KEY AUTOINCREMENT
-					,[Name] TEXT  
-					);
-
-					Drop Table IF EXISTS [ABGroupChanges];
-					Create  TABLE [ABGroupChanges](
-					[record] INTEGER
-					,[type] INTEGER
-					);
-
-					Drop Table IF EXISTS [ABGroupMembers];
-					Create  TABLE [ABGroupMembers](
-					[UID] INTEGER PRIMARY KEY
-					,[group_id] INTEGER
-					,[member_type] INTEGER
-					,[member_id] INTEGER
-					,UNIQUE(group_id,member_type,member_id) 
-					);
-
-					Drop Table IF EXISTS [ABMultiValue];
-					Create  TABLE [ABMultiValue](
-					[UID] INTEGER PRIMARY KEY
-					,[record_id] INTEGER
-					,[property] INTEGER
-					,[identifier] INTEGER
-					,[label] INTEGER
-					,[value] TEXT  
-					);
-
-					Drop Table IF EXISTS [ABMultiValueEntry];
-					Create  TABLE [ABMultiValueEntry](
-					[parent_id] INTEGER
-					,[key] INTEGER
-					,[value] TEXT
-					,UNIQUE(parent_id,key)
-					);
-
-					Drop Table IF EXISTS [ABMultiValueEntryKey];
-					Create  TABLE [ABMultiValueEntryKey](
-					[value] TEXT
-					, UNIQUE(value) 
-					);
-
-					Drop Table IF EXISTS [ABMultiValueLabel];
-					Create  TABLE [ABMultiValueLabel](
-					[value] TEXT
-					, UNIQUE(value)
-					);
-
-					Drop Table IF EXISTS [ABPerson];
-					Create  TABLE [ABPerson](
-					[ROWID] INTEGER PRIMARY KEY AUTOINCREMENT
-					,[First] TEXT
-					,[Last] TEXT
-					,[Middle] TEXT
-					,[FirstPhonetic] TEXT
-					,[MiddlePhonetic] TEXT
-					,[LastPhonetic] TEXT
-					,[Organization] TEXT
-					,[Department] TEXT
-					,[Note] TEXT
-					,[Kind] INTEGER
-					,[Birthday] TEXT
-					,[JobTitle] TEXT
-					,[Nickname] TEXT
-					,[Prefix] TEXT
-					,[Suffix] TEXT
-					,[FirstSort] TEXT
-					,[LastSort] TEXT
-					,[CreationDate] INTEGER
-					,[ModificationDate] INTEGER
-					,[CompositeNameFallback] TEXT
-					);
-
-					Drop Table IF EXISTS [ABPersonChanges];
-					Create  TABLE [ABPersonChanges](
-					[record] INTEGER
-					,[type] INTEGER
-					);
-
-					Drop Table IF EXISTS [ABPersonMultiValueDeletes];
-					Create  TABLE [ABPersonMultiValueDeletes](
-					[record_id] INTEGER
-					,[property_id] INTEGER
-					,[identifier] INTEGER
-					);
-
-					Drop Table IF EXISTS [ABPhoneLastFour];
-					Create  TABLE [ABPhoneLastFour](
-					[multivalue_id] INTEGER PRIMARY KEY
-					,[value] TEXT
-					);
-
-					Drop Table IF EXISTS [ABRecent];
-					Create  TABLE [ABRecent](
-					[date] INTEGER
-					,[name] 
-					,[property] INTEGER
-					,[value] 
-					);
-
-					Drop Table IF EXISTS [sorting_first_section_list];
-					Create  TABLE [sorting_first_section_list](
-					[character] 
-					,[number] 
-					, UNIQUE(character)
-					);
-
-					Drop Table IF EXISTS [sorting_last_section_list];
-					Create  TABLE [sorting_last_section_list](
-					[character] 
-					,[number] 
-					, UNIQUE(character)
-					);
-
-					Drop Table IF EXISTS [_SqliteDatabaseProperties];
-					Create  TABLE [_SqliteDatabaseProperties](
-					[key] TEXT
-					,[value] TEXT
-					, UNIQUE(key)
-					);";
-
-
-            // Keeps sorting_first_section_list and sorting_last_section_list as counts of people
-            // per first character of FirstSort and LastSort. A NULL sort key is counted under '~'.
-            // An insert stores the existing count plus one, or 1 if the character has no row yet.
-            // A delete stores the existing count minus one. An update subtracts from the old
-            // character and then adds to the new one, so the count is unchanged when the first
-            // letter stays the same. For example, inserting "Adams" and "Allen" gives A=2.
-            // Updating Allen's FirstSort to "Baker" then gives A=1 and B=1. INSERT OR REPLACE
-            // relies on UNIQUE(character), so each character keeps a single row that is
-            // overwritten.
-            string strTriggerCreatQuery = @"Drop Trigger If Exists [delete_first_prefix_trigger];
-					Create  Trigger [delete_first_prefix_trigger] AFTER DELETE On [ABPerson] 
-					BEGIN
-					INSERT OR REPLACE INTO sorting_first_section_list VALUES(substr(IFNULL(OLD.FirstSort, '~'), 1, 1), (SELECT number from sorting_first_section_list WHERE character = substr(IFNULL(OLD.FirstSort, '~'), 1, 1)) - 1);
-					END;
-
-					Drop Trigger If Exists [delete_last_prefix_trigger];
-					Create  Trigger [delete_last_prefix_trigger] AFTER DELETE On [ABPerson] 
-					BEGIN
-					INSERT OR REPLACE INTO sorting_last_section_list VALUES(substr(IFNULL(Old.LastSort, '~'), 1, 1), (SELECT number from sorting_last_section_list WHERE character = substr(IFNULL(Old.LastSort, '~'), 1, 1)) - 1);
-					END;
-
-					Drop Trigger If Exists [delete_phone_last_four];
-					Create  Trigger [delete_phone_last_four] AFTER DELETE On [ABMultiValue] 
-					BEGIN
-					DELETE FROM ABPhoneLastFour WHERE multivalue_id = OLD.UID;
-					END;
-
-					Drop Trigger If Exists [sorting_first_prefix_trigger];
-					Create  Trigger [sorting_first_prefix_trigger] AFTER INSERT On [ABPerson] 
-					BEGIN
-					INSERT OR REPLACE INTO sorting_first_section_list VALUES(substr(IFNULL(NEW.FirstSort, '~'), 1, 1), 1 + IFNULL((SELECT number from sorting_first_section_list WHERE character = substr(IFNULL(NEW.FirstSort, '~'), 1, 1)), 0));
-					END;
-
-					Drop Trigger If Exists [sorting_last_prefix_trigger];
-					Create  Trigger [sorting_last_prefix_trigger] AFTER INSERT On [ABPerson] 
-					BEGIN
-					INSERT OR REPLACE INTO sorting_last_section_list VALUES(substr(IFNULL(NEW.LastSort, '~'), 1, 1), 1 + IFNULL((SELECT number from sorting_last_section_list WHERE character = substr(IFNULL(NEW.LastSort, '~'), 1, 1)), 0));
-					END;
-
-					Drop Trigger If Exists [update_first_prefix_trigger];
-					Create  Trigger [update_first_prefix_trigger] AFTER UPDATE On [ABPerson] 
-					BEGIN 
-					INSERT OR REPLACE INTO sorting_first_section_list VALUES(substr(IFNULL(OLD.FirstSort, '~'), 1, 1), (SELECT number from sorting_first_section_list WHERE character = substr(IFNULL(OLD.FirstSort, '~'), 1, 1)) - 1); INSERT OR REPLACE INTO sorting_first_section_list VALUES(substr(IFNULL(NEW.FirstSort, '~'), 1, 1), 1 + IFNULL((SELECT number from sorting_first_section_list WHERE character = substr(IFNULL(NEW.FirstSort, '~'), 1, 1)), 0)); 
-					END;
-
-					Drop Trigger If Exists [update_last_prefix_trigger];
-					Create  Trigger [update_last_prefix_trigger] AFTER UPDATE On [ABPerson] 
-					BEGIN 
-					INSERT OR REPLACE INTO sorting_last_section_list VALUES(substr(IFNULL(OLD.LastSort, '~'), 1, 1), (SELECT number from sorting_last_section_list WHERE character = substr(IFNULL(OLD.LastSort, '~'), 1, 1)) - 1); INSERT OR REPLACE INTO sorting_last_section_list VALUES(substr(IFNULL(NEW.LastSort, '~'), 1, 1), 1 + IFNULL((SELECT number from sorting_last_section_list WHERE character = substr(IFNULL(NEW.LastSort, '~'), 1, 1)), 0)); 
-					END;";
-
-            // Single-column indexes on the sort keys and lookup columns. ABRecent is indexed on
-            // property first, with date and value second, so lookups filtered by property can use
-            // either index.
-            string strIndexCreatQuery = @"Drop Index If Exists [ABFirstSortIndex];
-					CREATE  INDEX [ABFirstSortIndex] On [ABPerson] (
-					[FirstSort] ) ;
-
-					Drop Index If Exists [ABLastSortIndex];
-					CREATE  INDEX [ABLastSortIndex] On [ABPerson] (
-					[LastSort] ) ;
-
-					Drop Index If Exists [ABMultiValueEntryKeyIndex];
-					CREATE  INDEX [ABMultiValueEntryKeyIndex] On [ABMultiValueEntry] (
-					[key] ) ;
-
-					Drop Index If Exists [ABMultiValueLabelIndex];
-					CREATE  INDEX [ABMultiValueLabelIndex] On [ABMultiValue] (
-					[label] ) ;
-
-					Drop Index If Exists [ABMultiValueRecordIDIndex];
-					CREATE  INDEX [ABMultiValueRecordIDIndex] On [ABMultiValue] (
-					[record_id] ) ;
-
-					Drop Index If Exists [ABPhoneLastFourIndex];
-					CREATE  INDEX [ABPhoneLastFourIndex] On [ABPhoneLastFour] (
-					[value] ) ;
-
-					Drop Index If Exists [ABRecent_date_index];
-					CREATE  INDEX [ABRecent_date_index] On [ABRecent] (
-					[property] ,
-					[date] ) ;
-
-					Drop Index If Exists [ABRecent_value_index];
-					CREATE  INDEX [ABRecent_value_index] On [ABRecent] (
-					[property] ,
-					[value] ) ;";
-
-            // All three batches share one try block. If a later batch throws, the earlier ones
-            // have already run and stay applied, because no transaction is opened here. The
-            // exception is discarded and only false reaches the caller.
-            try
+            if (instance == null)
             {
-                // Order matters: triggers and indexes name the tables, so the table batch must run
-                // before them.
-                ExecuteNonQuery(strBaseCreatQuery, conn);
-                ExecuteNonQuery(strTriggerCreatQuery, conn);
-                ExecuteNonQuery(strIndexCreatQuery, conn);
-                return true;
+                lock (locker)
+                {
+                    if (instance == null)
+                    {
+                        instance = new AddressBookDB(iphone);
+                    }
+                }
             }
-            catch 
-            {
-            }
-
-            return false;
+            return instance;
         }
-		/// <summary>
-		/// 地址簿第2版本的数据表创建
-		/// </summary>
-		/// <param name="conn"></param>
-		/// <returns></returns>
-        private bool CreateDB_For_2X(SQLiteConnection conn)
+
+        /// <summary>
+        /// 导出联系人时触发此事件
+        /// </summary>
+        public event EventHandler<ImOrExportEventArgs> ExportContact;
+
+        private void OnExportContact(ImOrExportEventArgs args)
         {
-            // A null connection is reported as failure, the same as in the first-generation
-            // method.
-            if (conn == null)
+            if (this.ExportContact != null)
+            {
+                this.ExportContact(this, args);
+            }
+        }
+
+        private iPhoneInterface iphone;
+
+        /// <summary>
+        /// 地址簿本地副本的连接
+        /// </summary>
+        private SQLiteConnection addressBookConn;
+
+        /// <summary>
+        /// 头像库本地副本的连接
+        /// </summary>
+        private SQLiteConnection imageConn;
+
+        private AddressBookImageDB m_image = new AddressBookImageDB(null);
+
+        private AddressBookImageDB Image
+        {
+            get { return m_image; }
+        }
+
+        private string mstrAddressBookTempDB = Folder.TempFolder + Common.GetTempFileName();
+        private string mstrImageTempDB = Folder.TempFolder + Common.GetTempFileName();
+
+        private AddressBookDB(iPhoneInterface iphone)
+        {
+            Folder.CheckFolder();
+            this.iphone = iphone;
+        }
+
+        private bool isSortByFirst = false;
+
+        /// <summary>
+        /// 姓名按名在前排序
+        /// </summary>
+        public bool IsSortByFirst
+        {
+            get { return isSortByFirst; }
+            set { isSortByFirst = value; }
+        }
+
+        public bool IsOrderbyFirstSort()
+        {
+            return isSortByFirst;
+        }
+
+        /// <summary>
+        /// 从iPhone中下载地址簿和头像库到本地。手机上没有地址簿时按版本新建一个并上传。
+        /// </summary>
+        /// <returns>iPhone未连接或出错时返回false</returns>
+        public bool Reload()
+        {
+            if (this.iphone == null || !iphone.IsConnected)
                 return false;
-
-            string strBaseCreatQuery = string.Empty;
-            // Second-generation tables add StoreID and ExternalIdentifier to groups, people and
-            // change rows, and add ABStore, ABStoreChanges and ABPersonSearchKey. The per-letter
-            // lists are replaced by FirstSortSectionCount and LastSortSectionCount. In ABPerson,
-            // FirstSortLanguageIndex and LastSortLanguageIndex default to 2147483647, the largest
-            // signed 32-bit value. A row that leaves them unset therefore sorts after every row
-            // with a smaller language index in the sort indexes below.
-            strBaseCreatQuery = @"
-					Drop Table IF EXISTS [ABGroup];
-					CREATE TABLE ABGroup (ROWID INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT, ExternalIdentifier TEXT, StoreID INTEGER);
-
-					Drop Table IF EXISTS [ABGroupChanges];
-					CREATE TABLE ABGroupChanges (record INTEGER, type INTEGER, ExternalIdentifier TEXT, StoreID INTEGER);
-
-					Drop Table IF EXISTS [ABGroupMembers];
-					CREATE TABLE ABGroupMembers (UID INTEGER PRIMARY KEY, group_id INTEGER, member_type INTEGER, member_id INTEGER, UNIQUE(group_id, member_type, member_id));
-
-					Drop Table IF EXISTS [ABMultiValue];
-					CREATE TABLE ABMultiValue (UID INTEGER PRIMARY KEY, record_id INTEGER, property INTEGER, identifier INTEGER, label INTEGER, value TEXT);
-
-					Drop Table IF EXISTS [ABMultiValueEntry];
-					CREATE TABLE ABMultiValueEntry (parent_id INTEGER, key INTEGER, value TEXT, UNIQUE(parent_id, key));
-
-					Drop Table IF EXISTS [ABMultiValueEntryKey];
-					CREATE TABLE ABMultiValueEntryKey (value TEXT, UNIQUE(value));
-
-					Drop Table IF EXISTS [ABMultiValueLabel];
-					CREATE TABLE ABMultiValueLabel (value TEXT, UNIQUE(value));
-
-					Drop Table IF EXISTS [ABPerson];
-					CREATE TABLE ABPerson (ROWID INTEGER PRIMARY KEY AUTOINCREMENT, First TEXT, Last TEXT, Middle TEXT, FirstPhonetic TEXT, MiddlePhonetic TEXT, LastPhonetic TEXT, Organization TEXT, Department TEXT, Note TEXT, Kind INTEGER, Birthday TEXT, JobTitle TEXT, Nickname TEXT, Prefix TEXT, Suffix TEXT, FirstSort TEXT, LastSort TEXT, CreationDate INTEGER, ModificationDate INTEGER, CompositeNameFallback TEXT, ExternalIdentifier TEXT, StoreID INTEGER, DisplayName TEXT, FirstSortSection TEXT, LastSortSection TEXT, FirstSortLanguageIndex INTEGER DEFAULT 2147483647, LastSortLanguageIndex INTEGER DEFAULT 2147483647);
-
-					Drop Table IF EXISTS [ABPersonChanges];
-					CREATE TABLE ABPersonChanges (record INTEGER, type INTEGER, Image INTEGER, ExternalIdentifier TEXT, StoreID INTEGER);
-
-					Drop Table IF EXISTS [ABPersonMultiValueDeletes];
-					CREATE TABLE ABPersonMultiValueDeletes (record_id INTEGER, property_id INTEGER, identifier INTEGER);
-
-					Drop Table IF EXISTS [ABPersonSearchKey];
-					CREATE TABLE ABPersonSearchKey (person_id INTEGER, value BLOB, UNIQUE(person_id));
-
-					Drop Table IF EXISTS [ABPhoneLastFour];
-					CREATE TABLE ABPhoneLastFour (multivalue_id INTEGER PRIMARY KEY, value TEXT);
-
-					Drop Table IF EXISTS [ABRecent];
-					CREATE TABLE ABRecent(date INTEGER, name, property INTEGER, value);
-
-					Drop Table IF EXISTS [ABStore];
-					CREATE TABLE ABStore (ROWID INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT, ExternalIdentifier TEXT, Type INTEGER, ConstraintsPath TEXT, ExternalModificationTag TEXT, StoreInternalIdentifier TEXT, AccountIdentifier TEXT, UNIQUE(StoreInternalIdentifier));
-
-					Drop Table IF EXISTS [ABStoreChanges];
-					CREATE TABLE ABStoreChanges (ROWID INTEGER PRIMARY KEY AUTOINCREMENT, record INTEGER, type INTEGER);
-
-					Drop Table IF EXISTS [FirstSortSectionCount];
-					CREATE TABLE FirstSortSectionCount(LanguageIndex, Section TEXT, StoreID, number, UNIQUE(LanguageIndex, Section, StoreID));
-
-					Drop Table IF EXISTS [LastSortSectionCount];
-					CREATE TABLE LastSortSectionCount(LanguageIndex, Section TEXT, StoreID, number, UNIQUE(LanguageIndex, Section, StoreID));
-
-					Drop Table IF EXISTS [_SqliteDatabaseProperties];
-					Create TABLE [_SqliteDatabaseProperties](
-					[key] TEXT
-					,[value] TEXT
-					, UNIQUE(key)
-					);";
-
-            // Keeps the section count tables as the number of people per (LanguageIndex, Section,
-            // StoreID) key, for first and last sort order separately. A NULL section is counted
-            // under ''. An insert stores the existing count plus one, or 1 if the key is new. A
-            // delete decrements the count and then removes the row once it reaches 0, so empty
-            // sections disappear instead of staying at zero. An update first decrements the old
-            // key. It then removes that key if it reached 0, along with any row whose count is
-            // NULL, and finally increments the new key. For example, with two people in section
-            // "M" of store 1, moving one to "N" leaves M=1 and N=1. Moving the second one too
-            // removes the M row entirely. INSERT OR REPLACE relies on the three-column UNIQUE
-            // constraint, so each key keeps a single row.
-            string strTriggerCreatQuery = @"Drop Trigger If Exists [DeleteSearchKey];
-					CREATE TRIGGER DeleteSearchKey AFTER DELETE ON ABPerson BEGIN DELETE FROM ABPersonSearchKey WHERE person_id = OLD.ROWID; END;
-
-					Drop Trigger If Exists [delete_phone_last_four];
-					CREATE TRIGGER delete_phone_last_four AFTER DELETE ON ABMultiValue
-					BEGIN
-					DELETE FROM ABPhoneLastFour WHERE multivalue_id = OLD.UID;
-					END;
-
-					Drop Trigger If Exists [FirstSortSectionDelete];
-					CREATE TRIGGER FirstSortSectionDelete AFTER DELETE ON ABPerson BEGIN INSERT OR REPLACE INTO FirstSortSectionCount VALUES(OLD.FirstSortLanguageIndex, IFNULL(OLD.FirstSortSection, ''), OLD.StoreID, (SELECT number from FirstSortSectionCount WHERE LanguageIndex = OLD.FirstSortLanguageIndex AND Section = IFNULL(OLD.FirstSortSection, '') AND StoreID = OLD.StoreID) - 1); DELETE FROM FirstSortSectionCount WHERE LanguageIndex = OLD.FirstSortLanguageIndex AND Section = IFNULL(OLD.FirstSortSection, '') AND StoreID = OLD.StoreID AND number = 0; END;
-
-					Drop Trigger If Exists [FirstSortSectionInsert];
-					CREATE TRIGGER [FirstSortSectionInsert] AFTER INSERT On [ABPerson] BEGIN INSERT OR REPLACE INTO FirstSortSectionCount VALUES(NEW.FirstSortLanguageIndex, IFNULL(NEW.FirstSortSection, ''), NEW.StoreID, 1 + IFNULL((SELECT number from FirstSortSectionCount WHERE LanguageIndex = NEW.FirstSortLanguageIndex AND Section = IFNULL(NEW.FirstSortSection, '') AND StoreID = NEW.StoreID), 0));END;
-
-					Drop Trigger If Exists [FirstSortSectionUpdate];
-					CREATE TRIGGER [FirstSortSectionUpdate] AFTER UPDATE On [ABPerson] BEGIN INSERT OR REPLACE INTO FirstSortSectionCount VALUES(OLD.FirstSortLanguageIndex, IFNULL(OLD.FirstSortSection, ''), OLD.StoreID, (SELECT number from FirstSortSectionCount WHERE LanguageIndex = OLD.FirstSortLanguageIndex AND Section = IFNULL(OLD.FirstSortSection, '') AND StoreID = OLD.StoreID) - 1);DELETE FROM FirstSortSectionCount WHERE (LanguageIndex = OLD.FirstSortLanguageIndex AND Section = IFNULL(OLD.FirstSortSection, '') AND StoreID = OLD.StoreID AND number = 0) OR number is null;INSERT OR REPLACE INTO FirstSortSectionCount VALUES(NEW.FirstSortLanguageIndex, IFNULL(NEW.FirstSortSection, ''), NEW.StoreID, 1 + IFNULL((SELECT number from FirstSortSectionCount WHERE LanguageIndex = NEW.FirstSortLanguageIndex AND Section = IFNULL(NEW.FirstSortSection, '') AND StoreID = NEW.StoreID), 0));END;
-
-					Drop Trigger If Exists [LastSortSectionDelete];
-					CREATE TRIGGER LastSortSectionDelete AFTER DELETE ON ABPerson BEGIN INSERT OR REPLACE INTO LastSortSectionCount VALUES(OLD.LastSortLanguageIndex, IFNULL(OLD.LastSortSection, ''), OLD.StoreID, (SELECT number from LastSortSectionCount WHERE LanguageIndex = OLD.LastSortLanguageIndex AND Section = IFNULL(OLD.LastSortSection, '') AND StoreID = OLD.StoreID) - 1); DELETE FROM LastSortSectionCount WHERE LanguageIndex = OLD.LastSortLanguageIndex AND Section = IFNULL(OLD.LastSortSection, '') AND StoreID = OLD.StoreID AND number = 0; END;
-
-					Drop Trigger If Exists [LastSortSectionInsert];
-					CREATE TRIGGER [LastSortSectionInsert] AFTER INSERT On [ABPerson] BEGIN INSERT OR REPLACE INTO LastSortSectionCount VALUES(NEW.LastSortLanguageIndex, IFNULL(NEW.LastSortSection, ''), NEW.StoreID, 1 + IFNULL((SELECT number from LastSortSectionCount WHERE LanguageIndex = NEW.LastSortLanguageIndex AND Section = IFNULL(NEW.LastSortSection, '') AND StoreID = NEW.StoreID), 0));END;
-
-					Drop Trigger If Exists [LastSortSectionUpdate];
-					CREATE TRIGGER [LastSortSectionUpdate] AFTER UPDATE On [ABPerson]BEGIN INSERT OR REPLACE INTO LastSortSectionCount VALUES(OLD.LastSortLanguageIndex, IFNULL(OLD.LastSortSection, ''), OLD.StoreID, (SELECT number from LastSortSectionCount WHERE LanguageIndex = OLD.LastSortLanguageIndex AND Section = IFNULL(OLD.LastSortSection, '') AND StoreID = OLD.StoreID) - 1);DELETE FROM LastSortSectionCount WHERE (LanguageIndex = OLD.LastSortLanguageIndex AND Section = IFNULL(OLD.LastSortSection, '') AND StoreID = OLD.StoreID AND number = 0) OR number is null;INSERT OR REPLACE INTO LastSortSectionCount VALUES(NEW.LastSortLanguageIndex, IFNULL(NEW.LastSortSection, ''), NEW.StoreID, 1 + IFNULL((SELECT number from LastSortSectionCount WHERE LanguageIndex = NEW.LastSortLanguageIndex AND Section = IFNULL(NEW.LastSortSection, '') AND StoreID = NEW.StoreID), 0));END;
-					";
-
-            // The sort indexes lead with the language index and section, matching the keys the
-            // section count triggers maintain. ABFirstSortStore puts StoreID in front for
-            // per-store listing in first-name order.
-            string strIndexCreatQuery = @"Drop Index If Exists [ABFirstSortIndex];
-					CREATE INDEX ABFirstSortIndex on ABPerson(FirstSortLanguageIndex, FirstSortSection, FirstSort) ;
-
-					Drop Index If Exists [ABFirstSortStore];
-					CREATE INDEX ABFirstSortStore on ABPerson(StoreID, FirstSortLanguageIndex, FirstSortSection, FirstSort);
-
-					Drop Index If Exists [ABLastSortIndex];
-					CREATE INDEX ABLastSortIndex on ABPerson(LastSortLanguageIndex, LastSortSection, LastSort);
-
-					Drop Index If Exists [ABMultiValueEntryKeyIndex];
-					CREATE INDEX ABMultiValueEntryKeyIndex ON ABMultiValueEntry(key);
-
-					Drop Index If Exists [ABMultiValueLabelIndex];
-					CREATE  INDEX [ABMultiValueLabelIndex] On [ABMultiValue] ([label] ) ;
-
-					Drop Index If Exists [ABMultiValueRecordIDIndex];
-					CREATE  INDEX [ABMultiValueRecordIDIndex] On [ABMultiValue] ([record_id] ) ;
-
-					Drop Index If Exists [ABPhoneLastFourIndex];
-					CREATE  INDEX [ABPhoneLastFourIndex] On [ABPhoneLastFour] ([value] ) ;
-
-					Drop Index If Exists [ABRecent_date_index];
-					CREATE  INDEX [ABRecent_date_index] On [ABRecent] (	[property] ,[date] ) ;
-
-					Drop Index If Exists [ABRecent_value_index];
-					CREATE  INDEX [ABRecent_value_index] On [ABRecent] ([property] ,
-					[value] ) ;";
-
-            // Same order and failure handling as the first generation: tables, then triggers, then
-            // indexes. Any exception leaves the earlier batches applied and returns false.
+            this.Dispose();
             try
             {
-                ExecuteNonQuery(strBaseCreatQuery, conn);
-                ExecuteNonQuery(strTriggerCreatQuery, conn);
-                ExecuteNonQuery(strIndexCreatQuery, conn);
+                bool downloaded = iphone.DownFromPhone(iphone.CommonPath.AddressBook_DB, mstrAddressBookTempDB);
+                // Only a phone without an address book gets a new one; after a failed download
+                // of an existing one, the copy left by an earlier download is opened. Without
+                // such a copy (a first load) false is returned, so Sync cannot upload an empty
+                // file over the phone's.
+                bool create = !downloaded && !iphone.Exists(iphone.CommonPath.AddressBook_DB);
+                if (create)
+                    SQLiteConnection.CreateFile(mstrAddressBookTempDB);
+                else if (!downloaded && !System.IO.File.Exists(mstrAddressBookTempDB))
+                    return false;
+                if (!iphone.DownFromPhone(iphone.CommonPath.AddressBookImages_DB, mstrImageTempDB) && !System.IO.File.Exists(mstrImageTempDB))
+                {
+                    if (iphone.Exists(iphone.CommonPath.AddressBookImages_DB))
+                        return false;
+                    SQLiteConnection.CreateFile(mstrImageTempDB);
+                }
+
+                this.addressBookConn = SQLiteClass.GetSQLiteConnection("Data Source=" + mstrAddressBookTempDB + ";Version=3");
+                this.imageConn = SQLiteClass.GetSQLiteConnection("Data Source=" + mstrImageTempDB + ";Version=3");
+                this.m_image = new AddressBookImageDB(this.imageConn);
+                if (create)
+                {
+                    if (!CreateDB(this.addressBookConn))
+                        return false;
+                    if (!iphone.Exists(iphone.CommonPath.AddressBook_Folder) && iphone.CreateDirectory(iphone.CommonPath.AddressBook_Folder) && iphone.VersionNumber > 112)
+                    {
+                        iphone.Chown(iphone.CommonPath.AddressBook_Folder, "501");
+                    }
+                    // The new address book is pushed at once, so the phone and the copy start
+                    // out alike; a failed push still leaves the copy to work on.
+                    this.Sync();
+                }
                 return true;
             }
-            catch 
+            catch
             {
+                return false;
             }
+        }
 
-            return false;
+        /// <summary>
+        /// 按版本在连接上建立空的地址簿
+        /// </summary>
+        private bool CreateDB(SQLiteConnection conn)
+        {
+            if (iphone.VersionNumber < 200)
+                return CreateDB_For_1X(conn);
+            if (iphone.VersionNumber < 300)
+                return CreateDB_For_2X(conn);
+            return CreateDB_For_3X(conn);
+        }
 
+        /// <summary>
+        /// 将地址簿和头像库写入iPhone
+        /// </summary>
+        public bool Sync()
+        {
+            if (this.iphone == null || !iphone.IsConnected || this.addressBookConn == null)
+                return false;
+            try
+            {
+                // Closed so that the files hold every change while they are copied.
+                this.addressBookConn.Close();
+                this.imageConn.Close();
+                bool ok = iphone.CopyToPhone(mstrAddressBookTempDB, iphone.CommonPath.AddressBook_DB)
+                    && iphone.CopyToPhone(mstrImageTempDB, iphone.CommonPath.AddressBookImages_DB);
+                if (ok && iphone.VersionNumber > 112)
+                {
+                    iphone.Chown(iphone.CommonPath.AddressBook_DB, "501");
+                    iphone.Chown(iphone.CommonPath.AddressBookImages_DB, "501");
+                }
+                return ok;
+            }
+            catch
+            {
+                return false;
+            }
+            finally
+            {
+                this.addressBookConn.Open();
+                this.imageConn.Open();
+            }
+        }
+
+        /// <summary>
+        /// 关闭本地副本的连接
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (SQLiteConnection conn in new[] { this.addressBookConn, this.imageConn })
+            {
+                if (conn != null)
+                {
+                    try
+                    {
+                        conn.Close();
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 执行一条语句,返回影响的行数;出错时抛出异常(调用方据此回滚)
+        /// </summary>
+        private int ExecuteNonQuery(string sql, SQLiteConnection conn)
+        {
+            using (SQLiteCommand cmd = new SQLiteCommand(sql, conn))
+            {
+                return cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// 第一行第一列的整数值,没有行或为空时返回 -1
+        /// </summary>
+        private int ExecuteAndGetId(string sql, SQLiteConnection conn)
+        {
+            using (SQLiteCommand cmd = new SQLiteCommand(sql, conn))
+            {
+                return GetValue(cmd.ExecuteScalar(), -1);
+            }
+        }
+
+        private bool CheckHasData(string sql, SQLiteConnection conn)
+        {
+            using (SQLiteCommand cmd = new SQLiteCommand(sql, conn))
+            using (SQLiteDataReader reader = cmd.ExecuteReader())
+            {
+                return reader.Read();
+            }
+        }
+
+        /// <summary>
+        /// 标签(如 _$!&lt;Mobile&gt;!$_)在 ABMultiValueLabel 中的 ROWID,没有时先插入;出错时返回 -1
+        /// </summary>
+        private int InsertLabel(string label)
+        {
+            try
+            {
+                using (SQLiteCommand cmd = new SQLiteCommand("INSERT OR IGNORE INTO ABMultiValueLabel (value) VALUES (@label); SELECT ROWID FROM ABMultiValueLabel WHERE value = @label", this.addressBookConn))
+                {
+                    cmd.Parameters.AddWithValue("@label", label);
+                    return GetValue(cmd.ExecuteScalar(), -1);
+                }
+            }
+            catch
+            {
+                return -1;
+            }
+        }
+
+        /// <summary>
+        /// 标签 ROWID 对应的文本,没有时返回空串
+        /// </summary>
+        private string GetLabelValue(int labelRowId, SQLiteConnection conn)
+        {
+            using (SQLiteCommand cmd = new SQLiteCommand("SELECT value FROM ABMultiValueLabel WHERE ROWID = @id", conn))
+            {
+                cmd.Parameters.AddWithValue("@id", labelRowId);
+                return GetValue(cmd.ExecuteScalar(), string.Empty);
+            }
+        }
+
+        private T GetValue<T>(object dbData, T defaultValue)
+        {
+            return Common.GetValue(dbData, defaultValue);
+        }
+
+        private DataTable ExecuteQuery(string sql)
+        {
+            string err = string.Empty;
+            return SQLiteClass.ExecuteSQL(sql, this.addressBookConn, ref err);
+        }
+
+        /// <summary>
+        /// 删除联系人记录及其多值属性、地址项和分组关系
+        /// </summary>
+        private bool DeleteABPerson(int id, SQLiteConnection conn)
+        {
+            try
+            {
+                using (SQLiteCommand cmd = new SQLiteCommand(
+                    "DELETE FROM ABMultiValueEntry WHERE parent_id IN (SELECT UID FROM ABMultiValue WHERE record_id = @id);" +
+                    "DELETE FROM ABMultiValue WHERE record_id = @id;" +
+                    "DELETE FROM ABGroupMembers WHERE member_type = 0 AND member_id = @id;" +
+                    "DELETE FROM ABPerson WHERE ROWID = @id", conn))
+                {
+                    cmd.Parameters.AddWithValue("@id", id);
+                    return cmd.ExecuteNonQuery() > 0;
+                }
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 与联系人同名(名、中间名、姓都相同)的其他联系人
+        /// </summary>
+        public List<ContactPerson> GetSimilar(ContactPerson person, bool withImage, bool numfilter, SQLiteConnection conn)
+        {
+            List<int> ids = new List<int>();
+            using (SQLiteCommand cmd = new SQLiteCommand("SELECT ROWID FROM ABPerson WHERE ROWID <> @id AND IFNULL(First, '') = @first AND IFNULL(Middle, '') = @middle AND IFNULL(Last, '') = @last", conn))
+            {
+                cmd.Parameters.AddWithValue("@id", person.ID);
+                cmd.Parameters.AddWithValue("@first", person.FirstName ?? string.Empty);
+                cmd.Parameters.AddWithValue("@middle", person.MiddleName ?? string.Empty);
+                cmd.Parameters.AddWithValue("@last", person.LastName ?? string.Empty);
+                using (SQLiteDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                        ids.Add(reader.GetInt32(0));
+                }
+            }
+            // An empty id list would load every contact.
+            return ids.Count == 0 ? new List<ContactPerson>() : this.GetPersonDTOList(ids, withImage, numfilter, conn, this.imageConn);
+        }
+
+        /// <summary>
+        /// 电话号码对应的联系人姓名,没有时返回空串
+        /// </summary>
+        public string GetPersonName(string phoneNumber)
+        {
+            string name;
+            return GetABPersonNameWithPhoneNum(true).TryGetValue(Common.PhoneNumberFormat(phoneNumber, true), out name) ? name : string.Empty;
         }
     }
 }

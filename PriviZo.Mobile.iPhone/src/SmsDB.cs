@@ -6,7 +6,6 @@ using System.Data.SQLite;
 using System.Runtime.CompilerServices;
 using PriviZo.SDK.Utility;
 using AndoridSyncGuide;
-using Common2 = AndoridSyncGuide.Common;
 using PriviZo.Mobile;
 using PriviZo.Mobile.Comm;
 using PriviZo.Mobile.Comm.Data;
@@ -270,7 +269,7 @@ namespace PriviZo.Mobile.iPhone
         /// 必要时重载数据库(如当前连接已中断)
         /// </summary>
         /// <returns></returns>
-        public bool ReLoadIfNessary()
+        public bool ReloadIfNecessary()
         {
             // An existing connection is only reopened, never downloaded again. A download happens
             // only when there is no connection.
@@ -717,16 +716,16 @@ namespace PriviZo.Mobile.iPhone
         {
             if (rowids != null && rowids.Length > 0)
             {
-                String sch = String.Empty;
+                String ids = String.Empty;
                 foreach (int rowid in rowids)
                 {
-                    sch += rowid.ToString() + ",";//21,35,37,
+                    ids += rowid.ToString() + ",";//21,35,37,
                 }
                 // Example: ids {21,35,37} give "(21,35,37)". On a grouped database the delete
                 // triggers adjust unread_count and newest_message for each removed row.
-                sch = "(" + sch.TrimEnd(',') + ")";
+                ids = "(" + ids.TrimEnd(',') + ")";
                 string msg = "";
-                string sql = "Delete From [message] where ROWID in " + sch;
+                string sql = "Delete From [message] where ROWID in " + ids;
                 SQLiteClass.ExecuteNoneQuery(sql, smsConn, null, null, ref msg);
                 if (!String.IsNullOrEmpty(msg))
                 {
@@ -755,18 +754,18 @@ namespace PriviZo.Mobile.iPhone
         {
             if (tels != null && tels.Count > 0)
             {
-                string sch = String.Empty;
+                string condition = String.Empty;
                 foreach (string tel in tels)
                 {
                     // The pattern '%tel' is a suffix match, so a number also matches any address
                     // ending in it, country prefixes included. Example: tels {"123","456"} give
                     // "address like '%123' or address like '%456'".
-                    sch += "address like '%" + EscapeSql(tel) + "' or ";
+                    condition += "address like '%" + EscapeSql(tel) + "' or ";
                 }
-                if (sch.EndsWith(" or "))
-                    sch = sch.Substring(0, sch.Length - 4);
+                if (condition.EndsWith(" or "))
+                    condition = condition.Substring(0, condition.Length - 4);
                 string msg = "";
-                string sql = "Delete From [message] where " + sch;
+                string sql = "Delete From [message] where " + condition;
                 SQLiteClass.ExecuteNoneQuery(sql, smsConn, null, null, ref msg);
                 if (!String.IsNullOrEmpty(msg))
                 {
@@ -844,8 +843,8 @@ namespace PriviZo.Mobile.iPhone
         {
             // An empty list leaves " where 0", which selects no message.
             string sql = " where 0 OR ";
-            foreach (string str in lstAddress)
-                sql += string.Format(" address like '%{0}' OR ", EscapeSql(str));
+            foreach (string address in lstAddress)
+                sql += string.Format(" address like '%{0}' OR ", EscapeSql(address));
             if (sql.Length > 3)
                 sql = sql.Substring(0, sql.Length - 3);
             return GetMessagesBySQL(string.Format("select * from [message] {0} order by ROWID desc", sql));
@@ -859,8 +858,8 @@ namespace PriviZo.Mobile.iPhone
         {
             // An empty list leaves " where 0", which selects no message.
             string sql = " where 0 OR ";
-            foreach (string str in lstAddress)
-                sql += string.Format(" address like '%{0}' and text like '%{1}%' OR ", EscapeSql(str), EscapeSql(text));
+            foreach (string address in lstAddress)
+                sql += string.Format(" address like '%{0}' and text like '%{1}%' OR ", EscapeSql(address), EscapeSql(text));
             if (sql.Length > 3)
                 sql = sql.Substring(0, sql.Length - 3);
             return GetMessagesBySQL(string.Format("select * from [message] {0} order by ROWID desc", sql));
@@ -939,7 +938,7 @@ namespace PriviZo.Mobile.iPhone
             if (dt == null || dt.Rows.Count == 0)
                 return dt;
 
-            string str = "select ROWID,address from [message]";
+            string sql = "select ROWID,address from [message]";
 
             // Contacts without numbers leave " where 0", which selects no message.
             string strText = " where 0 or ";
@@ -967,10 +966,10 @@ namespace PriviZo.Mobile.iPhone
                     strMain = row["Main"].ToString();
                 }
 
-                strMobile = Common2.PhoneNumberFormat(strMobile, true);
-                strHome = Common2.PhoneNumberFormat(strHome, true);
-                strWork = Common2.PhoneNumberFormat(strWork, true);
-                strMain = Common2.PhoneNumberFormat(strMain, true);
+                strMobile = Common.PhoneNumberFormat(strMobile, true);
+                strHome = Common.PhoneNumberFormat(strHome, true);
+                strWork = Common.PhoneNumberFormat(strWork, true);
+                strMain = Common.PhoneNumberFormat(strMain, true);
 
                 if (strMobile.Length != 0 || strHome.Length != 0 || strWork.Length != 0 ||
                     strMain.Length != 0)
@@ -997,8 +996,8 @@ namespace PriviZo.Mobile.iPhone
             if (strText.EndsWith(" or "))
                 strText = strText.Substring(0, strText.Length - 4);
 
-            str += strText + " order by ROWID desc";
-            return GetAddressBySQL(str);
+            sql += strText + " order by ROWID desc";
+            return GetAddressBySQL(sql);
         }
         /// <summary>
         /// 查找与指定电话回话的短信息
@@ -1058,8 +1057,7 @@ namespace PriviZo.Mobile.iPhone
             try
             {
                 string msg = "";
-                string sqlstr = sql;
-                reader = SQLiteClass.ExecuteReader(sqlstr, smsConn, ref msg);
+                reader = SQLiteClass.ExecuteReader(sql, smsConn, ref msg);
                 while (reader != null && reader.Read())
                 {
                     DateTime dateTime = Common.GetPcTime(Convert.ToInt64(reader["date"]), DateTime.Parse("1970-01-01 08:00"));
@@ -1094,9 +1092,7 @@ namespace PriviZo.Mobile.iPhone
         {
             string msg = "";
 
-            DataTable dtAddress = SQLiteClass.ExecuteSQL(sql, smsConn, ref msg);
-
-            return dtAddress;
+            return SQLiteClass.ExecuteSQL(sql, smsConn, ref msg);
         }
 
         private static string EscapeSql(string value)
@@ -1240,7 +1236,7 @@ namespace PriviZo.Mobile.iPhone
                     {
                         long hash = Common.DBConvertTo(drTemp["hash"], 0L);
                         string num = Common.DBConvertTo(drTemp["address"], string.Empty);
-                        num = Common2.PhoneNumberFormat(num);
+                        num = Common.PhoneNumberFormat(num);
                         // The first non-zero hash seen for a formatted number is kept. Entries
                         // stay for the life of the instance, and RecountSms reads them.
                         if (hash > 0 && !m_dicHash.ContainsKey(num))
@@ -1295,7 +1291,7 @@ namespace PriviZo.Mobile.iPhone
                             // of one number share a single group. Every raw spelling is still kept
                             // in AddressList, because the group_id update below matches addresses
                             // exactly.
-                            string addrNum = Common2.PhoneNumberFormat(address);
+                            string addrNum = Common.PhoneNumberFormat(address);
                             if (!addrGroup.ContainsKey(addrNum))
                             {
                                 //新组号(当前组号)、最新短信、未读数
@@ -1774,7 +1770,7 @@ namespace PriviZo.Mobile.iPhone
 
                         // The address is normalised in the source row before insert, so restored
                         // messages carry the formatted number.
-                        dr["address"] = Common2.PhoneNumberFormat(dr["address"].ToString(), true);
+                        dr["address"] = Common.PhoneNumberFormat(dr["address"].ToString(), true);
 
                         SQLiteOperator.InsertExecuteNonQuery(
                             insParams,

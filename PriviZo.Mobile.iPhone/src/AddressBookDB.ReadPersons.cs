@@ -221,7 +221,7 @@ namespace PriviZo.Mobile.iPhone
             if (conn == null)
                 return null;
 
-            string path = string.Empty;
+            string err = string.Empty;
             // The joins yield one row per person, group and multi-value combination, so one person
             // can span many rows. Ordering by ROWID keeps each person's rows together, and the
             // loop below depends on that to merge them into a single ContactPerson.
@@ -234,23 +234,23 @@ namespace PriviZo.Mobile.iPhone
 						left join [ABMultiValue] as D on C.ROWID = record_id
 						order by ROWID DESC;";
 
-            string conditects = string.Empty;
+            string condition = string.Empty;
             // A null or empty list adds no filter, so every person in ABPerson is loaded.
             if (idList != null && idList.Count > 0)
             {
                 foreach (int i in idList)
                 {
-                    conditects += i.ToString() + ",";
+                    condition += i.ToString() + ",";
                 }
 
-                conditects = conditects.TrimEnd(',');
+                condition = condition.TrimEnd(',');
                 // Ids are ints joined with commas, e.g. {3,7} gives " where rowid in (3,7) ".
-                conditects = " where rowid in (" + conditects + ") ";
+                condition = " where rowid in (" + condition + ") ";
             }
-            SQL = string.Format(SQL, conditects);
+            SQL = string.Format(SQL, condition);
 
             List<ContactPerson> list = new List<ContactPerson>();
-			DataTable dt = SQLiteClass.ExecuteSQL(SQL, conn, ref path);
+			DataTable dt = SQLiteClass.ExecuteSQL(SQL, conn, ref err);
             if (dt != null && dt.Rows.Count > 0)
             {
                 int id = -1;
@@ -309,34 +309,34 @@ namespace PriviZo.Mobile.iPhone
                                 // parse leaves Birthday null.
                                 if (objRow["Birthday"] != null)
                                 {
-                                    string str = objRow["Birthday"] as string;
-                                    if (!string.IsNullOrEmpty(str))
+                                    string birthday = objRow["Birthday"] as string;
+                                    if (!string.IsNullOrEmpty(birthday))
                                     {
-                                        int num = str.IndexOf('.');
-                                        if (num > -1)
+                                        int dot = birthday.IndexOf('.');
+                                        if (dot > -1)
                                         {
-                                            str = str.Substring(0, num);
+                                            birthday = birthday.Substring(0, dot);
                                         }
-                                        long num2;
-                                        if (long.TryParse(str, out num2))
+                                        long seconds;
+                                        if (long.TryParse(birthday, out seconds))
                                         {
-                                            current.Birthday = new DateTime?(Common.GetPcTime(num2));
+                                            current.Birthday = Common.GetPcTime(seconds);
                                         }
                                     }
                                 }
-                                long num3;
+                                long creationDate;
                                 // CreationDate and ModificationDate are integer columns, so they
                                 // are parsed from ToString() with no fraction handling. A DBNull
                                 // value gives an empty string, TryParse fails, and the time stays
                                 // null.
-                                if ((objRow["CreationDate"] != null) && long.TryParse(objRow["CreationDate"].ToString(), out num3))
+                                if ((objRow["CreationDate"] != null) && long.TryParse(objRow["CreationDate"].ToString(), out creationDate))
                                 {
-                                    current.CreationTime = new DateTime?(Common.GetPcTime(num3));
+                                    current.CreationTime = Common.GetPcTime(creationDate);
                                 }
-                                long num4;
-                                if ((objRow["ModificationDate"] != null) && long.TryParse(objRow["ModificationDate"].ToString(), out num4))
+                                long modificationDate;
+                                if ((objRow["ModificationDate"] != null) && long.TryParse(objRow["ModificationDate"].ToString(), out modificationDate))
                                 {
-                                    current.LastModificationTime = new DateTime?(Common.GetPcTime(num4));
+                                    current.LastModificationTime = Common.GetPcTime(modificationDate);
                                 }
 								// Progress advances once per person, and Total is the number of
 								// distinct persons in the joined rows.
@@ -386,48 +386,48 @@ namespace PriviZo.Mobile.iPhone
                                 {
                                     case PropertyTypes.Date:
                                         {
-                                            string str2 = objRow["value"] as string;
-                                            if (!string.IsNullOrEmpty(str2))
+                                            string date = objRow["value"] as string;
+                                            if (!string.IsNullOrEmpty(date))
                                             {
                                                 // Dates stored in value use the same text form as
                                                 // Birthday: the fraction is cut at the first '.'
                                                 // before parsing. A failed parse leaves Value unset.
-                                                int num6 = str2.IndexOf('.');
-                                                if (num6 > -1)
+                                                int dot = date.IndexOf('.');
+                                                if (dot > -1)
                                                 {
-                                                    str2 = str2.Substring(0, num6);
+                                                    date = date.Substring(0, dot);
                                                 }
-                                                long num5;
-                                                if (long.TryParse(str2, out num5))
+                                                long seconds;
+                                                if (long.TryParse(date, out seconds))
                                                 {
-                                                    propertyDTO.Value = Common.GetPcTime(num5);
+                                                    propertyDTO.Value = Common.GetPcTime(seconds);
                                                 }
                                             }
                                             break;
                                         }
                                     case PropertyTypes.PhoneNumber:
                                         {
-                                            string str3 = GetValue<string>(objRow["value"], string.Empty);
+                                            string number = GetValue<string>(objRow["value"], string.Empty);
                                             if (numfilter)
                                             {
                                                 // With numfilter on, every non-digit character is
                                                 // removed. "+1 (555) 010-2" becomes "15550102", and
                                                 // an all-symbol value becomes "".
-                                                str3 = Regex.Replace(str3, @"[^\d]*", "");
+                                                number = Regex.Replace(number, @"[^\d]*", "");
                                             }
-                                            propertyDTO.Value = str3;
+                                            propertyDTO.Value = number;
                                             break;
                                         }
                                     case PropertyTypes.Address:
                                         {
                                             try
                                             {
-                                                string path_address = string.Empty;
+                                                string err_address = string.Empty;
                                                 // Address parts are child rows keyed by this
                                                 // multi-value's UID. Each key's text comes from
                                                 // ABMultiValueEntryKey.
                                                 string SQL_address = "SELECT A.*,B.value as keyvalue FROM ABMultiValueEntry as A LEFT join [ABMultiValueEntryKey] as B On A.[key] = B.rowid where A.parent_id = " + propertyDTO.UID;
-                                                DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref path_address);
+                                                DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref err_address);
                                                 if (dt_address != null && dt_address.Rows.Count > 0)
                                                 {
                                                     AddressDTO data = new AddressDTO();
@@ -490,9 +490,9 @@ namespace PriviZo.Mobile.iPhone
                                 {
                                     try
                                     {
-                                        string path_address = string.Empty;
+                                        string err_address = string.Empty;
                                         string SQL_address = "SELECT A.*,B.value as keyvalue FROM ABMultiValueEntry as A LEFT join [ABMultiValueEntryKey] as B On A.[key] = B.rowid where A.parent_id = " + propertyDTO.UID;
-                                        DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref path_address);
+                                        DataTable dt_address = SQLiteClass.ExecuteSQL(SQL_address, conn, ref err_address);
                                         if (dt_address != null && dt_address.Rows.Count > 0)
                                         {
                                             AddressDTO data = new AddressDTO();
@@ -540,7 +540,7 @@ namespace PriviZo.Mobile.iPhone
                             if (withImage)
                             {
                                 current.Photo = m_image.GetPhoto(current.ID, PhotoFormats.MEDIUM,imgConn);
-                                current.Phote_Src = m_image.GetPhoto(current.ID, PhotoFormats.ORIGINAL,imgConn);
+                                current.Photo_Src = m_image.GetPhoto(current.ID, PhotoFormats.ORIGINAL,imgConn);
                                 current.Photo_Thumbnail = this.m_image.GetPhoto(current.ID, PhotoFormats.THUMBNAIL, imgConn);
                             }
                             if (propertyDTO.UID != -1 && !current.PropertyList.Exists(p => p.UID == propertyDTO.UID))
