@@ -261,7 +261,7 @@ namespace AndoridSyncGuide.Calendar
                         string rrule = dr["rrule"].ToString();
                         if (!string.IsNullOrEmpty(rrule))
                         {
-                            ReapetWays.SplitRrlue(calendarEventItem.RepeatObj, rrule);
+                            RepeatWays.SplitRrlue(calendarEventItem.RepeatObj, rrule);
                             // A rule without an until value is taken to repeat forever.
                             if (string.IsNullOrEmpty(calendarEventItem.RepeatObj.Until))
                             {
@@ -593,7 +593,7 @@ namespace AndoridSyncGuide.Calendar
                 }
                 if (eEntity.RepeatType != RepeatTypes.None)
                 {
-                    eEntity.RepeatObj.Frequency = ReapetWays.ConvertFrequency(eEntity.RepeatType);
+                    eEntity.RepeatObj.Frequency = RepeatWays.ConvertFrequency(eEntity.RepeatType);
                     if (!Convert.IsDBNull(row["interval"]))
                     {
                         if (rptype == RepeatTypes.Every2Weeks)
@@ -609,7 +609,7 @@ namespace AndoridSyncGuide.Calendar
                     {
                         eEntity.EndRepeatDate = dEndRepeat;
                         // The until value is built from the end date alone in yyyyMMdd form.
-                        eEntity.RepeatObj.Until = ReapetWays.ConvertRrul(eEntity.EndRepeatDate.Date.ToString("yyyyMMdd"));
+                        eEntity.RepeatObj.Until = RepeatWays.ConvertRrul(eEntity.EndRepeatDate.Date.ToString("yyyyMMdd"));
 
                     }
                     // Day-of-week data applies only to the weekly, two-weekly and monthly types.
@@ -637,8 +637,8 @@ namespace AndoridSyncGuide.Calendar
                             }
                         }
 
-                        int iweek = ReapetWays.WeekOfMonth(eEntity.Eventdrstart, true);
-                        byday = ReapetWays.GetByDay(rptype, byMask, byMonthWeek, iweek);
+                        int iweek = RepeatWays.WeekOfMonth(eEntity.Eventdrstart, true);
+                        byday = RepeatWays.GetByDay(rptype, byMask, byMonthWeek, iweek);
                         eEntity.RepeatObj.StrByDay = byday;
                     }
 
@@ -724,7 +724,7 @@ namespace AndoridSyncGuide.Calendar
             }
             if (updataEvent.RepeatType != RepeatTypes.None)
             {
-                rrule = ReapetWays.Rrlue(updataEvent.RepeatObj);
+                rrule = RepeatWays.Rrlue(updataEvent.RepeatObj);
             }
             else
             {
@@ -912,50 +912,50 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (System.DateTime.Now <= ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (System.DateTime.Now <= RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
                                         iLength = (int)(System.DateTime.Now.Date - eEntity.Start.Date).TotalDays;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
                             }
-                            else if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                            else if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                 {
-                                    iLength = (int)(ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
 
                             }
                             else
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    iLength = (int)(ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
 
                                     }
                                 }
@@ -973,13 +973,13 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 iLength = 1;
                             }
-                            else if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                            else if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
                             {
-                                iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                             }
                             else
                             {
-                                iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                             }
                         }
                         else if (eEntity.Start.Month > System.DateTime.Now.Month)
@@ -991,74 +991,74 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if ((System.DateTime.Now.AddMonths(1).Month == eEntity.Start.Month) || (System.DateTime.Now.AddMonths(2).Month == eEntity.Start.Month))
                                 {
-                                    if (ReapetWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
+                                    if (RepeatWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                    if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
                                     {
-                                        if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                        if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
-                                            iLength = (int)(ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                            iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
-                                        else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                        else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                         {
-                                            iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                            iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
                                         else
                                         {
-                                            iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                            iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
                                     }
-                                    else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
                             }
                             else
                             {
-                                if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
                                 {
-                                    if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                    if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
-                                else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    iLength = (int)(ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
-                                else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                 {
-                                    iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                                 else
                                 {
-                                    iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                             }
                         }
@@ -1113,7 +1113,7 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (System.DateTime.Now <= ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (System.DateTime.Now <= RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
 
                                         if (dRepeatEnd > System.DateTime.Now.Date)
@@ -1129,9 +1129,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = (ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date);
+                                            TimeSpan tts = (RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date);
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1142,13 +1142,13 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                 }
                             }
-                            else if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                            else if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                 {
-                                    if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1159,11 +1159,11 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1174,9 +1174,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1191,11 +1191,11 @@ namespace AndoridSyncGuide.Calendar
                             }
                             else
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1206,11 +1206,11 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1221,9 +1221,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1250,9 +1250,9 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if (eEntity.Start.Day == 31)
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1263,9 +1263,9 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1283,11 +1283,11 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if ((System.DateTime.Now.AddMonths(1).Month == eEntity.Start.Month) || (System.DateTime.Now.AddMonths(2).Month == eEntity.Start.Month))
                                 {
-                                    if (ReapetWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
+                                    if (RepeatWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1298,9 +1298,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1312,14 +1312,14 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                    if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
                                     {
-                                        if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                        if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
 
-                                            if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                            if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                             {
-                                                TimeSpan tts = ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                                TimeSpan tts = RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                             else
@@ -1328,11 +1328,11 @@ namespace AndoridSyncGuide.Calendar
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                         }
-                                        else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                        else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                         {
-                                            if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                            if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                             {
-                                                TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                                TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                             else
@@ -1343,9 +1343,9 @@ namespace AndoridSyncGuide.Calendar
                                         }
                                         else
                                         {
-                                            if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                            if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                             {
-                                                TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                                TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                             else
@@ -1355,11 +1355,11 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                         }
                                     }
-                                    else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1368,11 +1368,11 @@ namespace AndoridSyncGuide.Calendar
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1383,9 +1383,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1398,13 +1398,13 @@ namespace AndoridSyncGuide.Calendar
                             }
                             else
                             {
-                                if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
                                 {
-                                    if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                    if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1413,11 +1413,11 @@ namespace AndoridSyncGuide.Calendar
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1428,9 +1428,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1440,11 +1440,11 @@ namespace AndoridSyncGuide.Calendar
                                         }
                                     }
                                 }
-                                else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1453,11 +1453,11 @@ namespace AndoridSyncGuide.Calendar
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                 }
-                                else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1468,9 +1468,9 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1546,8 +1546,8 @@ namespace AndoridSyncGuide.Calendar
                          eEntity.ID,
                             this.changeToUnixTime(eEntity.Start),
                             this.changeToUnixTime(eEntity.End),
-                            ReapetWays.InstanceDay(eEntity.Start),
-                            ReapetWays.InstanceDay(eEntity.End),
+                            RepeatWays.InstanceDay(eEntity.Start),
+                            RepeatWays.InstanceDay(eEntity.End),
                             eEntity.Start.Minute + eEntity.Start.Hour * 60,
                             eEntity.End.Minute + eEntity.End.Hour * 60
                         }));
@@ -1562,8 +1562,8 @@ namespace AndoridSyncGuide.Calendar
                              eEntity.ID,
                                 this.changeToUnixTime(ide.StartDate),
                                 this.changeToUnixTime(ide.EndDate),
-                                ReapetWays.InstanceDay(ide.StartDate),
-                                ReapetWays.InstanceDay(ide.EndDate),
+                                RepeatWays.InstanceDay(ide.StartDate),
+                                RepeatWays.InstanceDay(ide.EndDate),
                                 eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                 eEntity.End.Minute + eEntity.End.Hour * 60
                             }));
@@ -1577,122 +1577,122 @@ namespace AndoridSyncGuide.Calendar
                             // and ExistOnDays accepts its week against the start week for this
                             // interval.
                             string byday = eEntity.RepeatObj.StrByDay;
-                            System.DateTime dWeekStart = ReapetWays.WeekRange(eEntity.Start);
+                            System.DateTime dWeekStart = RepeatWays.WeekRange(eEntity.Start);
                             System.DateTime dWeekMore = default(System.DateTime);
                             for (int i = 0; i < iLength; i++)
                             {
-                                string day = ReapetWays.GetDay(dateStart.AddDays((double)i));
+                                string day = RepeatWays.GetDay(dateStart.AddDays((double)i));
                                 if (byday.Contains(day))
                                 {
                                     switch (day)
                                     {
                                         case "SU":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
                                         this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
                                         this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "MO":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
                                         this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
                                         this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "TU":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
                                         this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
                                         this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "WE":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
                                         this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
                                         this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "TH":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
                                         this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
                                         this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "FR":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
                                         this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
                                         this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "SA":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
                                         this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
                                         this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
@@ -1712,14 +1712,14 @@ namespace AndoridSyncGuide.Calendar
                             // only if the next matching date falls within iLength days.
                             if (eEntity.RepeatObj.StrByDay.Length == 3)
                             {
-                                System.DateTime sbyDayDate = ReapetWays.GetByWeekDate(eEntity.Start);
+                                System.DateTime sbyDayDate = RepeatWays.GetByWeekDate(eEntity.Start);
                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                             {
                                 eEntity.ID,
                                 this.changeToUnixTime(eEntity.Start),
                                 this.changeToUnixTime(eEntity.End),
-                                ReapetWays.InstanceDay(eEntity.Start),
-                                ReapetWays.InstanceDay(eEntity.End),
+                                RepeatWays.InstanceDay(eEntity.Start),
+                                RepeatWays.InstanceDay(eEntity.End),
                                 eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                 eEntity.End.Minute + eEntity.End.Hour * 60
                             }));
@@ -1731,8 +1731,8 @@ namespace AndoridSyncGuide.Calendar
                                     eEntity.ID,
                                     this.changeToUnixTime(eEntity.Start.AddMonths(1)),
                                     this.changeToUnixTime(eEntity.End.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.Start.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.End.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.Start.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.End.AddMonths(1)),
                                     eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                     eEntity.End.Minute + eEntity.End.Hour * 60
                                 }));
@@ -1748,8 +1748,8 @@ namespace AndoridSyncGuide.Calendar
                                 eEntity.ID,
                                 this.changeToUnixTime(eEntity.Start),
                                 this.changeToUnixTime(eEntity.End),
-                                ReapetWays.InstanceDay(eEntity.Start),
-                                ReapetWays.InstanceDay(eEntity.End),
+                                RepeatWays.InstanceDay(eEntity.Start),
+                                RepeatWays.InstanceDay(eEntity.End),
                                 eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                 eEntity.End.Minute + eEntity.End.Hour * 60
                             }));
@@ -1761,8 +1761,8 @@ namespace AndoridSyncGuide.Calendar
                                     eEntity.ID,
                                     this.changeToUnixTime(eEntity.Start.AddMonths(1)),
                                     this.changeToUnixTime(eEntity.End.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.Start.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.End.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.Start.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.End.AddMonths(1)),
                                     eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                     eEntity.End.Minute + eEntity.End.Hour * 60
                                 }));
@@ -1778,8 +1778,8 @@ namespace AndoridSyncGuide.Calendar
                             eEntity.ID,
                             this.changeToUnixTime(eEntity.Start),
                             this.changeToUnixTime(eEntity.End),
-                            ReapetWays.InstanceDay(eEntity.Start),
-                            ReapetWays.InstanceDay(eEntity.End),
+                            RepeatWays.InstanceDay(eEntity.Start),
+                            RepeatWays.InstanceDay(eEntity.End),
                             eEntity.Start.Minute + eEntity.Start.Hour * 60,
                             eEntity.End.Minute + eEntity.End.Hour * 60
                         }));

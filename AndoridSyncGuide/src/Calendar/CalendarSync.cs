@@ -122,7 +122,7 @@ namespace AndoridSyncGuide.Calendar
                                         {
                                             drNew["byweek"] = value;
 
-                                            int iWeekOfMonth = ReapetWays.WeekOfMonth(entity.Eventdrstart, true);
+                                            int iWeekOfMonth = RepeatWays.WeekOfMonth(entity.Eventdrstart, true);
 
                                             drNew["bymonthweek"] = iWeekOfMonth;
                                         }

@@ -7,7 +7,7 @@ namespace AndoridSyncGuide.Calendar
     /// Repeat rules (RFC 2445 RRULE text as the phone's Events.rrule holds it) and the date helpers
     /// the calendar export and import use.
     /// </summary>
-    public static class ReapetWays
+    public static class RepeatWays
     {
         private static readonly string[] DayCodes = { "SU", "MO", "TU", "WE", "TH", "FR", "SA" };
 
