@@ -261,7 +261,7 @@ namespace AndoridSyncGuide.Calendar
                         string rrule = dr["rrule"].ToString();
                         if (!string.IsNullOrEmpty(rrule))
                         {
-                            RepeatWays.SplitRrlue(calendarEventItem.RepeatObj, rrule);
+                            RepeatWays.SplitRrule(calendarEventItem.RepeatObj, rrule);
                             // A rule without an until value is taken to repeat forever.
                             if (string.IsNullOrEmpty(calendarEventItem.RepeatObj.Until))
                             {
@@ -609,7 +609,7 @@ namespace AndoridSyncGuide.Calendar
                     {
                         eEntity.EndRepeatDate = dEndRepeat;
                         // The until value is built from the end date alone in yyyyMMdd form.
-                        eEntity.RepeatObj.Until = RepeatWays.ConvertRrul(eEntity.EndRepeatDate.Date.ToString("yyyyMMdd"));
+                        eEntity.RepeatObj.Until = RepeatWays.ConvertUntil(eEntity.EndRepeatDate.Date.ToString("yyyyMMdd"));
 
                     }
                     // Day-of-week data applies only to the weekly, two-weekly and monthly types.
@@ -724,7 +724,7 @@ namespace AndoridSyncGuide.Calendar
             }
             if (updataEvent.RepeatType != RepeatTypes.None)
             {
-                rrule = RepeatWays.Rrlue(updataEvent.RepeatObj);
+                rrule = RepeatWays.Rrule(updataEvent.RepeatObj);
             }
             else
             {
@@ -922,7 +922,7 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                 }
                             }
-                            else if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                            else if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                             {
                                 if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                 {
@@ -930,7 +930,7 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
                                         iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
@@ -949,7 +949,7 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
                                         iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
@@ -973,7 +973,7 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 iLength = 1;
                             }
-                            else if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
+                            else if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                             {
                                 iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                             }
@@ -991,7 +991,7 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if ((System.DateTime.Now.AddMonths(1).Month == eEntity.Start.Month) || (System.DateTime.Now.AddMonths(2).Month == eEntity.Start.Month))
                                 {
-                                    if (RepeatWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
                                     {
                                         iLength = (int)(RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
@@ -1002,13 +1002,13 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                     {
                                         if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
                                             iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
-                                        else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                        else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                         {
                                             iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
@@ -1021,7 +1021,7 @@ namespace AndoridSyncGuide.Calendar
                                     {
                                         iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
-                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
                                         iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
@@ -1033,13 +1033,13 @@ namespace AndoridSyncGuide.Calendar
                             }
                             else
                             {
-                                if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                 {
                                     if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
                                         iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
-                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
                                         iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
@@ -1052,7 +1052,7 @@ namespace AndoridSyncGuide.Calendar
                                 {
                                     iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
-                                else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                 {
                                     iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
@@ -1142,7 +1142,7 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                 }
                             }
-                            else if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                            else if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                             {
                                 if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                 {
@@ -1159,7 +1159,7 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
                                         if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
@@ -1206,7 +1206,7 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (RepeatWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
                                         if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
@@ -1283,7 +1283,7 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if ((System.DateTime.Now.AddMonths(1).Month == eEntity.Start.Month) || (System.DateTime.Now.AddMonths(2).Month == eEntity.Start.Month))
                                 {
-                                    if (RepeatWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
                                     {
                                         if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)))
                                         {
@@ -1312,7 +1312,7 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                     {
                                         if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
@@ -1328,7 +1328,7 @@ namespace AndoridSyncGuide.Calendar
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                         }
-                                        else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                        else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                         {
                                             if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                             {
@@ -1368,7 +1368,7 @@ namespace AndoridSyncGuide.Calendar
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                     }
-                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
                                         if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
@@ -1398,7 +1398,7 @@ namespace AndoridSyncGuide.Calendar
                             }
                             else
                             {
-                                if (RepeatWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                 {
                                     if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
@@ -1413,7 +1413,7 @@ namespace AndoridSyncGuide.Calendar
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                     }
-                                    else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
                                         if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
@@ -1453,7 +1453,7 @@ namespace AndoridSyncGuide.Calendar
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                 }
-                                else if (RepeatWays.HowMonthDay(eEntity.Start) == 30)
+                                else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                 {
                                     if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                     {
@@ -1577,7 +1577,7 @@ namespace AndoridSyncGuide.Calendar
                             // and ExistOnDays accepts its week against the start week for this
                             // interval.
                             string byday = eEntity.RepeatObj.StrByDay;
-                            System.DateTime dWeekStart = RepeatWays.WeekRange(eEntity.Start);
+                            System.DateTime dWeekStart = RepeatWays.StartOfWeek(eEntity.Start);
                             System.DateTime dWeekMore = default(System.DateTime);
                             for (int i = 0; i < iLength; i++)
                             {
@@ -1587,7 +1587,7 @@ namespace AndoridSyncGuide.Calendar
                                     switch (day)
                                     {
                                         case "SU":
-                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
@@ -1603,7 +1603,7 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                             break;
                                         case "MO":
-                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
@@ -1619,7 +1619,7 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                             break;
                                         case "TU":
-                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
@@ -1635,7 +1635,7 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                             break;
                                         case "WE":
-                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
@@ -1651,7 +1651,7 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                             break;
                                         case "TH":
-                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
@@ -1667,7 +1667,7 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                             break;
                                         case "FR":
-                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
@@ -1683,7 +1683,7 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                             break;
                                         case "SA":
-                                            dWeekMore = RepeatWays.WeekRange(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]

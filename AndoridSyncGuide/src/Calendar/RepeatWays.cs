@@ -15,7 +15,7 @@ namespace AndoridSyncGuide.Calendar
         /// Reads a rule such as "FREQ=WEEKLY;UNTIL=20100301T000000Z;WKST=SU;BYDAY=MO,WE;INTERVAL=2"
         /// into repeatRlue. Until keeps only the date, as yyyyMMdd.
         /// </summary>
-        public static void SplitRrlue(RepeatRlue repeatRlue, string rrule)
+        public static void SplitRrule(RepeatRlue repeatRlue, string rrule)
         {
             Days days = new Days();
             foreach (string part in rrule.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
@@ -67,9 +67,9 @@ namespace AndoridSyncGuide.Calendar
         }
 
         /// <summary>
-        /// Builds the rule text from repeatRlue, the reverse of SplitRrlue.
+        /// Builds the rule text from repeatRlue, the reverse of SplitRrule.
         /// </summary>
-        public static string Rrlue(RepeatRlue repeatRlue)
+        public static string Rrule(RepeatRlue repeatRlue)
         {
             string rule = "FREQ=" + repeatRlue.Frequency;
             if (!string.IsNullOrEmpty(repeatRlue.Until))
@@ -116,7 +116,7 @@ namespace AndoridSyncGuide.Calendar
         /// <summary>
         /// Turns a yyyyMMdd date into an UNTIL value that takes in the whole of that day.
         /// </summary>
-        public static string ConvertRrul(string date)
+        public static string ConvertUntil(string date)
         {
             return date + "T235959Z";
         }
@@ -179,7 +179,7 @@ namespace AndoridSyncGuide.Calendar
         /// <summary>
         /// Days in the month of date.
         /// </summary>
-        public static int HowMonthDay(DateTime date)
+        public static int DaysInMonth(DateTime date)
         {
             return DateTime.DaysInMonth(date.Year, date.Month);
         }
@@ -195,7 +195,7 @@ namespace AndoridSyncGuide.Calendar
         /// <summary>
         /// The Sunday that starts the week of date.
         /// </summary>
-        public static DateTime WeekRange(DateTime date)
+        public static DateTime StartOfWeek(DateTime date)
         {
             return date.Date.AddDays(-(int)date.DayOfWeek);
         }
