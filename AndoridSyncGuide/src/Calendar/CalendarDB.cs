@@ -1581,118 +1581,118 @@ namespace AndoridSyncGuide.Calendar
                             System.DateTime dWeekMore = default(System.DateTime);
                             for (int i = 0; i < iLength; i++)
                             {
-                                string day = RepeatWays.GetDay(dateStart.AddDays((double)i));
+                                string day = RepeatWays.GetDay(dateStart.AddDays(i));
                                 if (byday.Contains(day))
                                 {
                                     switch (day)
                                     {
                                         case "SU":
-                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "MO":
-                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "TU":
-                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "WE":
-                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "TH":
-                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "FR":
-                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "SA":
-                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays((double)i));
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
                                             if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        RepeatWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
