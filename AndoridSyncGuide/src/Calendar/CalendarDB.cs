@@ -215,11 +215,11 @@ namespace AndoridSyncGuide.Calendar
                     foreach (DataRow dr in dt.Rows)
                     {
                         CalendarEventEntity calendarEventItem = new CalendarEventEntity();
-                        Int64 iTimeStrar = Convert.ToInt64(Convert.ToInt64(dr["dtstart"]) / 1000);
+                        Int64 iTimeStart = Convert.ToInt64(Convert.ToInt64(dr["dtstart"]) / 1000);
                         // Stored times are milliseconds; dividing by 1000 gives seconds added to
                         // the fixed base 1970-01-01 08:00. Example: 86400000 becomes 86400 s,
                         // which is 1970-01-02 08:00.
-                        dateTimeStart = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeStrar);
+                        dateTimeStart = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeStart);
                         if (!Convert.IsDBNull(dr["dtend"]))
                         {
                             Int64 iTimeEnd = Convert.ToInt64(Convert.ToInt64(dr["dtend"]) / 1000);
@@ -406,7 +406,7 @@ namespace AndoridSyncGuide.Calendar
             }
             return calendarId;
         }
-        private int AddCalendar(string name, string dispalyName, int color, bool hidden, string timezone)
+        private int AddCalendar(string name, string displayName, int color, bool hidden, string timezone)
         {
             int calendarId = -1;
             if (dataAccess != null)
@@ -432,7 +432,7 @@ namespace AndoridSyncGuide.Calendar
                     }
                     dbTran = calendarConn.BeginTransaction();
                     string addCalendarSql = @"insert into [Calendars] (_id,_sync_account, name,displayname,hidden,color,access_level,selected,timezone)" +
-                                               "values(" + calendarId + ",'" + EscapeSql(accountName) + "', '" + EscapeSql(name) + "','" + EscapeSql(dispalyName) + "'," + Convert.ToInt32(hidden) + "," + color + ",700,1,'" + EscapeSql(timezone) + "')";
+                                               "values(" + calendarId + ",'" + EscapeSql(accountName) + "', '" + EscapeSql(name) + "','" + EscapeSql(displayName) + "'," + Convert.ToInt32(hidden) + "," + color + ",700,1,'" + EscapeSql(timezone) + "')";
                     dataAccess.ExecuteNonQuery(addCalendarSql);
                     dbTran.Commit();
                 }
@@ -647,28 +647,28 @@ namespace AndoridSyncGuide.Calendar
             }
             return eEntity;
         }
-        private bool AddCalendarEvent(CalendarEventEntity updataEvent)
+        private bool AddCalendarEvent(CalendarEventEntity calendarEvent)
         {
-            bool sucess = false;
+            bool success = false;
             try
             {
-                if (updataEvent != null)
+                if (calendarEvent != null)
                 {
                     // The new ID must be set before anything else, because the inserts and deletes
                     // that follow all key on it. The deletes clear any Alerts, Instances or
                     // Reminders rows left over under that ID before new ones are written.
-                    updataEvent.ID = this.GetEventsMaxID() + 1;
-                    this.InsertEvents(updataEvent);
-                    this.DeleteAlert(updataEvent.ID);
-                    this.DeleteInstance(updataEvent.ID);
-                    this.DeleteReminders(updataEvent.ID);
-                    this.InsertReminders(updataEvent);
-                    this.InsertInstances(updataEvent);
-                    sucess = true;
+                    calendarEvent.ID = this.GetEventsMaxID() + 1;
+                    this.InsertEvents(calendarEvent);
+                    this.DeleteAlert(calendarEvent.ID);
+                    this.DeleteInstance(calendarEvent.ID);
+                    this.DeleteReminders(calendarEvent.ID);
+                    this.InsertReminders(calendarEvent);
+                    this.InsertInstances(calendarEvent);
+                    success = true;
                 }
                 else
                 {
-                    sucess = false;
+                    success = false;
                 }
             }
             catch (Exception)
@@ -676,7 +676,7 @@ namespace AndoridSyncGuide.Calendar
                 throw;
             }
 
-            return sucess;
+            return success;
 
         }
         private int GetEventsMaxID()
@@ -702,7 +702,7 @@ namespace AndoridSyncGuide.Calendar
             }
             return maxId;
         }
-        private bool InsertEvents(CalendarEventEntity updataEvent)
+        private bool InsertEvents(CalendarEventEntity calendarEvent)
         {
             string insertSql;
             bool ret = false;
@@ -711,20 +711,20 @@ namespace AndoridSyncGuide.Calendar
             string rrule;
             long unixdtstart;
             long unixdtend = 0;
-            unixdtstart = this.changeToUnixTime(updataEvent.Start) + updataEvent.StartSecond;
+            unixdtstart = this.changeToUnixTime(calendarEvent.Start) + calendarEvent.StartSecond;
             // An End left at DateTime.MinValue marks the event as all-day. Such rows are written
             // without dtend or lastDate.
-            if (updataEvent.End == System.DateTime.MinValue)
+            if (calendarEvent.End == System.DateTime.MinValue)
             {
                 allday = true;
             }
             else
             {
-                unixdtend = this.changeToUnixTime(updataEvent.End) + updataEvent.EndSecond;
+                unixdtend = this.changeToUnixTime(calendarEvent.End) + calendarEvent.EndSecond;
             }
-            if (updataEvent.RepeatType != RepeatTypes.None)
+            if (calendarEvent.RepeatType != RepeatTypes.None)
             {
-                rrule = RepeatWays.Rrule(updataEvent.RepeatObj);
+                rrule = RepeatWays.Rrule(calendarEvent.RepeatObj);
             }
             else
             {
@@ -740,13 +740,13 @@ namespace AndoridSyncGuide.Calendar
                         // sets _sync_dirty and _sync_mark to 1. The text fields go through
                         // EscapeSql first.
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,eventTimezone,allDay,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},'Europe/London',{4},{5},{6})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, updataEvent.IsAllDay ? 1 : 0, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, calendarEvent.IsAllDay ? 1 : 0, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                     else
                     {
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,dtend,eventTimezone,lastDate,allDay,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},{4},'Europe/London',{5},{6},{7},{8})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, allday ? System.DBNull.Value : (object)unixdtend, allday ? System.DBNull.Value : (object)unixdtend, updataEvent.IsAllDay ? 1 : 0, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, allday ? System.DBNull.Value : (object)unixdtend, allday ? System.DBNull.Value : (object)unixdtend, calendarEvent.IsAllDay ? 1 : 0, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                 }
@@ -755,13 +755,13 @@ namespace AndoridSyncGuide.Calendar
                     if (allday)
                     {
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,eventTimezone,allDay,rrule,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},'Europe/London',{4},'{5}',{6},{7})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, updataEvent.IsAllDay ? 1 : 0, rrule, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, calendarEvent.IsAllDay ? 1 : 0, rrule, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                     else
                     {
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,dtend,eventTimezone,lastDate,allDay,rrule,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},{4},'Europe/London',{5},{6},'{7}',{8},{9})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, unixdtend, unixdtend, updataEvent.IsAllDay ? 1 : 0, rrule, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, unixdtend, unixdtend, calendarEvent.IsAllDay ? 1 : 0, rrule, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                 }
@@ -1099,8 +1099,8 @@ namespace AndoridSyncGuide.Calendar
                                 {
                                     // Builds February 12 of the current year. When the repeat ends
                                     // after that date, the span stops on the 12th.
-                                    System.DateTime feberlydate = System.Convert.ToDateTime(System.DateTime.Now.Year + "-02-12");
-                                    if (dRepeatEnd > feberlydate)
+                                    System.DateTime februaryDate = System.Convert.ToDateTime(System.DateTime.Now.Year + "-02-12");
+                                    if (dRepeatEnd > februaryDate)
                                     {
                                         int feb = 12;
                                         iLength = feb - eEntity.Start.Day + 1;
