@@ -240,7 +240,7 @@ namespace AndoridSyncGuide.Calendar
                         calendarEventItem.Name = dr["title"] as string;
                         calendarEventItem.Location = dr["eventLocation"] as string;
                         calendarEventItem.Description = dr["description"] as string;
-                        calendarEventItem.Eventdrstart = dateTimeStart;
+                        calendarEventItem.Eventdtstart = dateTimeStart;
                         calendarEventItem.Eventdtend = dateTimeEnd;
                         calendarEventItem.TimeZone = dr["eventTimezone"] as string;
                         // Only the value 1 counts as all-day or as having an alarm; any other
@@ -553,7 +553,7 @@ namespace AndoridSyncGuide.Calendar
                 eEntity.Name = Convert.ToString(row["title"]);
                 eEntity.Location = Convert.ToString(row["location"]);
                 eEntity.Description = Convert.ToString(row["description"]);
-                eEntity.Eventdrstart = Convert.ToDateTime(row["start"]);
+                eEntity.Eventdtstart = Convert.ToDateTime(row["start"]);
                 eEntity.Start = Convert.ToDateTime(row["start"]);
                 if (!Convert.IsDBNull(row["end"]))
                 {
@@ -637,7 +637,7 @@ namespace AndoridSyncGuide.Calendar
                             }
                         }
 
-                        int iweek = RepeatWays.WeekOfMonth(eEntity.Eventdrstart, true);
+                        int iweek = RepeatWays.WeekOfMonth(eEntity.Eventdtstart, true);
                         byday = RepeatWays.GetByDay(rptype, byMask, byMonthWeek, iweek);
                         eEntity.RepeatObj.StrByDay = byday;
                     }

@@ -95,7 +95,7 @@ namespace AndoridSyncGuide.Calendar
         /// <summary>
         /// 开始时间(分钟)
         /// </summary>
-        public DateTime Eventdrstart 
+        public DateTime Eventdtstart 
         {
             get { return eventdtstart; }
             set { eventdtstart = value; }

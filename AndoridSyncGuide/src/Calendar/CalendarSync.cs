@@ -83,7 +83,7 @@ namespace AndoridSyncGuide.Calendar
                             drNew["description"] = entity.Description;
                             // The round trip through "yyyy-MM-dd HH:mm" drops seconds and
                             // milliseconds, so 09:30:45.5 is stored as 09:30.
-                            drNew["start"] = Convert.ToDateTime(entity.Eventdrstart.ToString("yyyy-MM-dd HH:mm")); //yyyy-MM-dd HH:mm
+                            drNew["start"] = Convert.ToDateTime(entity.Eventdtstart.ToString("yyyy-MM-dd HH:mm")); //yyyy-MM-dd HH:mm
                             // DateTime.MinValue means the event has no end, so "end" stays unset.
                             if (entity.Eventdtend != DateTime.MinValue)
                             {
@@ -122,7 +122,7 @@ namespace AndoridSyncGuide.Calendar
                                         {
                                             drNew["byweek"] = value;
 
-                                            int iWeekOfMonth = RepeatWays.WeekOfMonth(entity.Eventdrstart, true);
+                                            int iWeekOfMonth = RepeatWays.WeekOfMonth(entity.Eventdtstart, true);
 
                                             drNew["bymonthweek"] = iWeekOfMonth;
                                         }
@@ -138,7 +138,7 @@ namespace AndoridSyncGuide.Calendar
                                         }
                                     }
                                 }
-                                drNew["repeatstart"] = Convert.ToDateTime(entity.Eventdrstart.ToString("yyyy-MM-dd HH:mm"));
+                                drNew["repeatstart"] = Convert.ToDateTime(entity.Eventdtstart.ToString("yyyy-MM-dd HH:mm"));
                                 if (!string.IsNullOrEmpty(entity.RepeatObj.Until))
                                 {
                                     string value2 = entity.RepeatObj.Until;
@@ -267,7 +267,7 @@ namespace AndoridSyncGuide.Calendar
                 {
                     // With no month day set, the single bit for the start date's weekday is used.
                     // A Thursday start gives 2^4 = 16.
-                    DayOfWeek day = entity.Eventdrstart.DayOfWeek;
+                    DayOfWeek day = entity.Eventdtstart.DayOfWeek;
 
                     //星期日到星期六分别为0到6
                     //需与按周计算值结合
