@@ -1107,8 +1107,7 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        int ilength = dRepeatEnd.Day - eEntity.Start.Day + 1;
-                                        iLength = ilength;
+                                        iLength = dRepeatEnd.Day - eEntity.Start.Day + 1;
                                     }
                                 }
                                 else

@@ -10,41 +10,35 @@ namespace AndoridSyncGuide.Calendar
 
         public static int GetRed(int androidColor)
         {
-            int r = (androidColor >> 16) & 0xFF;
-            return r;
+            return (androidColor >> 16) & 0xFF;
         }
 
         public static int GetGreen(int androidColor)
         {
-            int g = (androidColor >> 8) & 0xFF;
-            return g;
+            return (androidColor >> 8) & 0xFF;
         }
 
         public static int GetBlue(int androidColor)
         {
-            int b = (androidColor) & 0xFF;
-            return b;
+            return (androidColor) & 0xFF;
         }
 
         public static int getAlpha(int androidColor)
         {
             // Masking after the shift gives 0 to 255 even when the sign bit is set; for example
             // 0xFF102030 gives 255.
-            int a = (androidColor >> 24) & 0xff;
-            return a;
+            return (androidColor >> 24) & 0xff;
         }
         public static string GetRGB(int androidColor)
         {
-            string rgb = string.Format("{0},{1},{2}", GetRed(androidColor), GetGreen(androidColor), GetBlue(androidColor));
-            return rgb;
+            return string.Format("{0},{1},{2}", GetRed(androidColor), GetGreen(androidColor), GetBlue(androidColor));
         }
         /// <summary>
         /// The result has the form "a,r,g,b", for example "255,16,32,48".
         /// </summary>
         public static string GetARGB(int androidColor)
         {
-            string rgb = string.Format("{0},{1}", getAlpha(androidColor), GetRGB(androidColor));
-            return rgb;
+            return string.Format("{0},{1}", getAlpha(androidColor), GetRGB(androidColor));
         }
         /// <summary>
         /// Alpha is always 255, and each component is assumed to be 0 to 255, since larger values
@@ -52,8 +46,7 @@ namespace AndoridSyncGuide.Calendar
         /// </summary>
         public static int GetAndroidColor(int red, int green, int blue)
         {
-            int color = (0xFF << 24) | (red << 16) | (green << 8) | blue;
-            return color;
+            return (0xFF << 24) | (red << 16) | (green << 8) | blue;
         }
         /// <summary>
         /// Takes "r,g,b". A null or empty string returns -1, and any count other than three parts

@@ -49,8 +49,7 @@ namespace PriviZo.quaroVel
         public override int ExecuteNonQuery(string commandText, CommandType commandType, params DbParameter[] commandParameters)
         {
             this.PrepareCommand(this.Command, commandType, commandText, commandParameters);
-            int val = this.Command.ExecuteNonQuery();
-            return val;
+            return this.Command.ExecuteNonQuery();
         }
 
         public override DataSet ExecuteDataset(string commandText, CommandType commandType, params DbParameter[] commandParameters)
@@ -93,21 +92,18 @@ namespace PriviZo.quaroVel
         public override DbDataReader ExecuteReader(string commandText, CommandType commandType, CommandBehavior commandBehavior, params DbParameter[] commandParameters)
         {
             this.PrepareCommand(this.Command, commandType, commandText, commandParameters);
-            DbDataReader rdr = this.Command.ExecuteReader(commandBehavior);
-            return rdr;
+            return this.Command.ExecuteReader(commandBehavior);
         }
 
         public override object ExecuteScalar(string commandText, CommandType commandType, params DbParameter[] commandParameters)
         {
             this.PrepareCommand(this.Command, commandType, commandText, commandParameters);
-            object val = this.Command.ExecuteScalar();
-            return val;
+            return this.Command.ExecuteScalar();
         }
 
         public override XmlReader ExecuteXmlReader(string commandText, CommandType commandType, params DbParameter[] commandParameters)
         {
-            XmlReader res = XmlReader.Create(new System.IO.StringReader(this.ExecuteDataset(commandText, commandType, commandParameters).GetXml()));
-            return res;
+            return XmlReader.Create(new System.IO.StringReader(this.ExecuteDataset(commandText, commandType, commandParameters).GetXml()));
         }
 
         /// <summary>
