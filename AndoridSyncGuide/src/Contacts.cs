@@ -15,6 +15,6 @@ namespace AndoridSyncGuide
         /// <summary>
         /// The starred group's sync id.
         /// </summary>
-        public string StarredGroupSyscId { get; set; }
+        public string StarredGroupSyncId { get; set; }
     }
 }

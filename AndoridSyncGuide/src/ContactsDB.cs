@@ -64,7 +64,7 @@ namespace AndoridSyncGuide
             string starredGroupSyncId = string.Empty;
             FindStarredGroup(ref starredGroupId, ref starredGroupSyncId);
             contacts.StarredGroupId = starredGroupId;
-            contacts.StarredGroupSyscId = starredGroupSyncId;
+            contacts.StarredGroupSyncId = starredGroupSyncId;
             return contacts;
         }
 

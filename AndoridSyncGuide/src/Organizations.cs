@@ -43,7 +43,7 @@ namespace AndoridSyncGuide
         /// <summary>
         /// Resets only State; lists of edited fields are kept.
         /// </summary>
-        public void RestState()
+        public void ResetState()
         {
             if (this.Count > 0) {
                 foreach (OrganizationsInfo info in this) {

@@ -28,7 +28,7 @@ namespace AndoridSyncGuide
         /// If no primary was recorded, returns the first entry that matches both kind and caption
         /// type, or null when none does.
         /// </summary>
-        public OtherContMethInfo GetPrimaryrContMethInfo(ContMethkind kind, CaptionType type)
+        public OtherContMethInfo GetPrimaryContMethInfo(ContMethkind kind, CaptionType type)
         {
             OtherContMethInfo result = null;
             if (primList.ContainsKey(kind) && primList[kind].ContainsKey(type)) {
@@ -65,7 +65,7 @@ namespace AndoridSyncGuide
         /// <summary>
         /// Sets every entry to Unchanged; edit lists are not cleared.
         /// </summary>
-        public void RestState()
+        public void ResetState()
         {
             if (this.Count > 0) {
                 foreach (OtherContMethInfo info in this) {

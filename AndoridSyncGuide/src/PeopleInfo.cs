@@ -303,7 +303,7 @@ namespace AndoridSyncGuide
         /// <returns></returns>
         public string GetPrimHomeAddress()
         {
-            OtherContMethInfo omInfo = this.OtherContMeths.GetPrimaryrContMethInfo
+            OtherContMethInfo omInfo = this.OtherContMeths.GetPrimaryContMethInfo
                 (ContMethkind.PostalAddress, CaptionType.Home);
             if (omInfo != null)
             {
@@ -315,7 +315,7 @@ namespace AndoridSyncGuide
         /// 获取联系人所属的工作单位。
         /// </summary>
         /// <returns></returns>
-        public string GetPrimComany()
+        public string GetPrimCompany()
         {
             OrganizationsInfo org = OrgInfos.GetPrimaryOrgInfo(OrgCaptionType.Work);
             if (org != null)
@@ -330,7 +330,7 @@ namespace AndoridSyncGuide
         /// <returns></returns>
         public string GetPrimWorkEmail()
         {
-            OtherContMethInfo omInfo = this.OtherContMeths.GetPrimaryrContMethInfo
+            OtherContMethInfo omInfo = this.OtherContMeths.GetPrimaryContMethInfo
                 (ContMethkind.Email, CaptionType.Work);
             if (omInfo != null)
             {
@@ -345,7 +345,7 @@ namespace AndoridSyncGuide
         /// <returns></returns>
         public string GetPrimHomeEmail()
         {
-            OtherContMethInfo omInfo = this.OtherContMeths.GetPrimaryrContMethInfo
+            OtherContMethInfo omInfo = this.OtherContMeths.GetPrimaryContMethInfo
                 (ContMethkind.Email, CaptionType.Home);
             if (omInfo != null)
             {
@@ -360,7 +360,7 @@ namespace AndoridSyncGuide
         /// <returns></returns>
         public OtherContMethInfo GetEmailInfo(CaptionType type)
         {
-            return this.OtherContMeths.GetPrimaryrContMethInfo
+            return this.OtherContMeths.GetPrimaryContMethInfo
              (ContMethkind.Email, type);
         }
         /// <summary>
@@ -370,7 +370,7 @@ namespace AndoridSyncGuide
         /// <returns></returns>
         public OtherContMethInfo GetIMInfo(CaptionType type)
         {
-            return this.OtherContMeths.GetPrimaryrContMethInfo
+            return this.OtherContMeths.GetPrimaryContMethInfo
             (ContMethkind.IM, type);
         }
         /// <summary>
@@ -380,7 +380,7 @@ namespace AndoridSyncGuide
         /// <returns></returns>
         public OtherContMethInfo GetPostalAddressInfo(CaptionType type)
         {
-            return this.OtherContMeths.GetPrimaryrContMethInfo
+            return this.OtherContMeths.GetPrimaryContMethInfo
             (ContMethkind.PostalAddress, type);
         }
         /// <summary>
@@ -638,15 +638,15 @@ namespace AndoridSyncGuide
         private void BuildStaredInsertSql(List<string> sqlList)
         {
             int starredGrpId = 0;
-            string starredGroupSyscId = string.Empty;
+            string starredGroupSyncId = string.Empty;
             if (this.owner == null)
             {
-                ContactsDB.BuildStarredGroupId(ref starredGrpId, ref starredGroupSyscId);
+                ContactsDB.BuildStarredGroupId(ref starredGrpId, ref starredGroupSyncId);
             }
             else
             {
                 starredGrpId = this.owner.StarredGroupId;
-                starredGroupSyscId = this.owner.StarredGroupSyscId;
+                starredGroupSyncId = this.owner.StarredGroupSyncId;
             }
             if (starredGrpId < 1)
             {
@@ -654,7 +654,7 @@ namespace AndoridSyncGuide
             }
             string newMember = "insert into [groupmembership](person,group_id,group_sync_id)"+
                             "values (" + this.PersonId + "," + starredGrpId
-                            + ",'" + starredGroupSyscId + "')";
+                            + ",'" + starredGroupSyncId + "')";
             sqlList.Add(newMember);
         }
         /// <summary>
@@ -665,15 +665,15 @@ namespace AndoridSyncGuide
         {
             string sql;
             int starredGrpId = 0;
-            string starredGroupSyscId = string.Empty;
+            string starredGroupSyncId = string.Empty;
             if (this.owner == null)
             {
-                ContactsDB.BuildStarredGroupId(ref starredGrpId, ref starredGroupSyscId);
+                ContactsDB.BuildStarredGroupId(ref starredGrpId, ref starredGroupSyncId);
             }
             else
             {
                 starredGrpId = this.owner.StarredGroupId;
-                starredGroupSyscId = this.owner.StarredGroupSyscId;
+                starredGroupSyncId = this.owner.StarredGroupSyncId;
             }
             if (starredGrpId < 1)
             {
@@ -683,13 +683,13 @@ namespace AndoridSyncGuide
             {
                sql = "insert into [groupmembership](person,group_id,group_sync_id)" +
                    "values (" + this.PersonId + "," + starredGrpId
-                   + ",'" + starredGroupSyscId + "')";
+                   + ",'" + starredGroupSyncId + "')";
             }
             else
             {
                 sql = "delete from [groupmembership] where person=" + this.PersonId +
                     " and (group_id=" + starredGrpId +
-                          " or group_sync_id='" + starredGroupSyscId + "')";
+                          " or group_sync_id='" + starredGroupSyncId + "')";
             }
             sqlList.Add(sql);
         }
@@ -1226,13 +1226,13 @@ namespace AndoridSyncGuide
         /// <summary>
         /// 恢复联系人的状态为Unchanged。
         /// </summary>
-        public void RestState()
+        public void ResetState()
         {
             this.State = State.Unchanged;
             this.editMemberList.Clear();
-            this.Phones.RestState();
-            this.OtherContMeths.RestState();
-            this.OrgInfos.RestState();
+            this.Phones.ResetState();
+            this.OtherContMeths.ResetState();
+            this.OrgInfos.ResetState();
         }
         /// <summary>
         /// 检查数据的合法性。

@@ -55,7 +55,7 @@ namespace AndoridSyncGuide
         /// <summary>
         /// Marks every entry Unchanged, usually after a sync; EditMembers is left as it is.
         /// </summary>
-        public void RestState()
+        public void ResetState()
         {
             if (this.Count > 0) {
                 foreach (PhoneInfo info in this) {

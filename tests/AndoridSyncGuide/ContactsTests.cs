@@ -109,7 +109,7 @@ namespace AndoridSyncGuideTests
                 Assert.Equal(0L, access.ExecuteScalar("select count(*) from groupmembership where person = 9 and group_id = 2"));
 
                 // Written and reset, a later edit sends only itself: no second starred membership.
-                liNa.RestState();
+                liNa.ResetState();
                 liNa.State = State.Modified;
                 liNa.Notes = "Again";
                 foreach (string sql in liNa.GetSqlByState())
