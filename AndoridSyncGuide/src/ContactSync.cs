@@ -91,7 +91,7 @@ namespace AndoridSyncGuide
             }
             if (people.Photo.Data != null)
             {
-                card.Items.Add("PHOTO", "ENCODING=b;TYPE=BMP", people.ConvertImageToByteArr(people.Photo.Data));
+                card.Items.Add("PHOTO", "ENCODING=b;TYPE=BMP", people.ConvertImageToBase64(people.Photo.Data));
             }
             return card;
         }

@@ -1216,7 +1216,7 @@ namespace AndoridSyncGuide
 		/// </summary>
 		/// <param name="image"></param>
 		/// <returns></returns>
-		public string ConvertImageToByteArr(Image image)
+		public string ConvertImageToBase64(Image image)
 		{
 			MemoryStream stream = new MemoryStream();
 			image.Save(stream,System.Drawing.Imaging.ImageFormat.Bmp);
