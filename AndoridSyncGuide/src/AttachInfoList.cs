@@ -31,7 +31,7 @@ namespace AndoridSyncGuide
             {
                 // With no entry flagged primary, the first entry stands in; a later primary
                 // replaces the earlier one.
-                if ((object)primary == null && this.Count > 0) {
+                if (primary == null && this.Count > 0) {
                     return base[0];
                 }
 

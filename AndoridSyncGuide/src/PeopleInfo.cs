@@ -760,7 +760,7 @@ namespace AndoridSyncGuide
                         }
                         else
                         {
-                            int type = Convert.ToInt32((int)contMeth.CaptionType);
+                            int type = (int)contMeth.CaptionType;
                             cmsql += "type='" + type + "'";
                         }
                         break;
@@ -851,7 +851,7 @@ namespace AndoridSyncGuide
                         }
                         else
                         {
-                            int type = Convert.ToInt32((int)contMeth.CaptionType);
+                            int type = (int)contMeth.CaptionType;
                             cmNamesql += ",type";
                             cmContsql += ",'" + type + "'";
                         }
@@ -924,7 +924,7 @@ namespace AndoridSyncGuide
                         break;
                     case "CaptionType":
                         this.CheckfieldSqlEmpty(ref orgsSql);
-                        int type = Convert.ToInt32((int)org.CaptionType);
+                        int type = (int)org.CaptionType;
                         orgsSql += "type='" + type + "'";
                         break;
                     default:
@@ -1007,7 +1007,7 @@ namespace AndoridSyncGuide
                         contStr += ",'" + org.Label + "'";
                         break;
                     case "CaptionType":
-                        int type = Convert.ToInt32((int)org.CaptionType);
+                        int type = (int)org.CaptionType;
                         nameStr += ",type";
                         contStr += ",'" + type + "'";
                         break;
@@ -1065,7 +1065,7 @@ namespace AndoridSyncGuide
                         break;
                     case "PhoneType":
                         this.CheckfieldSqlEmpty(ref phoneSql);
-                        int phoneType =  Convert.ToInt32((int)phone.PhoneType);
+                        int phoneType =  (int)phone.PhoneType;
                         phoneSql += "type='" + phoneType + "'";
                         break;
                     case "Label":

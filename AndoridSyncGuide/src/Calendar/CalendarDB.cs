@@ -196,7 +196,7 @@ namespace AndoridSyncGuide.Calendar
             if (dt.Rows.Count > 0)
             {
                 DateTime endDateTime = new DateTime();
-                Int64 iTimeEnd = Convert.ToInt64(Convert.ToInt64(dt.Rows[0]["end"]) / 1000);
+                Int64 iTimeEnd = Convert.ToInt64(dt.Rows[0]["end"]) / 1000;
                 endDateTime = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeEnd);
                 enddate = endDateTime;
             }
@@ -215,14 +215,14 @@ namespace AndoridSyncGuide.Calendar
                     foreach (DataRow dr in dt.Rows)
                     {
                         CalendarEventEntity calendarEventItem = new CalendarEventEntity();
-                        Int64 iTimeStart = Convert.ToInt64(Convert.ToInt64(dr["dtstart"]) / 1000);
+                        Int64 iTimeStart = Convert.ToInt64(dr["dtstart"]) / 1000;
                         // Stored times are milliseconds; dividing by 1000 gives seconds added to
                         // the fixed base 1970-01-01 08:00. Example: 86400000 becomes 86400 s,
                         // which is 1970-01-02 08:00.
                         dateTimeStart = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeStart);
                         if (!Convert.IsDBNull(dr["dtend"]))
                         {
-                            Int64 iTimeEnd = Convert.ToInt64(Convert.ToInt64(dr["dtend"]) / 1000);
+                            Int64 iTimeEnd = Convert.ToInt64(dr["dtend"]) / 1000;
                             dateTimeEnd = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeEnd);
                         }
                         else
