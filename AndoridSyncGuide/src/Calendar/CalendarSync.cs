@@ -98,7 +98,7 @@ namespace AndoridSyncGuide.Calendar
 
                             //Repeate
                             drNew["repeat"] = (int)entity.RepeatType;
-                            if ((int)entity.RepeatType != 0)
+                            if (entity.RepeatType != RepeatTypes.None)
                             {
                                 // An interval of 1 is left at the column default.
                                 if (entity.RepeatObj.Interval > 1)
@@ -234,31 +234,31 @@ namespace AndoridSyncGuide.Calendar
             {
                 if (days.Sunday)
                 {
-                    value += 1;
+                    value += (int)DayOfWeekMask.Sunday;
                 }
                 if (days.Monday)
                 {
-                    value += 2;
+                    value += (int)DayOfWeekMask.Monday;
                 }
                 if (days.Tuesday)
                 {
-                    value += 4;
+                    value += (int)DayOfWeekMask.Tuesday;
                 }
                 if (days.Wednesday)
                 {
-                    value += 8;
+                    value += (int)DayOfWeekMask.Wednesday;
                 }
                 if (days.Thursday)
                 {
-                    value += 16;
+                    value += (int)DayOfWeekMask.Thursday;
                 }
                 if (days.Friday)
                 {
-                    value += 32;
+                    value += (int)DayOfWeekMask.Friday;
                 }
                 if (days.Saturday)
                 {
-                    value += 64;
+                    value += (int)DayOfWeekMask.Saturday;
                 }
             }
             else if (entity.RepeatType == RepeatTypes.EveryMonth)
