@@ -1155,9 +1155,9 @@ namespace AndoridSyncGuide
         {
             string nameStr = "person";
             int phoneType = (int)phone.PhoneType;
-            int isPrumary = Convert.ToInt32(phone.Isprimary);
+            int isPrimary = Convert.ToInt32(phone.Isprimary);
             string insertPhoneSql = "insert into [phones] ({0},type,isprimary)" +
-            "  values({1}," + phoneType + "," + isPrumary + ")";
+            "  values({1}," + phoneType + "," + isPrimary + ")";
             string contStr = ""+this._personId+"";
             List<string> editList = phone.EditMembers;
             foreach (string str in editList)

@@ -141,11 +141,11 @@ namespace AndoridSyncGuide.Calendar
                                 drNew["repeatstart"] = Convert.ToDateTime(entity.Eventdtstart.ToString("yyyy-MM-dd HH:mm"));
                                 if (!string.IsNullOrEmpty(entity.RepeatObj.Until))
                                 {
-                                    string value2 = entity.RepeatObj.Until;
+                                    string until = entity.RepeatObj.Until;
                                     // Until must begin with four year digits, then month and day,
                                     // so "YYYYMMDD..." becomes "YYYY-MM-DD". Shorter or unparsable
                                     // text throws, and the outer catch then ends the whole export.
-                                    string strEnd = value2.Substring(0, 4) + "-" + value2.Substring(4, 2) + "-" + value2.Substring(6, 2);
+                                    string strEnd = until.Substring(0, 4) + "-" + until.Substring(4, 2) + "-" + until.Substring(6, 2);
                                     drNew["repeatend"] = Convert.ToDateTime(strEnd);
                                 }
                             }
