@@ -165,10 +165,8 @@ namespace AndoridSyncGuide.Calendar
 
         public DataTable GetAllCalendars()
         {
-            DataTable dt = new DataTable();
             string selectSqlString = @"Select A._id as rowid ,A.name as title ,A.hidden as hidden, A.selected,A.color as color from [Calendars] A";
-            dt = dataAccess.ExecuteDataTable(selectSqlString);
-            return dt;
+            return dataAccess.ExecuteDataTable(selectSqlString);
         }
         public List<CalendarEventEntity> GetAllEventList()
         {
@@ -195,10 +193,8 @@ namespace AndoridSyncGuide.Calendar
             dt = dataAccess.ExecuteDataTable(selectSqlString);
             if (dt.Rows.Count > 0)
             {
-                DateTime endDateTime = new DateTime();
                 Int64 iTimeEnd = Convert.ToInt64(dt.Rows[0]["end"]) / 1000;
-                endDateTime = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeEnd);
-                enddate = endDateTime;
+                enddate = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeEnd);
             }
             return enddate;
         }
@@ -316,11 +312,9 @@ namespace AndoridSyncGuide.Calendar
         }
         public DataTable GetRemindersByEventId(int eventId)
         {
-            DataTable dt = new DataTable();
             string selectSqlString = @"Select A._id, A.event_id ,A.minutes,A.method from [Reminders] A where A.event_id ={0}";
             selectSqlString = string.Format(selectSqlString, eventId);
-            dt = dataAccess.ExecuteDataTable(selectSqlString);
-            return dt;
+            return dataAccess.ExecuteDataTable(selectSqlString);
         }
 
         #region  save
