@@ -165,10 +165,8 @@ namespace AndoridSyncGuide.Calendar
 
         public DataTable GetAllCalendars()
         {
-            DataTable dt = new DataTable();
             string selectSqlString = @"Select A._id as rowid ,A.name as title ,A.hidden as hidden, A.selected,A.color as color from [Calendars] A";
-            dt = dataAccess.ExecuteDataTable(selectSqlString);
-            return dt;
+            return dataAccess.ExecuteDataTable(selectSqlString);
         }
         public List<CalendarEventEntity> GetAllEventList()
         {
@@ -195,10 +193,8 @@ namespace AndoridSyncGuide.Calendar
             dt = dataAccess.ExecuteDataTable(selectSqlString);
             if (dt.Rows.Count > 0)
             {
-                DateTime endDateTime = new DateTime();
-                Int64 iTimeEnd = Convert.ToInt64(Convert.ToInt64(dt.Rows[0]["end"]) / 1000);
-                endDateTime = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeEnd);
-                enddate = endDateTime;
+                Int64 iTimeEnd = Convert.ToInt64(dt.Rows[0]["end"]) / 1000;
+                enddate = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeEnd);
             }
             return enddate;
         }
@@ -215,14 +211,14 @@ namespace AndoridSyncGuide.Calendar
                     foreach (DataRow dr in dt.Rows)
                     {
                         CalendarEventEntity calendarEventItem = new CalendarEventEntity();
-                        Int64 iTimeStrar = Convert.ToInt64(Convert.ToInt64(dr["dtstart"]) / 1000);
+                        Int64 iTimeStart = Convert.ToInt64(dr["dtstart"]) / 1000;
                         // Stored times are milliseconds; dividing by 1000 gives seconds added to
                         // the fixed base 1970-01-01 08:00. Example: 86400000 becomes 86400 s,
                         // which is 1970-01-02 08:00.
-                        dateTimeStart = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeStrar);
+                        dateTimeStart = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeStart);
                         if (!Convert.IsDBNull(dr["dtend"]))
                         {
-                            Int64 iTimeEnd = Convert.ToInt64(Convert.ToInt64(dr["dtend"]) / 1000);
+                            Int64 iTimeEnd = Convert.ToInt64(dr["dtend"]) / 1000;
                             dateTimeEnd = DateTime.Parse("1970-01-01 08:00").AddSeconds(iTimeEnd);
                         }
                         else
@@ -240,7 +236,7 @@ namespace AndoridSyncGuide.Calendar
                         calendarEventItem.Name = dr["title"] as string;
                         calendarEventItem.Location = dr["eventLocation"] as string;
                         calendarEventItem.Description = dr["description"] as string;
-                        calendarEventItem.Eventdrstart = dateTimeStart;
+                        calendarEventItem.Eventdtstart = dateTimeStart;
                         calendarEventItem.Eventdtend = dateTimeEnd;
                         calendarEventItem.TimeZone = dr["eventTimezone"] as string;
                         // Only the value 1 counts as all-day or as having an alarm; any other
@@ -261,7 +257,7 @@ namespace AndoridSyncGuide.Calendar
                         string rrule = dr["rrule"].ToString();
                         if (!string.IsNullOrEmpty(rrule))
                         {
-                            ReapetWays.SplitRrlue(calendarEventItem.RepeatObj, rrule);
+                            RepeatWays.SplitRrule(calendarEventItem.RepeatObj, rrule);
                             // A rule without an until value is taken to repeat forever.
                             if (string.IsNullOrEmpty(calendarEventItem.RepeatObj.Until))
                             {
@@ -316,11 +312,9 @@ namespace AndoridSyncGuide.Calendar
         }
         public DataTable GetRemindersByEventId(int eventId)
         {
-            DataTable dt = new DataTable();
             string selectSqlString = @"Select A._id, A.event_id ,A.minutes,A.method from [Reminders] A where A.event_id ={0}";
             selectSqlString = string.Format(selectSqlString, eventId);
-            dt = dataAccess.ExecuteDataTable(selectSqlString);
-            return dt;
+            return dataAccess.ExecuteDataTable(selectSqlString);
         }
 
         #region  save
@@ -406,7 +400,7 @@ namespace AndoridSyncGuide.Calendar
             }
             return calendarId;
         }
-        private int AddCalendar(string name, string dispalyName, int color, bool hidden, string timezone)
+        private int AddCalendar(string name, string displayName, int color, bool hidden, string timezone)
         {
             int calendarId = -1;
             if (dataAccess != null)
@@ -432,7 +426,7 @@ namespace AndoridSyncGuide.Calendar
                     }
                     dbTran = calendarConn.BeginTransaction();
                     string addCalendarSql = @"insert into [Calendars] (_id,_sync_account, name,displayname,hidden,color,access_level,selected,timezone)" +
-                                               "values(" + calendarId + ",'" + EscapeSql(accountName) + "', '" + EscapeSql(name) + "','" + EscapeSql(dispalyName) + "'," + Convert.ToInt32(hidden) + "," + color + ",700,1,'" + EscapeSql(timezone) + "')";
+                                               "values(" + calendarId + ",'" + EscapeSql(accountName) + "', '" + EscapeSql(name) + "','" + EscapeSql(displayName) + "'," + Convert.ToInt32(hidden) + "," + color + ",700,1,'" + EscapeSql(timezone) + "')";
                     dataAccess.ExecuteNonQuery(addCalendarSql);
                     dbTran.Commit();
                 }
@@ -553,7 +547,7 @@ namespace AndoridSyncGuide.Calendar
                 eEntity.Name = Convert.ToString(row["title"]);
                 eEntity.Location = Convert.ToString(row["location"]);
                 eEntity.Description = Convert.ToString(row["description"]);
-                eEntity.Eventdrstart = Convert.ToDateTime(row["start"]);
+                eEntity.Eventdtstart = Convert.ToDateTime(row["start"]);
                 eEntity.Start = Convert.ToDateTime(row["start"]);
                 if (!Convert.IsDBNull(row["end"]))
                 {
@@ -593,7 +587,7 @@ namespace AndoridSyncGuide.Calendar
                 }
                 if (eEntity.RepeatType != RepeatTypes.None)
                 {
-                    eEntity.RepeatObj.Frequency = ReapetWays.ConvertFrequency(eEntity.RepeatType);
+                    eEntity.RepeatObj.Frequency = RepeatWays.ConvertFrequency(eEntity.RepeatType);
                     if (!Convert.IsDBNull(row["interval"]))
                     {
                         if (rptype == RepeatTypes.Every2Weeks)
@@ -609,7 +603,7 @@ namespace AndoridSyncGuide.Calendar
                     {
                         eEntity.EndRepeatDate = dEndRepeat;
                         // The until value is built from the end date alone in yyyyMMdd form.
-                        eEntity.RepeatObj.Until = ReapetWays.ConvertRrul(eEntity.EndRepeatDate.Date.ToString("yyyyMMdd"));
+                        eEntity.RepeatObj.Until = RepeatWays.ConvertUntil(eEntity.EndRepeatDate.Date.ToString("yyyyMMdd"));
 
                     }
                     // Day-of-week data applies only to the weekly, two-weekly and monthly types.
@@ -637,8 +631,8 @@ namespace AndoridSyncGuide.Calendar
                             }
                         }
 
-                        int iweek = ReapetWays.WeekOfMonth(eEntity.Eventdrstart, true);
-                        byday = ReapetWays.GetByDay(rptype, byMask, byMonthWeek, iweek);
+                        int iweek = RepeatWays.WeekOfMonth(eEntity.Eventdtstart, true);
+                        byday = RepeatWays.GetByDay(rptype, byMask, byMonthWeek, iweek);
                         eEntity.RepeatObj.StrByDay = byday;
                     }
 
@@ -647,28 +641,28 @@ namespace AndoridSyncGuide.Calendar
             }
             return eEntity;
         }
-        private bool AddCalendarEvent(CalendarEventEntity updataEvent)
+        private bool AddCalendarEvent(CalendarEventEntity calendarEvent)
         {
-            bool sucess = false;
+            bool success = false;
             try
             {
-                if (updataEvent != null)
+                if (calendarEvent != null)
                 {
                     // The new ID must be set before anything else, because the inserts and deletes
                     // that follow all key on it. The deletes clear any Alerts, Instances or
                     // Reminders rows left over under that ID before new ones are written.
-                    updataEvent.ID = this.GetEventsMaxID() + 1;
-                    this.InsertEvents(updataEvent);
-                    this.DeleteAlert(updataEvent.ID);
-                    this.DeleteInstance(updataEvent.ID);
-                    this.DeleteReminders(updataEvent.ID);
-                    this.InsertReminders(updataEvent);
-                    this.InsertInstances(updataEvent);
-                    sucess = true;
+                    calendarEvent.ID = this.GetEventsMaxID() + 1;
+                    this.InsertEvents(calendarEvent);
+                    this.DeleteAlert(calendarEvent.ID);
+                    this.DeleteInstance(calendarEvent.ID);
+                    this.DeleteReminders(calendarEvent.ID);
+                    this.InsertReminders(calendarEvent);
+                    this.InsertInstances(calendarEvent);
+                    success = true;
                 }
                 else
                 {
-                    sucess = false;
+                    success = false;
                 }
             }
             catch (Exception)
@@ -676,7 +670,7 @@ namespace AndoridSyncGuide.Calendar
                 throw;
             }
 
-            return sucess;
+            return success;
 
         }
         private int GetEventsMaxID()
@@ -702,7 +696,7 @@ namespace AndoridSyncGuide.Calendar
             }
             return maxId;
         }
-        private bool InsertEvents(CalendarEventEntity updataEvent)
+        private bool InsertEvents(CalendarEventEntity calendarEvent)
         {
             string insertSql;
             bool ret = false;
@@ -711,20 +705,20 @@ namespace AndoridSyncGuide.Calendar
             string rrule;
             long unixdtstart;
             long unixdtend = 0;
-            unixdtstart = this.changeToUnixTime(updataEvent.Start) + updataEvent.StartSecond;
+            unixdtstart = this.changeToUnixTime(calendarEvent.Start) + calendarEvent.StartSecond;
             // An End left at DateTime.MinValue marks the event as all-day. Such rows are written
             // without dtend or lastDate.
-            if (updataEvent.End == System.DateTime.MinValue)
+            if (calendarEvent.End == System.DateTime.MinValue)
             {
                 allday = true;
             }
             else
             {
-                unixdtend = this.changeToUnixTime(updataEvent.End) + updataEvent.EndSecond;
+                unixdtend = this.changeToUnixTime(calendarEvent.End) + calendarEvent.EndSecond;
             }
-            if (updataEvent.RepeatType != RepeatTypes.None)
+            if (calendarEvent.RepeatType != RepeatTypes.None)
             {
-                rrule = ReapetWays.Rrlue(updataEvent.RepeatObj);
+                rrule = RepeatWays.Rrule(calendarEvent.RepeatObj);
             }
             else
             {
@@ -740,13 +734,13 @@ namespace AndoridSyncGuide.Calendar
                         // sets _sync_dirty and _sync_mark to 1. The text fields go through
                         // EscapeSql first.
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,eventTimezone,allDay,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},'Europe/London',{4},{5},{6})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, updataEvent.IsAllDay ? 1 : 0, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, calendarEvent.IsAllDay ? 1 : 0, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                     else
                     {
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,dtend,eventTimezone,lastDate,allDay,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},{4},'Europe/London',{5},{6},{7},{8})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, allday ? System.DBNull.Value : (object)unixdtend, allday ? System.DBNull.Value : (object)unixdtend, updataEvent.IsAllDay ? 1 : 0, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, allday ? System.DBNull.Value : (object)unixdtend, allday ? System.DBNull.Value : (object)unixdtend, calendarEvent.IsAllDay ? 1 : 0, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                 }
@@ -755,13 +749,13 @@ namespace AndoridSyncGuide.Calendar
                     if (allday)
                     {
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,eventTimezone,allDay,rrule,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},'Europe/London',{4},'{5}',{6},{7})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, updataEvent.IsAllDay ? 1 : 0, rrule, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, calendarEvent.IsAllDay ? 1 : 0, rrule, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                     else
                     {
                         insertSql = string.Format("Insert Into [Events] (_sync_dirty,_sync_mark,title,eventLocation,description,dtstart,dtend,eventTimezone,lastDate,allDay,rrule,hasAlarm,calendar_id) Values (1,1,'{0}','{1}','{2}',{3},{4},'Europe/London',{5},{6},'{7}',{8},{9})",
-                                                    EscapeSql(updataEvent.Name), EscapeSql(updataEvent.Location), EscapeSql(updataEvent.Description), unixdtstart, unixdtend, unixdtend, updataEvent.IsAllDay ? 1 : 0, rrule, updataEvent.Alert ? 1 : 0, updataEvent.CalendarID);
+                                                    EscapeSql(calendarEvent.Name), EscapeSql(calendarEvent.Location), EscapeSql(calendarEvent.Description), unixdtstart, unixdtend, unixdtend, calendarEvent.IsAllDay ? 1 : 0, rrule, calendarEvent.Alert ? 1 : 0, calendarEvent.CalendarID);
                         dataAccess.ExecuteNonQuery(insertSql);
                     }
                 }
@@ -912,50 +906,50 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (System.DateTime.Now <= ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (System.DateTime.Now <= RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
                                         iLength = (int)(System.DateTime.Now.Date - eEntity.Start.Date).TotalDays;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
                             }
-                            else if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                            else if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                 {
-                                    iLength = (int)(ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
 
                             }
                             else
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    iLength = (int)(ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
 
                                     }
                                 }
@@ -973,13 +967,13 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 iLength = 1;
                             }
-                            else if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                            else if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                             {
-                                iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                             }
                             else
                             {
-                                iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                             }
                         }
                         else if (eEntity.Start.Month > System.DateTime.Now.Month)
@@ -991,74 +985,74 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if ((System.DateTime.Now.AddMonths(1).Month == eEntity.Start.Month) || (System.DateTime.Now.AddMonths(2).Month == eEntity.Start.Month))
                                 {
-                                    if (ReapetWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                     {
-                                        if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                        if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
-                                            iLength = (int)(ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                            iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
-                                        else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                        else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                         {
-                                            iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                            iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
                                         else
                                         {
-                                            iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                            iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                         }
                                     }
-                                    else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
                             }
                             else
                             {
-                                if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                 {
-                                    if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                    if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
-                                        iLength = (int)(ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                     else
                                     {
-                                        iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                        iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                     }
                                 }
-                                else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    iLength = (int)(ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
-                                else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                 {
-                                    iLength = (int)(ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                                 else
                                 {
-                                    iLength = (int)(ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
+                                    iLength = (int)(RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date).TotalDays + 1;
                                 }
                             }
                         }
@@ -1099,21 +1093,20 @@ namespace AndoridSyncGuide.Calendar
                                 {
                                     // Builds February 12 of the current year. When the repeat ends
                                     // after that date, the span stops on the 12th.
-                                    System.DateTime feberlydate = System.Convert.ToDateTime(System.DateTime.Now.Year + "-02-12");
-                                    if (dRepeatEnd > feberlydate)
+                                    System.DateTime februaryDate = System.Convert.ToDateTime(System.DateTime.Now.Year + "-02-12");
+                                    if (dRepeatEnd > februaryDate)
                                     {
                                         int feb = 12;
                                         iLength = feb - eEntity.Start.Day + 1;
                                     }
                                     else
                                     {
-                                        int ilength = dRepeatEnd.Day - eEntity.Start.Day + 1;
-                                        iLength = ilength;
+                                        iLength = dRepeatEnd.Day - eEntity.Start.Day + 1;
                                     }
                                 }
                                 else
                                 {
-                                    if (System.DateTime.Now <= ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (System.DateTime.Now <= RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
 
                                         if (dRepeatEnd > System.DateTime.Now.Date)
@@ -1129,9 +1122,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = (ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date);
+                                            TimeSpan tts = (RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date);
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1142,13 +1135,13 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                 }
                             }
-                            else if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                            else if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                 {
-                                    if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1159,11 +1152,11 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1174,9 +1167,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1191,11 +1184,11 @@ namespace AndoridSyncGuide.Calendar
                             }
                             else
                             {
-                                if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1206,11 +1199,11 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start) == 31)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start) == 31)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1221,9 +1214,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1250,9 +1243,9 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if (eEntity.Start.Day == 31)
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1263,9 +1256,9 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1283,11 +1276,11 @@ namespace AndoridSyncGuide.Calendar
                             {
                                 if ((System.DateTime.Now.AddMonths(1).Month == eEntity.Start.Month) || (System.DateTime.Now.AddMonths(2).Month == eEntity.Start.Month))
                                 {
-                                    if (ReapetWays.HowMonthDay(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(System.DateTime.Now.AddMonths(3).AddMonths(-1)) == 30)
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthSixteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1298,9 +1291,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthFifteen(System.DateTime.Now.AddMonths(3)).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1312,14 +1305,14 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                    if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                     {
-                                        if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                        if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
 
-                                            if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                            if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                             {
-                                                TimeSpan tts = ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                                TimeSpan tts = RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                             else
@@ -1328,11 +1321,11 @@ namespace AndoridSyncGuide.Calendar
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                         }
-                                        else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                        else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                         {
-                                            if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                            if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                             {
-                                                TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                                TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                             else
@@ -1343,9 +1336,9 @@ namespace AndoridSyncGuide.Calendar
                                         }
                                         else
                                         {
-                                            if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                            if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                             {
-                                                TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                                TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                                 iLength = (int)tts.TotalDays + 1;
                                             }
                                             else
@@ -1355,11 +1348,11 @@ namespace AndoridSyncGuide.Calendar
                                             }
                                         }
                                     }
-                                    else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1368,11 +1361,11 @@ namespace AndoridSyncGuide.Calendar
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1383,9 +1376,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1398,13 +1391,13 @@ namespace AndoridSyncGuide.Calendar
                             }
                             else
                             {
-                                if (ReapetWays.HowMonthDay(eEntity.Start.AddMonths(-1)) == 30)
+                                if (RepeatWays.DaysInMonth(eEntity.Start.AddMonths(-1)) == 30)
                                 {
-                                    if (eEntity.Start <= ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                    if (eEntity.Start <= RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                     {
-                                        if (dRepeatEnd > ReapetWays.CurrentMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.CurrentMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.CurrentMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1413,11 +1406,11 @@ namespace AndoridSyncGuide.Calendar
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                     }
-                                    else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                    else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1428,9 +1421,9 @@ namespace AndoridSyncGuide.Calendar
                                     }
                                     else
                                     {
-                                        if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                        if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                         {
-                                            TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                            TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                             iLength = (int)tts.TotalDays + 1;
                                         }
                                         else
@@ -1440,11 +1433,11 @@ namespace AndoridSyncGuide.Calendar
                                         }
                                     }
                                 }
-                                else if (eEntity.Start <= ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                else if (eEntity.Start <= RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                 {
-                                    if (dRepeatEnd > ReapetWays.CurrentMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.CurrentMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.CurrentMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1453,11 +1446,11 @@ namespace AndoridSyncGuide.Calendar
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                 }
-                                else if (ReapetWays.HowMonthDay(eEntity.Start) == 30)
+                                else if (RepeatWays.DaysInMonth(eEntity.Start) == 30)
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthSixteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthSixteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthSixteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1468,9 +1461,9 @@ namespace AndoridSyncGuide.Calendar
                                 }
                                 else
                                 {
-                                    if (dRepeatEnd > ReapetWays.NextMonthFifteen(eEntity.Start))
+                                    if (dRepeatEnd > RepeatWays.NextMonthFifteen(eEntity.Start))
                                     {
-                                        TimeSpan tts = ReapetWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
+                                        TimeSpan tts = RepeatWays.NextMonthFifteen(eEntity.Start).Date - eEntity.Start.Date;
                                         iLength = (int)tts.TotalDays + 1;
                                     }
                                     else
@@ -1546,8 +1539,8 @@ namespace AndoridSyncGuide.Calendar
                          eEntity.ID,
                             this.changeToUnixTime(eEntity.Start),
                             this.changeToUnixTime(eEntity.End),
-                            ReapetWays.InstanceDay(eEntity.Start),
-                            ReapetWays.InstanceDay(eEntity.End),
+                            RepeatWays.InstanceDay(eEntity.Start),
+                            RepeatWays.InstanceDay(eEntity.End),
                             eEntity.Start.Minute + eEntity.Start.Hour * 60,
                             eEntity.End.Minute + eEntity.End.Hour * 60
                         }));
@@ -1562,8 +1555,8 @@ namespace AndoridSyncGuide.Calendar
                              eEntity.ID,
                                 this.changeToUnixTime(ide.StartDate),
                                 this.changeToUnixTime(ide.EndDate),
-                                ReapetWays.InstanceDay(ide.StartDate),
-                                ReapetWays.InstanceDay(ide.EndDate),
+                                RepeatWays.InstanceDay(ide.StartDate),
+                                RepeatWays.InstanceDay(ide.EndDate),
                                 eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                 eEntity.End.Minute + eEntity.End.Hour * 60
                             }));
@@ -1577,122 +1570,122 @@ namespace AndoridSyncGuide.Calendar
                             // and ExistOnDays accepts its week against the start week for this
                             // interval.
                             string byday = eEntity.RepeatObj.StrByDay;
-                            System.DateTime dWeekStart = ReapetWays.WeekRange(eEntity.Start);
+                            System.DateTime dWeekStart = RepeatWays.StartOfWeek(eEntity.Start);
                             System.DateTime dWeekMore = default(System.DateTime);
                             for (int i = 0; i < iLength; i++)
                             {
-                                string day = ReapetWays.GetDay(dateStart.AddDays((double)i));
+                                string day = RepeatWays.GetDay(dateStart.AddDays(i));
                                 if (byday.Contains(day))
                                 {
                                     switch (day)
                                     {
                                         case "SU":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "MO":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "TU":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "WE":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "TH":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "FR":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
                                             }
                                             break;
                                         case "SA":
-                                            dWeekMore = ReapetWays.WeekRange(dateStart.AddDays((double)i));
-                                            if (ReapetWays.ExistOnDays(dWeekStart, dWeekMore, interval))
+                                            dWeekMore = RepeatWays.StartOfWeek(dateStart.AddDays(i));
+                                            if (RepeatWays.ExistOnDays(dWeekStart, dWeekMore, interval))
                                             {
                                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                                     {
                                      eEntity.ID,
-                                        this.changeToUnixTime(eEntity.Start.AddDays((double)i)),
-                                        this.changeToUnixTime(eEntity.End.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.Start.AddDays((double)i)),
-                                        ReapetWays.InstanceDay(eEntity.End.AddDays((double)i)),
+                                        this.changeToUnixTime(eEntity.Start.AddDays(i)),
+                                        this.changeToUnixTime(eEntity.End.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.Start.AddDays(i)),
+                                        RepeatWays.InstanceDay(eEntity.End.AddDays(i)),
                                         eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                         eEntity.End.Minute + eEntity.End.Hour * 60
                                     }));
@@ -1712,14 +1705,14 @@ namespace AndoridSyncGuide.Calendar
                             // only if the next matching date falls within iLength days.
                             if (eEntity.RepeatObj.StrByDay.Length == 3)
                             {
-                                System.DateTime sbyDayDate = ReapetWays.GetByWeekDate(eEntity.Start);
+                                System.DateTime sbyDayDate = RepeatWays.GetByWeekDate(eEntity.Start);
                                 this.dataAccess.ExecuteNonQuery(string.Format(insertSql, new object[]
                             {
                                 eEntity.ID,
                                 this.changeToUnixTime(eEntity.Start),
                                 this.changeToUnixTime(eEntity.End),
-                                ReapetWays.InstanceDay(eEntity.Start),
-                                ReapetWays.InstanceDay(eEntity.End),
+                                RepeatWays.InstanceDay(eEntity.Start),
+                                RepeatWays.InstanceDay(eEntity.End),
                                 eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                 eEntity.End.Minute + eEntity.End.Hour * 60
                             }));
@@ -1731,8 +1724,8 @@ namespace AndoridSyncGuide.Calendar
                                     eEntity.ID,
                                     this.changeToUnixTime(eEntity.Start.AddMonths(1)),
                                     this.changeToUnixTime(eEntity.End.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.Start.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.End.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.Start.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.End.AddMonths(1)),
                                     eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                     eEntity.End.Minute + eEntity.End.Hour * 60
                                 }));
@@ -1748,8 +1741,8 @@ namespace AndoridSyncGuide.Calendar
                                 eEntity.ID,
                                 this.changeToUnixTime(eEntity.Start),
                                 this.changeToUnixTime(eEntity.End),
-                                ReapetWays.InstanceDay(eEntity.Start),
-                                ReapetWays.InstanceDay(eEntity.End),
+                                RepeatWays.InstanceDay(eEntity.Start),
+                                RepeatWays.InstanceDay(eEntity.End),
                                 eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                 eEntity.End.Minute + eEntity.End.Hour * 60
                             }));
@@ -1761,8 +1754,8 @@ namespace AndoridSyncGuide.Calendar
                                     eEntity.ID,
                                     this.changeToUnixTime(eEntity.Start.AddMonths(1)),
                                     this.changeToUnixTime(eEntity.End.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.Start.AddMonths(1)),
-                                    ReapetWays.InstanceDay(eEntity.End.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.Start.AddMonths(1)),
+                                    RepeatWays.InstanceDay(eEntity.End.AddMonths(1)),
                                     eEntity.Start.Minute + eEntity.Start.Hour * 60,
                                     eEntity.End.Minute + eEntity.End.Hour * 60
                                 }));
@@ -1778,8 +1771,8 @@ namespace AndoridSyncGuide.Calendar
                             eEntity.ID,
                             this.changeToUnixTime(eEntity.Start),
                             this.changeToUnixTime(eEntity.End),
-                            ReapetWays.InstanceDay(eEntity.Start),
-                            ReapetWays.InstanceDay(eEntity.End),
+                            RepeatWays.InstanceDay(eEntity.Start),
+                            RepeatWays.InstanceDay(eEntity.End),
                             eEntity.Start.Minute + eEntity.Start.Hour * 60,
                             eEntity.End.Minute + eEntity.End.Hour * 60
                         }));

@@ -83,7 +83,7 @@ namespace AndoridSyncGuide.Calendar
                             drNew["description"] = entity.Description;
                             // The round trip through "yyyy-MM-dd HH:mm" drops seconds and
                             // milliseconds, so 09:30:45.5 is stored as 09:30.
-                            drNew["start"] = Convert.ToDateTime(entity.Eventdrstart.ToString("yyyy-MM-dd HH:mm")); //yyyy-MM-dd HH:mm
+                            drNew["start"] = Convert.ToDateTime(entity.Eventdtstart.ToString("yyyy-MM-dd HH:mm")); //yyyy-MM-dd HH:mm
                             // DateTime.MinValue means the event has no end, so "end" stays unset.
                             if (entity.Eventdtend != DateTime.MinValue)
                             {
@@ -98,7 +98,7 @@ namespace AndoridSyncGuide.Calendar
 
                             //Repeate
                             drNew["repeat"] = (int)entity.RepeatType;
-                            if ((int)entity.RepeatType != 0)
+                            if (entity.RepeatType != RepeatTypes.None)
                             {
                                 // An interval of 1 is left at the column default.
                                 if (entity.RepeatObj.Interval > 1)
@@ -122,7 +122,7 @@ namespace AndoridSyncGuide.Calendar
                                         {
                                             drNew["byweek"] = value;
 
-                                            int iWeekOfMonth = ReapetWays.WeekOfMonth(entity.Eventdrstart, true);
+                                            int iWeekOfMonth = RepeatWays.WeekOfMonth(entity.Eventdtstart, true);
 
                                             drNew["bymonthweek"] = iWeekOfMonth;
                                         }
@@ -138,14 +138,14 @@ namespace AndoridSyncGuide.Calendar
                                         }
                                     }
                                 }
-                                drNew["repeatstart"] = Convert.ToDateTime(entity.Eventdrstart.ToString("yyyy-MM-dd HH:mm"));
+                                drNew["repeatstart"] = Convert.ToDateTime(entity.Eventdtstart.ToString("yyyy-MM-dd HH:mm"));
                                 if (!string.IsNullOrEmpty(entity.RepeatObj.Until))
                                 {
-                                    string value2 = entity.RepeatObj.Until;
+                                    string until = entity.RepeatObj.Until;
                                     // Until must begin with four year digits, then month and day,
                                     // so "YYYYMMDD..." becomes "YYYY-MM-DD". Shorter or unparsable
                                     // text throws, and the outer catch then ends the whole export.
-                                    string strEnd = value2.Substring(0, 4) + "-" + value2.Substring(4, 2) + "-" + value2.Substring(6, 2);
+                                    string strEnd = until.Substring(0, 4) + "-" + until.Substring(4, 2) + "-" + until.Substring(6, 2);
                                     drNew["repeatend"] = Convert.ToDateTime(strEnd);
                                 }
                             }
@@ -234,31 +234,31 @@ namespace AndoridSyncGuide.Calendar
             {
                 if (days.Sunday)
                 {
-                    value += 1;
+                    value += (int)DayOfWeekMask.Sunday;
                 }
                 if (days.Monday)
                 {
-                    value += 2;
+                    value += (int)DayOfWeekMask.Monday;
                 }
                 if (days.Tuesday)
                 {
-                    value += 4;
+                    value += (int)DayOfWeekMask.Tuesday;
                 }
                 if (days.Wednesday)
                 {
-                    value += 8;
+                    value += (int)DayOfWeekMask.Wednesday;
                 }
                 if (days.Thursday)
                 {
-                    value += 16;
+                    value += (int)DayOfWeekMask.Thursday;
                 }
                 if (days.Friday)
                 {
-                    value += 32;
+                    value += (int)DayOfWeekMask.Friday;
                 }
                 if (days.Saturday)
                 {
-                    value += 64;
+                    value += (int)DayOfWeekMask.Saturday;
                 }
             }
             else if (entity.RepeatType == RepeatTypes.EveryMonth)
@@ -267,7 +267,7 @@ namespace AndoridSyncGuide.Calendar
                 {
                     // With no month day set, the single bit for the start date's weekday is used.
                     // A Thursday start gives 2^4 = 16.
-                    DayOfWeek day = entity.Eventdrstart.DayOfWeek;
+                    DayOfWeek day = entity.Eventdtstart.DayOfWeek;
 
                     //星期日到星期六分别为0到6
                     //需与按周计算值结合
