@@ -11,7 +11,7 @@ namespace AndoridSyncGuideTests
     /// </summary>
     public sealed class PhoneFixture : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "t001-" + Guid.NewGuid().ToString("N"));
+        private readonly string root = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
         public readonly string Phone;
         private readonly AdbServer server;
 

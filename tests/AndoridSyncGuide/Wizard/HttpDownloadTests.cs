@@ -7,7 +7,7 @@ using Xunit;
 
 public class HttpDownloadTests : IDisposable
 {
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "p006-http-" + Guid.NewGuid().ToString("N"));
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "http-" + Guid.NewGuid().ToString("N"));
     private readonly string recordFolder = DownLoadManage.downLoadCfgdbdir;
 
     public HttpDownloadTests()

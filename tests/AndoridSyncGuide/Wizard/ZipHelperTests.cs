@@ -9,7 +9,7 @@ public class ZipHelperTests
     [Fact]
     public void UnzipOverwritesAndReportsBadPackage()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "p006-zip-" + Guid.NewGuid().ToString("N"));
+        string folder = Path.Combine(Path.GetTempPath(), "zip-" + Guid.NewGuid().ToString("N"));
         string source = Path.Combine(folder, "source");
         string dest = Path.Combine(folder, "AndroidDriver");
         Directory.CreateDirectory(Path.Combine(source, "amd64"));
