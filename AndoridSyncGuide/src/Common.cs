@@ -15,7 +15,7 @@ namespace AndoridSyncGuide
 		/// <summary>
 		/// 文件路径
 		/// </summary>
-		public static string MobileFoder = Environment.GetFolderPath (Environment.SpecialFolder.Personal) +
+		public static string MobileFolder = Environment.GetFolderPath (Environment.SpecialFolder.Personal) +
 										  "\\Handset Desk";
 
 		/// <summary>
@@ -510,7 +510,7 @@ namespace AndoridSyncGuide
         /// <summary>
         /// 从本地文件加载图片
         /// </summary>
-        public static System.Drawing.Image GetImageFormFile(string path)
+        public static System.Drawing.Image GetImageFromFile(string path)
         {
             if (!File.Exists(path))
             {
@@ -543,7 +543,7 @@ namespace AndoridSyncGuide
 
         public static Image GetThumbnail(string sourceImageFile, System.Drawing.Size MaxSize, bool doNotZoomOut)
         {
-            System.Drawing.Image sourceImage = GetImageFormFile(sourceImageFile);
+            System.Drawing.Image sourceImage = GetImageFromFile(sourceImageFile);
             return GetThumbnail(sourceImage, MaxSize, doNotZoomOut);
         }
 
@@ -554,7 +554,7 @@ namespace AndoridSyncGuide
 
         public static Image GetThumbnail(string sourceImageFile, System.Drawing.Size MaxSize, string outputFile, bool doNotZoomOut)
         {
-            System.Drawing.Image sourceImage = GetImageFormFile(sourceImageFile);
+            System.Drawing.Image sourceImage = GetImageFromFile(sourceImageFile);
             return GetThumbnail(sourceImage, MaxSize, outputFile, doNotZoomOut);
         }
 
