@@ -1427,7 +1427,7 @@ namespace AndoridSyncGuide
             if (!isCancel)
             {
                 pgbSub.MaxValue = 100;
-                pgbSub.Value = 100 * args.Step / (int)((args.Total == 0 ? 1 : args.Total));
+                pgbSub.Value = 100 * args.Step / (args.Total == 0 ? 1 : args.Total);
                 lblSub.Text = args.Text;
             }
             else
@@ -1441,7 +1441,7 @@ namespace AndoridSyncGuide
         private void ExportMainProgress(object sender, SyncProgressEventArgs args)
         {
             pgbMain.MaxValue = 100;
-            pgbMain.Value = 100 * args.Step / (int)((args.Total == 0 ? 1 : args.Total));  //（当前进度数/总数）* 100
+            pgbMain.Value = 100 * args.Step / (args.Total == 0 ? 1 : args.Total);  //（当前进度数/总数）* 100
             lblMain.Text = args.Text;
             Application.DoEvents();
             // here you can interrupt th export process.

@@ -212,7 +212,7 @@ namespace AndoridSyncGuide
 					}
 				}
 
-				if ((object)txt_encod == (object)Encoding.Default)
+				if (txt_encod == Encoding.Default)
 				{
 					// 如果判断为Default 依然可能是UTF-8
 					if (CheckUTF8(file))
