@@ -53,7 +53,7 @@ namespace AndoridSyncGuide
         /// <summary>
         /// Adds the record, or replaces the one of the same URL.
         /// </summary>
-        public void InsertMazInfo(DownTaskConfig task)
+        public void InsertDownInfo(DownTaskConfig task)
         {
             lock (locker)
             {

@@ -157,7 +157,7 @@ namespace AndoridSyncGuide
                             taskCfg.DownloadSize = copySize;
                             taskCfg.DownDate = DateTime.Now;
                             taskCfg.DownState = DownloadStates.Downloading.ToString();
-                            DownLoadManage.GetInstance().InsertMazInfo(taskCfg);
+                            DownLoadManage.GetInstance().InsertDownInfo(taskCfg);
                         }
                         if (callback != null)
                         {
@@ -174,7 +174,7 @@ namespace AndoridSyncGuide
                             taskCfg.DownloadSize = copySize;
                             taskCfg.DownDate = DateTime.Now;
                             taskCfg.DownState = DownloadStates.Downloading.ToString();
-                            DownLoadManage.GetInstance().InsertMazInfo(taskCfg);
+                            DownLoadManage.GetInstance().InsertDownInfo(taskCfg);
 
                             if (callback != null)
                             {
@@ -262,7 +262,7 @@ namespace AndoridSyncGuide
                     taskCfg.DownloadSize = copySize;
                     taskCfg.DownDate = DateTime.Now;
                     taskCfg.DownState = DownloadStates.Failed.ToString();
-                    DownLoadManage.GetInstance().InsertMazInfo(taskCfg);
+                    DownLoadManage.GetInstance().InsertDownInfo(taskCfg);
                 }
             }
             catch (Exception)
@@ -278,7 +278,7 @@ namespace AndoridSyncGuide
                     taskCfg.DownloadSize = copySize;
                     taskCfg.DownDate = DateTime.Now;
                     taskCfg.DownState = DownloadStates.Failed.ToString();
-                    DownLoadManage.GetInstance().InsertMazInfo(taskCfg);
+                    DownLoadManage.GetInstance().InsertDownInfo(taskCfg);
                 }
                 flag = false;
                 if (stm != null)

@@ -69,7 +69,7 @@ public class HttpDownloadTests : IDisposable
             string file = Path.Combine(folder, "AndroidDriver.zip");
             File.WriteAllText(file + ".temp", "complete");
             File.WriteAllText(file, "stale");
-            DownLoadManage.GetInstance().InsertMazInfo(new DownTaskConfig("AndroidDriver.zip", url, DownloadStates.Downloading.ToString(), file + ".temp", file, 8, 8, DateTime.Now));
+            DownLoadManage.GetInstance().InsertDownInfo(new DownTaskConfig("AndroidDriver.zip", url, DownloadStates.Downloading.ToString(), file + ".temp", file, 8, 8, DateTime.Now));
 
             Assert.True(new HttpDownload().HttpDownloadFile(url, file));
             Assert.Equal("complete", File.ReadAllText(file));
