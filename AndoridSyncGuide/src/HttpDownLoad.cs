@@ -28,7 +28,7 @@ namespace AndoridSyncGuide
         /// </summary>
         public bool HttpDownloadFile(string Url, string file, HttpDownloadCallBack callback, int timeout)
         {
-            bool flag = true;
+            bool success = true;
             string fileName = "";
             string tempFile = "";
 
@@ -45,8 +45,8 @@ namespace AndoridSyncGuide
             HttpWebRequest webRequest = null;
             HttpWebResponse webResponse = null;
 
-            Stream srm = null;
-            Stream stm = null;
+            Stream responseStream = null;
+            Stream tempStream = null;
             try
             {
                 webRequest = (HttpWebRequest)WebRequest.Create(Url);
@@ -98,7 +98,7 @@ namespace AndoridSyncGuide
                     }
 
                     //输入流,取回字节流
-                    srm = webResponse.GetResponseStream();
+                    responseStream = webResponse.GetResponseStream();
                     // With an empty path, the name comes from the last segment of the final URL,
                     // after any redirects.
                     if (file.Trim().Length == 0)
@@ -117,43 +117,43 @@ namespace AndoridSyncGuide
 
 
                     //建立临时文件保存文件
-                    stm = new FileStream(tempFile, FileMode.OpenOrCreate);
+                    tempStream = new FileStream(tempFile, FileMode.OpenOrCreate);
                     //将当前位置设置为指定的值（添加指定的值到指定的当前位置）
-                    stm.Seek(startPos, SeekOrigin.Current);
+                    tempStream.Seek(startPos, SeekOrigin.Current);
                     // DateAndTime.Timer counts seconds since midnight, so the speed is measured in
                     // whole seconds.
-                    long oldTick = (long)DateAndTime.Timer;
+                    long startSecond = (long)DateAndTime.Timer;
                     byte[] bBuffer = new byte[5121];
-                    int iBytesSize = srm.Read(bBuffer, 0, bBuffer.Length);
+                    int iBytesSize = responseStream.Read(bBuffer, 0, bBuffer.Length);
 
 
                     // Progress is saved about every 204800 bytes, not after every read.
                     long copyBufSize = 5120 * 40;//写入文件的间隔长度=200KB 
-                    long sizeFlag = 0;
+                    long unsavedSize = 0;
 
                     // The loop ends at the first 0-byte read, the end of the body.
                     while (iBytesSize > 0)
                     {
-                        sizeFlag += iBytesSize;
+                        unsavedSize += iBytesSize;
                         copySize += iBytesSize;
 
-                        long thisTick = (long)DateAndTime.Timer - oldTick;
-                        if (thisTick > 0)
+                        long elapsedSeconds = (long)DateAndTime.Timer - startSecond;
+                        if (elapsedSeconds > 0)
                         {
                             // Counts only bytes from this session; for example 1,048,576 new bytes
                             // over 4 seconds gives 262144 bytes per second.
-                            downArgs.Speed = (copySize - startPos) / thisTick;
+                            downArgs.Speed = (copySize - startPos) / elapsedSeconds;
                         }
 
                         downArgs.ReceiveLength = copySize;
 
                         //写入流
-                        stm.Write(bBuffer, 0, iBytesSize);
+                        tempStream.Write(bBuffer, 0, iBytesSize);
 
                         //修改任务配置
-                        if (sizeFlag >= copyBufSize)
+                        if (unsavedSize >= copyBufSize)
                         {
-                            sizeFlag = 0;
+                            unsavedSize = 0;
                             taskCfg.DownloadSize = copySize;
                             taskCfg.DownDate = DateTime.Now;
                             taskCfg.DownState = DownloadStates.Downloading.ToString();
@@ -182,19 +182,19 @@ namespace AndoridSyncGuide
                                 callback(downArgs);
                                 System.Windows.Forms.Application.DoEvents();
                             }
-                            flag = false;
+                            success = false;
                             break;
                         }
                         //重新读取下载的数据块,准备重复执行while循环
-                        iBytesSize = srm.Read(bBuffer, 0, bBuffer.Length);
+                        iBytesSize = responseStream.Read(bBuffer, 0, bBuffer.Length);
                     }
 
-                    if (stm != null)
+                    if (tempStream != null)
                     {
-                        stm.Close();
+                        tempStream.Close();
                     }
                     // A body shorter than fileSize is a broken connection.
-                    if (flag && copySize < fileSize)
+                    if (success && copySize < fileSize)
                     {
                         throw new WebException("The response ended early.", WebExceptionStatus.ConnectionClosed);
                     }
@@ -205,7 +205,7 @@ namespace AndoridSyncGuide
                     file = file.Trim().Length == 0 ? taskCfg.FilePath : file;
                 }
 
-                if (flag)
+                if (success)
                 {
                     try
                     {
@@ -236,7 +236,7 @@ namespace AndoridSyncGuide
                     }
                     catch (Exception)
                     {
-                        flag = false;
+                        success = false;
                         if (callback != null)
                         {
                             downArgs.State = DownLoadState.Error;
@@ -249,7 +249,7 @@ namespace AndoridSyncGuide
             }
             catch (WebException)
             {
-                flag = false;
+                success = false;
                 //超时异常
                 if (callback != null)
                 {
@@ -280,10 +280,10 @@ namespace AndoridSyncGuide
                     taskCfg.DownState = DownloadStates.Failed.ToString();
                     DownLoadManage.GetInstance().InsertDownInfo(taskCfg);
                 }
-                flag = false;
-                if (stm != null)
+                success = false;
+                if (tempStream != null)
                 {
-                    stm.Close();
+                    tempStream.Close();
                 }
             }
             finally
@@ -292,17 +292,17 @@ namespace AndoridSyncGuide
                 {
                     webResponse.Close();
                 }
-                if (srm != null)
+                if (responseStream != null)
                 {
-                    srm.Close();
+                    responseStream.Close();
                 }
-                if (stm != null)
+                if (tempStream != null)
                 {
-                    stm.Close();
+                    tempStream.Close();
                 }
             }
 
-            return flag;
+            return success;
         }
     }
 }
