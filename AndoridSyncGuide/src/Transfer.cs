@@ -107,18 +107,18 @@ namespace AndoridSyncGuide {
           }
 
           // read up to 64 KB
-          int readedBytes = fileStream.Read(mBuffer, 8, 65536);
+          int bytesRead = fileStream.Read(mBuffer, 8, 65536);
 
           // if we didn't read anything, we're done
-          if (readedBytes <= 0) {
+          if (bytesRead <= 0) {
             break;
           }
 
           // Update the buffer with the new length
-          ArrayHelper.Swap32bitsToArray(readedBytes, mBuffer, 4);
+          ArrayHelper.Swap32bitsToArray(bytesRead, mBuffer, 4);
 
           //  Send a sub-command to tell the server that we are transferring a file
-          if (!AdbHelper.Write(syncsock, mBuffer, readedBytes + 8)) {
+          if (!AdbHelper.Write(syncsock, mBuffer, bytesRead + 8)) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
             lastError = AdbHelper.LastError;
@@ -274,10 +274,10 @@ namespace AndoridSyncGuide {
           }
 
           // length of the chunk to come.
-          int length1 = ArrayHelper.Swap32bitFromArray(result, 4);
+          int chunkLength = ArrayHelper.Swap32bitFromArray(result, 4);
 
           // Chunks are at most 64 KB, the size of the data buffer.
-          if (length1 < 0 || length1 > 65536) {
+          if (chunkLength < 0 || chunkLength > 65536) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
             lastError = ErrorCode.ReplyError;
@@ -286,7 +286,7 @@ namespace AndoridSyncGuide {
           }
 
           // read the length of the data 
-          if (!AdbHelper.Read(syncsock, data, length1)) {
+          if (!AdbHelper.Read(syncsock, data, chunkLength)) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
             lastError = ErrorCode.ReadError;
@@ -306,7 +306,7 @@ namespace AndoridSyncGuide {
           // On a write failure the partial local file is left in place.
           try {
             // write the content in the file
-            fileStream.Write(data, 0, length1);
+            fileStream.Write(data, 0, chunkLength);
           } catch (IOException) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
