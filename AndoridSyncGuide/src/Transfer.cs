@@ -354,15 +354,15 @@ namespace AndoridSyncGuide {
       // The mode is kept to its low 9 permission bits and added after the path as ",<decimal>",
       // e.g. ",420".
       string modeContent = new StringBuilder().Append(",").Append(mode & 0x1FF).ToString();
-      byte[] modeContentTranslate = Encoding.UTF8.GetBytes(modeContent);
+      byte[] modeBytes = Encoding.UTF8.GetBytes(modeContent);
 
-      byte[] pathContent = new byte[8 + path.Length + modeContentTranslate.Length];
-      Array.Copy(command, 0, pathContent, 0, 4);
+      byte[] request = new byte[8 + path.Length + modeBytes.Length];
+      Array.Copy(command, 0, request, 0, 4);
       // The length field covers the path and the mode suffix together.
-      ArrayHelper.Swap32bitsToArray((path.Length + modeContentTranslate.Length), pathContent, 4);
-      Array.Copy(path, 0, pathContent, 8, path.Length);
-      Array.Copy(modeContentTranslate, 0, pathContent, 8 + path.Length, modeContentTranslate.Length);
-      return pathContent;
+      ArrayHelper.Swap32bitsToArray((path.Length + modeBytes.Length), request, 4);
+      Array.Copy(path, 0, request, 8, path.Length);
+      Array.Copy(modeBytes, 0, request, 8 + path.Length, modeBytes.Length);
+      return request;
     }
 
     private byte[] CreateReq(byte[] command, int value) {
@@ -375,13 +375,13 @@ namespace AndoridSyncGuide {
     }
 
     private static byte[] createFileReq(byte[] command, byte[] path) {
-      byte[] pathContent = new byte[8 + path.Length];
+      byte[] request = new byte[8 + path.Length];
 
-      Array.Copy(command, 0, pathContent, 0, 4);
-      ArrayHelper.Swap32bitsToArray(path.Length, pathContent, 4);
-      Array.Copy(path, 0, pathContent, 8, path.Length);
+      Array.Copy(command, 0, request, 0, 4);
+      ArrayHelper.Swap32bitsToArray(path.Length, request, 4);
+      Array.Copy(path, 0, request, 8, path.Length);
 
-      return pathContent;
+      return request;
     }
 
     /// <summary>
