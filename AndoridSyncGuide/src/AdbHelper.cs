@@ -155,9 +155,8 @@ namespace AndoridSyncGuide
 
 			int req_len = Encoding.UTF8.GetBytes(req).Length;
 			string resp = string.Format("{0:X4}{1}", req_len, req);
-			byte[] adbreq = Encoding.UTF8.GetBytes(resp);
 
-			return adbreq;
+			return Encoding.UTF8.GetBytes(resp);
 		}
 
 		/// <summary>

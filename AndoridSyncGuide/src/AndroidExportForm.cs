@@ -1519,8 +1519,7 @@ namespace AndoridSyncGuide
             DialogResult dr = System.Windows.Forms.MessageBox.Show(LanguageManager.GetInstance().GetString("iPhoneSyncGuide.Message.CancelOperation", "是否要放弃进行一键转机？"), LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Info", "提示"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
             if (dr == System.Windows.Forms.DialogResult.Yes)
             {
-                int t = this.mintStep;
-                if (t == 3)
+                if (this.mintStep == 3)
                 {
                     if (isDownloading)
                     {
