@@ -154,9 +154,9 @@ namespace AndoridSyncGuide
 		internal static byte[] FormAdbRequest(string req) {
 
 			int req_len = Encoding.UTF8.GetBytes(req).Length;
-			string resp = string.Format("{0:X4}{1}", req_len, req);
+			string message = string.Format("{0:X4}{1}", req_len, req);
 
-			return Encoding.UTF8.GetBytes(resp);
+			return Encoding.UTF8.GetBytes(message);
 		}
 
 		/// <summary>
