@@ -52,10 +52,10 @@ namespace AndoridSyncGuide
         {
             langDic.Clear();
 
-            string allline = null;
+            string line = null;
             string key = "";
             string value = "";
-            int j = 0;
+            int equalsIndex = 0;
             try
             {
                 if (File.Exists(langFile))
@@ -64,26 +64,26 @@ namespace AndoridSyncGuide
                     {
                         do
                         {
-                            allline = reader.ReadLine();
-                            if (allline != null)
+                            line = reader.ReadLine();
+                            if (line != null)
                             {
                                 // A literal backslash-r-backslash-n in the file becomes a real
                                 // line break. Tabs are removed anywhere in the line, including
                                 // inside values.
-                                allline = allline.Trim().Replace("\t", "").Replace(@"\r\n", "\r\n");
+                                line = line.Trim().Replace("\t", "").Replace(@"\r\n", "\r\n");
                                 // Ignore comment lines
-                                if (allline.Length != 0 && allline.Substring(0, 1) != "'" && allline.Substring(0, 1) != ";" && allline.Substring(0, 1) != "/")
+                                if (line.Length != 0 && line.Substring(0, 1) != "'" && line.Substring(0, 1) != ";" && line.Substring(0, 1) != "/")
                                 {
                                     // Work out if it contains a valid definition
-                                    j = allline.IndexOf("=");
+                                    equalsIndex = line.IndexOf("=");
                                     // The split is at the first '=', so values may contain '='. A
                                     // line starting with '=' has no key and is skipped.
-                                    if (j > 0)
+                                    if (equalsIndex > 0)
                                     {
                                         // Keys are stored lower-cased and looked up lower-cased,
                                         // so lookups ignore case.
-                                        key = allline.Substring(0, j).ToLower().Trim();
-                                        value = allline.Substring(j + 1).Trim();
+                                        key = line.Substring(0, equalsIndex).ToLower().Trim();
+                                        value = line.Substring(equalsIndex + 1).Trim();
                                         // For a duplicate key the first definition wins.
                                         if (!langDic.ContainsKey(key))
                                         {
@@ -93,7 +93,7 @@ namespace AndoridSyncGuide
                                 }
                             }
                         }
-                        while (allline != null);
+                        while (line != null);
                     }
                 }
             }
