@@ -12,7 +12,7 @@ namespace AndoridSyncGuide
 		private string path = String.Empty;
 		private string name = "";
 		private string linkTo = "";
-		private string power = "";
+		private string permission = "";
 		private string owner = "";
 		private string group = "";
 		private long size = 0;
@@ -67,10 +67,10 @@ namespace AndoridSyncGuide
 		/// <summary>
 		/// 权限
 		/// </summary>
-		public string Power
+		public string Permission
 		{
-			get { return power; }
-			set { power = value; }
+			get { return permission; }
+			set { permission = value; }
 		}
 
 		/// <summary>
