@@ -33,11 +33,11 @@ namespace MobileSyncGuide
             // The top-left pixel is taken as the background colour; every pixel of that exact
             // colour is cut away.
             Color colorTransparent = bitmap.GetPixel(0, 0);
-            int nStartX = 0;
-            // nStartX counts repeated rows, and nStartY and nEndX hold the previous row's first
+            int repeatedRows = 0;
+            // repeatedRows counts repeated rows, and prevStartX and prevEndX hold the previous row's first
             // and last kept columns.
-            int nStartY = -1;
-            int nEndX = -1;
+            int prevStartX = -1;
+            int prevEndX = -1;
 
             Point pntLocation = new Point(0, 0);
             Size sizeRegion = new Size(control.Width, control.Height);
@@ -59,15 +59,15 @@ namespace MobileSyncGuide
                 // Rows that are fully background, or have only one kept pixel, add nothing.
                 if (i < k) //if they aren't the same, that means there's a transparent pixel in the line
                 {
-                    if (nStartY == i && nEndX == k) // if the start x and the end x are the same as on the previous line
+                    if (prevStartX == i && prevEndX == k) // if the start x and the end x are the same as on the previous line
                     {
-                        nStartX++; // count the repeated lines
+                        repeatedRows++; // count the repeated lines
                         // After more than 6 rows in a row with the same span, the top scan stops;
                         // that point becomes the top-left of one block that fills the middle.
-                        if (nStartX > 6)
+                        if (repeatedRows > 6)
                         {
-                            pntLocation = new Point(nStartY, j);
-                            sizeRegion.Width = control.Width - nStartY - (bitmap.Width - nEndX) + 1;
+                            pntLocation = new Point(prevStartX, j);
+                            sizeRegion.Width = control.Width - prevStartX - (bitmap.Width - prevEndX) + 1;
                             break;
                         }
 
@@ -78,9 +78,9 @@ namespace MobileSyncGuide
                     }
                     else // if they aren't the same
                     {
-                        nStartX = 0;
-                        nStartY = i;
-                        nEndX = k;
+                        repeatedRows = 0;
+                        prevStartX = i;
+                        prevEndX = k;
                         graphicsPath.AddRectangle(new Rectangle(i, j, control.Width - (i + bitmap.Width - k) + 1, 1));
                     }
 
@@ -88,8 +88,8 @@ namespace MobileSyncGuide
             }
 
             // The bottom pass works upward and stops at the row where the top pass stopped.
-            nStartY = -1;
-            nEndX = -1;
+            prevStartX = -1;
+            prevEndX = -1;
             for (int j = bitmap.Height - 1; j > 0 && j >= pntLocation.Y; j--) //start at the last line
             {
                 int i = 0;
@@ -108,10 +108,10 @@ namespace MobileSyncGuide
 
                 if (i < k)
                 {
-                    if (nStartY == i && nEndX == k)
+                    if (prevStartX == i && prevEndX == k)
                     {
-                        nStartX++;
-                        if (nStartX > 6)
+                        repeatedRows++;
+                        if (repeatedRows > 6)
                         {
                             // The block reaches from the top stop row down to the current row, so
                             // the middle is filled with one rectangle instead of one per row.
@@ -127,9 +127,9 @@ namespace MobileSyncGuide
                     }
                     else
                     {
-                        nStartX = 0;
-                        nStartY = i;
-                        nEndX = k;
+                        repeatedRows = 0;
+                        prevStartX = i;
+                        prevEndX = k;
                         graphicsPath.AddRectangle(new Rectangle(i, control.Height - (bitmap.Height - j), control.Width - (i + bitmap.Width - k) + 1, 1));
                     }
 
