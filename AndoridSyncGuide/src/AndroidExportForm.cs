@@ -1099,7 +1099,7 @@ namespace AndoridSyncGuide
             switch (mintStep)
             {
                 case 3:     //下载联网程序
-                    DownloadComponets();
+                    DownloadComponents();
                     break;
                 case 4:
                     break;
@@ -1122,7 +1122,7 @@ namespace AndoridSyncGuide
             }
         }
 
-        private void DownloadComponets()
+        private void DownloadComponents()
         {
             isDownloading = true;
             if (EnvironmentCheck.JudgeLocalDriverFolderExist() && EnvironmentCheck.JudgeLocalDriverFileExist())
@@ -1259,7 +1259,7 @@ namespace AndoridSyncGuide
                         DialogResult dr = System.Windows.Forms.MessageBox.Show(LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.NetBreak", "由于网络原因,组件下载失败,您的Android可能无法正常使用\r\n\r\n是否重新下载?"), LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Info", "提示"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                         if (dr == System.Windows.Forms.DialogResult.Yes)
                         {
-                            DownloadComponets();
+                            DownloadComponents();
                         }
                         else
                         {
@@ -1288,7 +1288,7 @@ namespace AndoridSyncGuide
                     DialogResult dr = System.Windows.Forms.MessageBox.Show(LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.NetBreak", "由于网络原因,组件下载失败,您的Android可能无法正常使用\r\n\r\n是否重新下载?"), LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Info", "提示"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                     if (dr == System.Windows.Forms.DialogResult.Yes)
                     {
-                        DownloadComponets();
+                        DownloadComponents();
                     }
                     else
                     {
