@@ -911,9 +911,9 @@ namespace AndoridSyncGuide
             {
                 needSoftDownloadUrls = EnvironmentCheck.GetNeedSoftDownloadUrls();
                 lvComponent.Items.Add(LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Android", "Android手机连接驱动"), 0);               
-                List<DriverInfo> tmp = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));   //usb挂载一个android设备时，用所能得到的所有信息可以唯一识别。                
+                List<DriverInfo> drivers = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));   //usb挂载一个android设备时，用所能得到的所有信息可以唯一识别。                
 
-                if (tmp == null || tmp.Count == 0)
+                if (drivers == null || drivers.Count == 0)
                 {
                     //没有安装驱动
 
@@ -1167,8 +1167,8 @@ namespace AndoridSyncGuide
                             bool result = false;
                             if (Directory.Exists(EnvironmentCheck.downloadFolderString))
                             {
-                                List<DriverInfo> mlist = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));
-                                if (mlist != null && mlist.Count > 0)
+                                List<DriverInfo> drivers = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));
+                                if (drivers != null && drivers.Count > 0)
                                 {
                                     int maxCountDown = 3;       //安装最多3次                          
 
@@ -1178,7 +1178,7 @@ namespace AndoridSyncGuide
                                         {
                                             ZipHelper.unzip(EnvironmentCheck.downloadFileString, EnvironmentCheck.downloadFolderString);
                                         }
-                                        result = DriverHelper.InstallDriver(mlist[0], mlist[0].CurrentDevice.HardwareId, EnvironmentCheck.downloadFolderString + "\\androidusb.INF", EnvironmentCheck.downloadFolderString + "\\x64InstallProcess.exe");
+                                        result = DriverHelper.InstallDriver(drivers[0], drivers[0].CurrentDevice.HardwareId, EnvironmentCheck.downloadFolderString + "\\androidusb.INF", EnvironmentCheck.downloadFolderString + "\\x64InstallProcess.exe");
                                         maxCountDown--;
                                         if (result)
                                         {
