@@ -1207,21 +1207,21 @@ namespace AndoridSyncGuide
         //下载回调函数
         private void DownloadCallBack(DownLoadEventArgs args)
         {
-            ThreadInvoke th1 = null;
-            ThreadInvoke th2 = null;
-            ThreadInvoke th3 = null;
-            ThreadInvoke th4 = null;
+            ThreadInvoke callBackOnUi = null;
+            ThreadInvoke closeAfterUnzipFailure = null;
+            ThreadInvoke closeAfterDownloadFailure = null;
+            ThreadInvoke closeOnCancel = null;
 
             if (this.InvokeRequired)
             {
-                if (th1 == null)
+                if (callBackOnUi == null)
                 {
-                    th1 = delegate()
+                    callBackOnUi = delegate()
                     {
                         DownloadCallBack(args);
                     };
                 }
-                this.Invoke(th1);
+                this.Invoke(callBackOnUi);
             }
             else
             {
@@ -1266,14 +1266,14 @@ namespace AndoridSyncGuide
                             this.isCancel = true;
                             if (this.InvokeRequired)
                             {
-                                if (th2 == null)
+                                if (closeAfterUnzipFailure == null)
                                 {
-                                    th2 = delegate()
+                                    closeAfterUnzipFailure = delegate()
                                     {
                                         this.Close();
                                     };
                                 }
-                                this.Invoke(th2);
+                                this.Invoke(closeAfterUnzipFailure);
                             }
                             else
                             {
@@ -1296,14 +1296,14 @@ namespace AndoridSyncGuide
                         this.isCancel = true;
                         if (this.InvokeRequired)
                         {
-                            if (th3 == null)
+                            if (closeAfterDownloadFailure == null)
                             {
-                                th3 = delegate()
+                                closeAfterDownloadFailure = delegate()
                                 {
                                     this.Close();
                                 };
                             }
-                            this.Invoke(th3);
+                            this.Invoke(closeAfterDownloadFailure);
                         }
                         else
                         {
@@ -1317,14 +1317,14 @@ namespace AndoridSyncGuide
                     this.isCancel = true;
                     if (this.InvokeRequired)
                     {
-                        if (th4 == null)
+                        if (closeOnCancel == null)
                         {
-                            th4 = delegate()
+                            closeOnCancel = delegate()
                             {
                                 this.Close();
                             };
                         }
-                        this.Invoke(th4);
+                        this.Invoke(closeOnCancel);
                     }
                     else
                     {
