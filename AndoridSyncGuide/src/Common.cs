@@ -93,27 +93,27 @@ namespace AndoridSyncGuide
 		{
 			if (encoding == null)
 				return System.Runtime.InteropServices.Marshal.StringToCoTaskMemAnsi(s);
-			int num = encoding.GetMaxByteCount(1);
+			int terminatorSize = encoding.GetMaxByteCount(1);
 			char[] chars = s.ToCharArray();
-			byte[] numArray = new byte[encoding.GetByteCount(chars) + num];
+			byte[] bytes = new byte[encoding.GetByteCount(chars) + terminatorSize];
 
-			int bytesNum = encoding.GetBytes(chars, 0, chars.Length, numArray, 0);
-			if (bytesNum != numArray.Length - num)
+			int bytesNum = encoding.GetBytes(chars, 0, chars.Length, bytes, 0);
+			if (bytesNum != bytes.Length - terminatorSize)
 				throw new System.NotSupportedException("encoding.GetBytes() doesn't equal encoding.GetByteCount()!");
-			IntPtr num2 = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(numArray.Length);
-			if (num2 == IntPtr.Zero)
+			IntPtr heap = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(bytes.Length);
+			if (heap == IntPtr.Zero)
 				throw new System.OutOfMemoryException();
-			bool flag = false;
+			bool copied = false;
 			try
 			{
-				System.Runtime.InteropServices.Marshal.Copy(numArray, 0, num2, numArray.Length);
-				flag = true;
-				return num2;
+				System.Runtime.InteropServices.Marshal.Copy(bytes, 0, heap, bytes.Length);
+				copied = true;
+				return heap;
 			}
 			finally
 			{
-				if (!flag)
-					System.Runtime.InteropServices.Marshal.FreeCoTaskMem(num2);
+				if (!copied)
+					System.Runtime.InteropServices.Marshal.FreeCoTaskMem(heap);
 			}
 		}
 
