@@ -184,15 +184,15 @@ namespace AndoridSyncGuide
 			{
 				using (System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
 				{
-					byte[] ss = new byte[2];
-					fs.Read(ss, 0, 2);
+					byte[] bom = new byte[2];
+					fs.Read(bom, 0, 2);
 					// txt文件的前两个字节默认是 255 254，
 					//转换为 16进制  为 FF FE 。Unicode
 					//而 UTF-8 则是为 239  187。
 					// 另外：UCS-2BE对应Unicode大尾序编码。
 					//UCS-2LE对应Unicode小尾序。
 					//UCS-2  是Unicode小尾序编码。
-					string bufferHex = ss[0].ToString("X") + ss[1].ToString("X");
+					string bufferHex = bom[0].ToString("X") + bom[1].ToString("X");
 					switch (bufferHex)
 					{
 						case "EFBB": //UTF8
@@ -520,11 +520,11 @@ namespace AndoridSyncGuide
             {
                 byte[] buff;
 
-                using (FileStream fsS = new FileStream(path, FileMode.Open, FileAccess.Read))
+                using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
-                    buff = new byte[fsS.Length];
-                    fsS.Read(buff, 0, (int)fsS.Length);
-                    fsS.Flush();
+                    buff = new byte[fs.Length];
+                    fs.Read(buff, 0, (int)fs.Length);
+                    fs.Flush();
 
                 }
                 return System.Drawing.Image.FromStream(new MemoryStream(buff));
@@ -724,8 +724,8 @@ namespace AndoridSyncGuide
         /// <param name="timer">等待时长（Ticks）</param>
         public static void WaitSeconds(double timer)
         {
-            long starTimer;
-            starTimer = DateTime.Now.Ticks;
+            long startTicks;
+            startTicks = DateTime.Now.Ticks;
             DateTime dt;
             do
             {
@@ -733,7 +733,7 @@ namespace AndoridSyncGuide
                 System.Threading.Thread.Sleep(50);
                 dt = DateTime.Now;
             }
-            while (dt.Ticks - starTimer <= timer);
+            while (dt.Ticks - startTicks <= timer);
         }
 
         /// <summary>
