@@ -128,7 +128,7 @@ namespace AndoridSyncGuide
 
 
                     // Progress is saved about every 204800 bytes, not after every read.
-                    long copyBufSize = 5120 * 40;//写入文件的间隔长度=200KB 
+                    long saveInterval = 5120 * 40;//写入文件的间隔长度=200KB 
                     long unsavedSize = 0;
 
                     // The loop ends at the first 0-byte read, the end of the body.
@@ -151,7 +151,7 @@ namespace AndoridSyncGuide
                         tempStream.Write(bBuffer, 0, iBytesSize);
 
                         //修改任务配置
-                        if (unsavedSize >= copyBufSize)
+                        if (unsavedSize >= saveInterval)
                         {
                             unsavedSize = 0;
                             taskCfg.DownloadSize = copySize;
