@@ -115,8 +115,8 @@ namespace AndoridSyncGuide
 
 			// shell command
 			string commandString = new StringBuilder().Append("shell:").Append(command).ToString();
-			byte[] adb = FormAdbRequest(commandString);
-			if (!Write(socket, adb)) {
+			byte[] request = FormAdbRequest(commandString);
+			if (!Write(socket, request)) {
 				lastError = ErrorCode.WriteError;
 				socket.Close();
 				return null;
