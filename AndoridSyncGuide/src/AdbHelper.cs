@@ -115,8 +115,8 @@ namespace AndoridSyncGuide
 
 			// shell command
 			string commandString = new StringBuilder().Append("shell:").Append(command).ToString();
-			byte[] adb = FormAdbRequest(commandString);
-			if (!Write(socket, adb)) {
+			byte[] request = FormAdbRequest(commandString);
+			if (!Write(socket, request)) {
 				lastError = ErrorCode.WriteError;
 				socket.Close();
 				return null;
@@ -154,10 +154,9 @@ namespace AndoridSyncGuide
 		internal static byte[] FormAdbRequest(string req) {
 
 			int req_len = Encoding.UTF8.GetBytes(req).Length;
-			string resp = string.Format("{0:X4}{1}", req_len, req);
-			byte[] adbreq = Encoding.UTF8.GetBytes(resp);
+			string message = string.Format("{0:X4}{1}", req_len, req);
 
-			return adbreq;
+			return Encoding.UTF8.GetBytes(message);
 		}
 
 		/// <summary>

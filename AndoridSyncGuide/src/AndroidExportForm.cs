@@ -911,9 +911,9 @@ namespace AndoridSyncGuide
             {
                 needSoftDownloadUrls = EnvironmentCheck.GetNeedSoftDownloadUrls();
                 lvComponent.Items.Add(LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Android", "Android手机连接驱动"), 0);               
-                List<DriverInfo> tmp = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));   //usb挂载一个android设备时，用所能得到的所有信息可以唯一识别。                
+                List<DriverInfo> drivers = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));   //usb挂载一个android设备时，用所能得到的所有信息可以唯一识别。                
 
-                if (tmp == null || tmp.Count == 0)
+                if (drivers == null || drivers.Count == 0)
                 {
                     //没有安装驱动
 
@@ -1099,7 +1099,7 @@ namespace AndoridSyncGuide
             switch (mintStep)
             {
                 case 3:     //下载联网程序
-                    DownloadComponets();
+                    DownloadComponents();
                     break;
                 case 4:
                     break;
@@ -1122,7 +1122,7 @@ namespace AndoridSyncGuide
             }
         }
 
-        private void DownloadComponets()
+        private void DownloadComponents()
         {
             isDownloading = true;
             if (EnvironmentCheck.JudgeLocalDriverFolderExist() && EnvironmentCheck.JudgeLocalDriverFileExist())
@@ -1167,8 +1167,8 @@ namespace AndoridSyncGuide
                             bool result = false;
                             if (Directory.Exists(EnvironmentCheck.downloadFolderString))
                             {
-                                List<DriverInfo> mlist = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));
-                                if (mlist != null && mlist.Count > 0)
+                                List<DriverInfo> drivers = DriverHelper.EnumUsbDriver(DriverHelper.GetAndroidDriverInfo(true));
+                                if (drivers != null && drivers.Count > 0)
                                 {
                                     int maxCountDown = 3;       //安装最多3次                          
 
@@ -1178,7 +1178,7 @@ namespace AndoridSyncGuide
                                         {
                                             ZipHelper.unzip(EnvironmentCheck.downloadFileString, EnvironmentCheck.downloadFolderString);
                                         }
-                                        result = DriverHelper.InstallDriver(mlist[0], mlist[0].CurrentDevice.HardwareId, EnvironmentCheck.downloadFolderString + "\\androidusb.INF", EnvironmentCheck.downloadFolderString + "\\x64InstallProcess.exe");
+                                        result = DriverHelper.InstallDriver(drivers[0], drivers[0].CurrentDevice.HardwareId, EnvironmentCheck.downloadFolderString + "\\androidusb.INF", EnvironmentCheck.downloadFolderString + "\\x64InstallProcess.exe");
                                         maxCountDown--;
                                         if (result)
                                         {
@@ -1207,21 +1207,21 @@ namespace AndoridSyncGuide
         //下载回调函数
         private void DownloadCallBack(DownLoadEventArgs args)
         {
-            ThreadInvoke th1 = null;
-            ThreadInvoke th2 = null;
-            ThreadInvoke th3 = null;
-            ThreadInvoke th4 = null;
+            ThreadInvoke callBackOnUi = null;
+            ThreadInvoke closeAfterUnzipFailure = null;
+            ThreadInvoke closeAfterDownloadFailure = null;
+            ThreadInvoke closeOnCancel = null;
 
             if (this.InvokeRequired)
             {
-                if (th1 == null)
+                if (callBackOnUi == null)
                 {
-                    th1 = delegate()
+                    callBackOnUi = delegate()
                     {
                         DownloadCallBack(args);
                     };
                 }
-                this.Invoke(th1);
+                this.Invoke(callBackOnUi);
             }
             else
             {
@@ -1259,21 +1259,21 @@ namespace AndoridSyncGuide
                         DialogResult dr = System.Windows.Forms.MessageBox.Show(LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.NetBreak", "由于网络原因,组件下载失败,您的Android可能无法正常使用\r\n\r\n是否重新下载?"), LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Info", "提示"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                         if (dr == System.Windows.Forms.DialogResult.Yes)
                         {
-                            DownloadComponets();
+                            DownloadComponents();
                         }
                         else
                         {
                             this.isCancel = true;
                             if (this.InvokeRequired)
                             {
-                                if (th2 == null)
+                                if (closeAfterUnzipFailure == null)
                                 {
-                                    th2 = delegate()
+                                    closeAfterUnzipFailure = delegate()
                                     {
                                         this.Close();
                                     };
                                 }
-                                this.Invoke(th2);
+                                this.Invoke(closeAfterUnzipFailure);
                             }
                             else
                             {
@@ -1288,7 +1288,7 @@ namespace AndoridSyncGuide
                     DialogResult dr = System.Windows.Forms.MessageBox.Show(LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.NetBreak", "由于网络原因,组件下载失败,您的Android可能无法正常使用\r\n\r\n是否重新下载?"), LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Info", "提示"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                     if (dr == System.Windows.Forms.DialogResult.Yes)
                     {
-                        DownloadComponets();
+                        DownloadComponents();
                     }
                     else
                     {
@@ -1296,14 +1296,14 @@ namespace AndoridSyncGuide
                         this.isCancel = true;
                         if (this.InvokeRequired)
                         {
-                            if (th3 == null)
+                            if (closeAfterDownloadFailure == null)
                             {
-                                th3 = delegate()
+                                closeAfterDownloadFailure = delegate()
                                 {
                                     this.Close();
                                 };
                             }
-                            this.Invoke(th3);
+                            this.Invoke(closeAfterDownloadFailure);
                         }
                         else
                         {
@@ -1317,14 +1317,14 @@ namespace AndoridSyncGuide
                     this.isCancel = true;
                     if (this.InvokeRequired)
                     {
-                        if (th4 == null)
+                        if (closeOnCancel == null)
                         {
-                            th4 = delegate()
+                            closeOnCancel = delegate()
                             {
                                 this.Close();
                             };
                         }
-                        this.Invoke(th4);
+                        this.Invoke(closeOnCancel);
                     }
                     else
                     {
@@ -1427,7 +1427,7 @@ namespace AndoridSyncGuide
             if (!isCancel)
             {
                 pgbSub.MaxValue = 100;
-                pgbSub.Value = 100 * args.Step / (int)((args.Total == 0 ? 1 : args.Total));
+                pgbSub.Value = 100 * args.Step / (args.Total == 0 ? 1 : args.Total);
                 lblSub.Text = args.Text;
             }
             else
@@ -1441,7 +1441,7 @@ namespace AndoridSyncGuide
         private void ExportMainProgress(object sender, SyncProgressEventArgs args)
         {
             pgbMain.MaxValue = 100;
-            pgbMain.Value = 100 * args.Step / (int)((args.Total == 0 ? 1 : args.Total));  //（当前进度数/总数）* 100
+            pgbMain.Value = 100 * args.Step / (args.Total == 0 ? 1 : args.Total);  //（当前进度数/总数）* 100
             lblMain.Text = args.Text;
             Application.DoEvents();
             // here you can interrupt th export process.
@@ -1519,8 +1519,7 @@ namespace AndoridSyncGuide
             DialogResult dr = System.Windows.Forms.MessageBox.Show(LanguageManager.GetInstance().GetString("iPhoneSyncGuide.Message.CancelOperation", "是否要放弃进行一键转机？"), LanguageManager.GetInstance().GetString("AndroidSyncGuide.Message.Info", "提示"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
             if (dr == System.Windows.Forms.DialogResult.Yes)
             {
-                int t = this.mintStep;
-                if (t == 3)
+                if (this.mintStep == 3)
                 {
                     if (isDownloading)
                     {

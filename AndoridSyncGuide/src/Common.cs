@@ -15,7 +15,7 @@ namespace AndoridSyncGuide
 		/// <summary>
 		/// 文件路径
 		/// </summary>
-		public static string MobileFoder = Environment.GetFolderPath (Environment.SpecialFolder.Personal) +
+		public static string MobileFolder = Environment.GetFolderPath (Environment.SpecialFolder.Personal) +
 										  "\\Handset Desk";
 
 		/// <summary>
@@ -93,27 +93,27 @@ namespace AndoridSyncGuide
 		{
 			if (encoding == null)
 				return System.Runtime.InteropServices.Marshal.StringToCoTaskMemAnsi(s);
-			int num = encoding.GetMaxByteCount(1);
+			int terminatorSize = encoding.GetMaxByteCount(1);
 			char[] chars = s.ToCharArray();
-			byte[] numArray = new byte[encoding.GetByteCount(chars) + num];
+			byte[] bytes = new byte[encoding.GetByteCount(chars) + terminatorSize];
 
-			int bytesNum = encoding.GetBytes(chars, 0, chars.Length, numArray, 0);
-			if (bytesNum != numArray.Length - num)
+			int bytesNum = encoding.GetBytes(chars, 0, chars.Length, bytes, 0);
+			if (bytesNum != bytes.Length - terminatorSize)
 				throw new System.NotSupportedException("encoding.GetBytes() doesn't equal encoding.GetByteCount()!");
-			IntPtr num2 = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(numArray.Length);
-			if (num2 == IntPtr.Zero)
+			IntPtr heap = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(bytes.Length);
+			if (heap == IntPtr.Zero)
 				throw new System.OutOfMemoryException();
-			bool flag = false;
+			bool copied = false;
 			try
 			{
-				System.Runtime.InteropServices.Marshal.Copy(numArray, 0, num2, numArray.Length);
-				flag = true;
-				return num2;
+				System.Runtime.InteropServices.Marshal.Copy(bytes, 0, heap, bytes.Length);
+				copied = true;
+				return heap;
 			}
 			finally
 			{
-				if (!flag)
-					System.Runtime.InteropServices.Marshal.FreeCoTaskMem(num2);
+				if (!copied)
+					System.Runtime.InteropServices.Marshal.FreeCoTaskMem(heap);
 			}
 		}
 
@@ -184,15 +184,15 @@ namespace AndoridSyncGuide
 			{
 				using (System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
 				{
-					byte[] ss = new byte[2];
-					fs.Read(ss, 0, 2);
+					byte[] bom = new byte[2];
+					fs.Read(bom, 0, 2);
 					// txt文件的前两个字节默认是 255 254，
 					//转换为 16进制  为 FF FE 。Unicode
 					//而 UTF-8 则是为 239  187。
 					// 另外：UCS-2BE对应Unicode大尾序编码。
 					//UCS-2LE对应Unicode小尾序。
 					//UCS-2  是Unicode小尾序编码。
-					string bufferHex = ss[0].ToString("X") + ss[1].ToString("X");
+					string bufferHex = bom[0].ToString("X") + bom[1].ToString("X");
 					switch (bufferHex)
 					{
 						case "EFBB": //UTF8
@@ -212,7 +212,7 @@ namespace AndoridSyncGuide
 					}
 				}
 
-				if ((object)txt_encod == (object)Encoding.Default)
+				if (txt_encod == Encoding.Default)
 				{
 					// 如果判断为Default 依然可能是UTF-8
 					if (CheckUTF8(file))
@@ -510,7 +510,7 @@ namespace AndoridSyncGuide
         /// <summary>
         /// 从本地文件加载图片
         /// </summary>
-        public static System.Drawing.Image GetImageFormFile(string path)
+        public static System.Drawing.Image GetImageFromFile(string path)
         {
             if (!File.Exists(path))
             {
@@ -520,11 +520,11 @@ namespace AndoridSyncGuide
             {
                 byte[] buff;
 
-                using (FileStream fsS = new FileStream(path, FileMode.Open, FileAccess.Read))
+                using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
-                    buff = new byte[fsS.Length];
-                    fsS.Read(buff, 0, (int)fsS.Length);
-                    fsS.Flush();
+                    buff = new byte[fs.Length];
+                    fs.Read(buff, 0, (int)fs.Length);
+                    fs.Flush();
 
                 }
                 return System.Drawing.Image.FromStream(new MemoryStream(buff));
@@ -543,7 +543,7 @@ namespace AndoridSyncGuide
 
         public static Image GetThumbnail(string sourceImageFile, System.Drawing.Size MaxSize, bool doNotZoomOut)
         {
-            System.Drawing.Image sourceImage = GetImageFormFile(sourceImageFile);
+            System.Drawing.Image sourceImage = GetImageFromFile(sourceImageFile);
             return GetThumbnail(sourceImage, MaxSize, doNotZoomOut);
         }
 
@@ -554,7 +554,7 @@ namespace AndoridSyncGuide
 
         public static Image GetThumbnail(string sourceImageFile, System.Drawing.Size MaxSize, string outputFile, bool doNotZoomOut)
         {
-            System.Drawing.Image sourceImage = GetImageFormFile(sourceImageFile);
+            System.Drawing.Image sourceImage = GetImageFromFile(sourceImageFile);
             return GetThumbnail(sourceImage, MaxSize, outputFile, doNotZoomOut);
         }
 
@@ -724,8 +724,8 @@ namespace AndoridSyncGuide
         /// <param name="timer">等待时长（Ticks）</param>
         public static void WaitSeconds(double timer)
         {
-            long starTimer;
-            starTimer = DateTime.Now.Ticks;
+            long startTicks;
+            startTicks = DateTime.Now.Ticks;
             DateTime dt;
             do
             {
@@ -733,7 +733,7 @@ namespace AndoridSyncGuide
                 System.Threading.Thread.Sleep(50);
                 dt = DateTime.Now;
             }
-            while (dt.Ticks - starTimer <= timer);
+            while (dt.Ticks - startTicks <= timer);
         }
 
         /// <summary>

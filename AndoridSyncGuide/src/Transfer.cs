@@ -107,18 +107,18 @@ namespace AndoridSyncGuide {
           }
 
           // read up to 64 KB
-          int readedBytes = fileStream.Read(mBuffer, 8, 65536);
+          int bytesRead = fileStream.Read(mBuffer, 8, 65536);
 
           // if we didn't read anything, we're done
-          if (readedBytes <= 0) {
+          if (bytesRead <= 0) {
             break;
           }
 
           // Update the buffer with the new length
-          ArrayHelper.Swap32bitsToArray(readedBytes, mBuffer, 4);
+          ArrayHelper.Swap32bitsToArray(bytesRead, mBuffer, 4);
 
           //  Send a sub-command to tell the server that we are transferring a file
-          if (!AdbHelper.Write(syncsock, mBuffer, readedBytes + 8)) {
+          if (!AdbHelper.Write(syncsock, mBuffer, bytesRead + 8)) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
             lastError = AdbHelper.LastError;
@@ -274,10 +274,10 @@ namespace AndoridSyncGuide {
           }
 
           // length of the chunk to come.
-          int length1 = ArrayHelper.Swap32bitFromArray(result, 4);
+          int chunkLength = ArrayHelper.Swap32bitFromArray(result, 4);
 
           // Chunks are at most 64 KB, the size of the data buffer.
-          if (length1 < 0 || length1 > 65536) {
+          if (chunkLength < 0 || chunkLength > 65536) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
             lastError = ErrorCode.ReplyError;
@@ -286,7 +286,7 @@ namespace AndoridSyncGuide {
           }
 
           // read the length of the data 
-          if (!AdbHelper.Read(syncsock, data, length1)) {
+          if (!AdbHelper.Read(syncsock, data, chunkLength)) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
             lastError = ErrorCode.ReadError;
@@ -306,7 +306,7 @@ namespace AndoridSyncGuide {
           // On a write failure the partial local file is left in place.
           try {
             // write the content in the file
-            fileStream.Write(data, 0, length1);
+            fileStream.Write(data, 0, chunkLength);
           } catch (IOException) {
             syncsock.Shutdown(SocketShutdown.Both);
             syncsock.Close();
@@ -354,15 +354,15 @@ namespace AndoridSyncGuide {
       // The mode is kept to its low 9 permission bits and added after the path as ",<decimal>",
       // e.g. ",420".
       string modeContent = new StringBuilder().Append(",").Append(mode & 0x1FF).ToString();
-      byte[] modeContentTranslate = Encoding.UTF8.GetBytes(modeContent);
+      byte[] modeBytes = Encoding.UTF8.GetBytes(modeContent);
 
-      byte[] pathContent = new byte[8 + path.Length + modeContentTranslate.Length];
-      Array.Copy(command, 0, pathContent, 0, 4);
+      byte[] request = new byte[8 + path.Length + modeBytes.Length];
+      Array.Copy(command, 0, request, 0, 4);
       // The length field covers the path and the mode suffix together.
-      ArrayHelper.Swap32bitsToArray((path.Length + modeContentTranslate.Length), pathContent, 4);
-      Array.Copy(path, 0, pathContent, 8, path.Length);
-      Array.Copy(modeContentTranslate, 0, pathContent, 8 + path.Length, modeContentTranslate.Length);
-      return pathContent;
+      ArrayHelper.Swap32bitsToArray((path.Length + modeBytes.Length), request, 4);
+      Array.Copy(path, 0, request, 8, path.Length);
+      Array.Copy(modeBytes, 0, request, 8 + path.Length, modeBytes.Length);
+      return request;
     }
 
     private byte[] CreateReq(byte[] command, int value) {
@@ -375,13 +375,13 @@ namespace AndoridSyncGuide {
     }
 
     private static byte[] createFileReq(byte[] command, byte[] path) {
-      byte[] pathContent = new byte[8 + path.Length];
+      byte[] request = new byte[8 + path.Length];
 
-      Array.Copy(command, 0, pathContent, 0, 4);
-      ArrayHelper.Swap32bitsToArray(path.Length, pathContent, 4);
-      Array.Copy(path, 0, pathContent, 8, path.Length);
+      Array.Copy(command, 0, request, 0, 4);
+      ArrayHelper.Swap32bitsToArray(path.Length, request, 4);
+      Array.Copy(path, 0, request, 8, path.Length);
 
-      return pathContent;
+      return request;
     }
 
     /// <summary>

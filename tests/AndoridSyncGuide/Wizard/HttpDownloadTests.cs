@@ -7,7 +7,7 @@ using Xunit;
 
 public class HttpDownloadTests : IDisposable
 {
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "p006-http-" + Guid.NewGuid().ToString("N"));
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "http-" + Guid.NewGuid().ToString("N"));
     private readonly string recordFolder = DownLoadManage.downLoadCfgdbdir;
 
     public HttpDownloadTests()
@@ -69,7 +69,7 @@ public class HttpDownloadTests : IDisposable
             string file = Path.Combine(folder, "AndroidDriver.zip");
             File.WriteAllText(file + ".temp", "complete");
             File.WriteAllText(file, "stale");
-            DownLoadManage.GetInstance().InsertMazInfo(new DownTaskConfig("AndroidDriver.zip", url, DownloadStates.Downloading.ToString(), file + ".temp", file, 8, 8, DateTime.Now));
+            DownLoadManage.GetInstance().InsertDownInfo(new DownTaskConfig("AndroidDriver.zip", url, DownloadStates.Downloading.ToString(), file + ".temp", file, 8, 8, DateTime.Now));
 
             Assert.True(new HttpDownload().HttpDownloadFile(url, file));
             Assert.Equal("complete", File.ReadAllText(file));
