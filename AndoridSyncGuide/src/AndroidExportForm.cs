@@ -929,8 +929,8 @@ namespace AndoridSyncGuide
             // Hide off the window and validate
             frmMsg.Location = new Point(-2000, -2000);
             frmMsg.Show();
-            frmMsg.OnDriverDetect -= FrmMsg_OnDriverDetch;
-            frmMsg.OnDriverDetect += FrmMsg_OnDriverDetch;
+            frmMsg.OnDriverDetect -= FrmMsg_OnDriverDetect;
+            frmMsg.OnDriverDetect += FrmMsg_OnDriverDetect;
             this.Select();
         }
 
@@ -970,7 +970,7 @@ namespace AndoridSyncGuide
                 catch
                 { }
             }
-            frmMsg.OnDriverDetect -= FrmMsg_OnDriverDetch;
+            frmMsg.OnDriverDetect -= FrmMsg_OnDriverDetect;
             frmMsg.Dispose();
         }
 
@@ -1555,7 +1555,7 @@ namespace AndoridSyncGuide
         private delegate void ThreadInvoke();
 
         //侦测Driver
-        private void FrmMsg_OnDriverDetch(DriverInfo driInfo)
+        private void FrmMsg_OnDriverDetect(DriverInfo driInfo)
         {
             if (mintStep == 1 && driInfo.DriverType == DriverType.Android)
             {
